@@ -1,0 +1,60 @@
+using UnityEngine;
+using System.Xml;
+using System;
+
+public class ErrorCode : MonoBehaviour
+{
+    public static XmlDocument xml;
+    void Start()
+    {
+        DontDestroyOnLoad(gameObject);
+        xml = new XmlDocument();
+        xml.XmlResolver = null;
+
+        XmlReaderSettings set = new XmlReaderSettings();
+        
+        set.IgnoreComments = true;//忽略文档里面的注释
+
+        string text = Resources.Load("Chinese/cfg_errorCode").ToString();
+        xml.LoadXml(text);//xml文档加载本地xml文件
+    }
+    public static string GetErrorCode(int i)
+    {
+        XmlNodeList nodeList = xml.SelectSingleNode("RECORDS").ChildNodes;
+        foreach (XmlElement xe in nodeList)
+        {
+            if (xe.GetAttribute("Id").Equals(i.ToString()))
+            {
+                string str = xe.GetAttribute("text");
+                return str;
+            }
+        }
+        return "-2";
+    }
+    public static string GetErrorCode(byte i)
+    {
+        XmlNodeList nodeList = xml.SelectSingleNode("RECORDS").ChildNodes;
+        foreach (XmlElement xe in nodeList)
+        {
+            if (xe.GetAttribute("Id").Equals(i.ToString()))
+            {
+                string str = xe.GetAttribute("text");
+                return str;
+            }
+        }
+        return string.Empty;
+    }
+    public static string GetErrorCode(string i)
+    {
+        XmlNodeList nodeList = xml.SelectSingleNode("RECORDS").ChildNodes;
+        foreach (XmlElement xe in nodeList)
+        {
+            if (xe.GetAttribute("Id").Equals(i))
+            {
+                string str = xe.GetAttribute("text");
+                return str;
+            }
+        }
+        return string.Empty;
+    }
+}

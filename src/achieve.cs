@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class achieve  {
+    public int id;
+    public long val;
+}
