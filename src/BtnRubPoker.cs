@@ -43,7 +43,7 @@ public class BtnRubPoker : MonoBehaviour
         else if (go == btnRub)
         {
             SoundHelper.Self.PlayOneShot("btnclick", SoundType.uiSound);
-            UIPoker.Self.RubPokerAnimation(true);
+            UIPoker.Self.RubPokerAnimation(true, false);
             Hide();
         }
     }

@@ -2337,7 +2337,7 @@ public class MessageLogic : MonoBehaviour
             byte serverSiteId = Msg.ReadByte();
             // The countdown is sent as a byte, 0 to 255.
             int CountDown = Msg.ReadByte();
-            UITimeCount.Self.RunClock(CountDown);
+            UITimeCount.Self.RunClock((byte)CountDown);
             UIDismiss.Self.Hide();
             // The lookup result is used without a null check. The seat must belong to a known
             // player.

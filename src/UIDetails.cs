@@ -319,7 +319,7 @@ public class UIDetails : MonoBehaviour {
         string sign = GameSDK.Md5(key);
 
 
-        string url = GameConfig.URL_ReplayDetail;
+        string url = GameConfig.URL_GetReplay;
 
         WWWForm form = new WWWForm();
         form.AddField("senum", juhao);

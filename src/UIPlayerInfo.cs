@@ -322,6 +322,11 @@ public class UIPlayerInfo : MonoBehaviour
         });
     }
 
+    void ResumeVoice()
+    {
+        UIVoice.Instance.Resume();
+    }
+
     void OnClickItem(GameObject go)
     {
         print("OnClickItem");

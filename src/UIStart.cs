@@ -1,4 +1,3 @@
-using ProtoBuf;
 using UnityEngine;
 using System.Collections;
 
@@ -61,7 +60,7 @@ public class UIStart : MonoBehaviour
         }
         else if (go == btnBackToHall)
         {
-            MessageLogic.SendMsg_2_11((byte)2, Room.currRoomInfo.roomIndex);
+            MessageLogic.SendMsg_2_11((byte)2, Room.currRoomInfo.roomIndex, 0, 0, 0, 0);
         }
         else if (go == btnShare)
         {

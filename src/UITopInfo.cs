@@ -1,4 +1,3 @@
-using Pb = MSGPB;
 using UnityEngine;
 using System;
 using System.IO;

@@ -637,8 +637,8 @@ public class UIVoice : MonoBehaviour
                             if (dResp.result == 0)
                             {
                                 //声音播放正常
-                                MessageLogic.OnGameSoundSet(1, false);
-                                MessageLogic.OnGameSoundSet(2, false);
+                                MessageLogic.OnGameSoundSet(1, false, 0);
+                                MessageLogic.OnGameSoundSet(2, false, 0);
                                 // Game sound and music are muted during playback and restored in
                                 // OnPlayRecord.
                                 ShowPlayerVoice(speakPlayer, duration);
@@ -736,8 +736,8 @@ public class UIVoice : MonoBehaviour
     {
         recordTime = 0;
         isStartVoice = true;
-        MessageLogic.OnGameSoundSet(1, false);
-        MessageLogic.OnGameSoundSet(2, false);
+        MessageLogic.OnGameSoundSet(1, false, 0);
+        MessageLogic.OnGameSoundSet(2, false, 0);
         string fileName = YunvaChannel + String.Empty + Desk.Me.Uid;
         string filePath = string.Format("{0}/{1}.amr", Path, fileName);
         MonoSingleton<YunVaImSDK>.instance.RecordStartRequest(filePath, 0, String.Empty);
@@ -849,8 +849,8 @@ public class UIVoice : MonoBehaviour
             {
                 if (dResp.result == 0)//下载声音成功
                 {
-                    MessageLogic.OnGameSoundSet(1, false);
-                    MessageLogic.OnGameSoundSet(2, false);
+                    MessageLogic.OnGameSoundSet(1, false, 0);
+                    MessageLogic.OnGameSoundSet(2, false, 0);
                     // The sender's indicator is always seat 0, the local player's seat.
                     ShowPlayerVoice(0, resp.voiceDurationTime / 1000f);
 
