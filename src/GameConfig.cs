@@ -109,11 +109,12 @@ public class GameConfig
             PlayerSoundIndex[1, i] = Convert.ToInt32(player_sound2[i]);
         }
 
-        HTTP_TYPE = "https://";
-        HTTP_TYPE_PORT = ":443";//通用ios安卓
+        //读取网址和端口配置
+        HTTP_TYPE = configxml.HTTP_TYPE;
+        HTTP_TYPE_PORT = configxml.HTTP_TYPE_PORT;//通用ios安卓
 
-        URL_HOST = "lobby.example";
-        URL_PORT = "9089";
+        URL_HOST = configxml.URL_HOST;
+        URL_PORT = configxml.URL_PORT;
     }
 
     /***************
@@ -462,4 +463,20 @@ public class GameConfigXML
     /// 游戏聊天对应声音索引2
     /// </summary>
     public string Player_Sound2;
+    /// <summary>
+    /// 网站域名
+    /// </summary>
+    public string URL_HOST;
+    /// <summary>
+    /// 网站协议(http://或https://)
+    /// </summary>
+    public string HTTP_TYPE;
+    /// <summary>
+    /// 网站端口(带冒号)
+    /// </summary>
+    public string HTTP_TYPE_PORT;
+    /// <summary>
+    /// 接口端口
+    /// </summary>
+    public string URL_PORT;
 }

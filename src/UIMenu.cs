@@ -94,7 +94,7 @@ public class UIMenu : MonoBehaviour {
         {
             // Before play starts the player leaves directly; once playing, leaving becomes a
             // request to close the room.
-            if (Desk.DeskState < DeskState.Playing)
+            if (Desk.DeskState < DeskState.D_STATE_GAMEIN)
             {
                 MessageLogic.SendMsg_2_108();
             }

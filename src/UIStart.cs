@@ -146,9 +146,9 @@ public class UIStart : MonoBehaviour
         btnReady.SetActive(false);
         btnBackToHall.SetActive(true);
         btnShare.SetActive(false);
-        // Players who never reached the banker-chosen state have no round to report, so the back
-        // button moves to the center alone.
-        if (Desk.Me.playState.playState < PlayState.PS_BANKER_CHOICED)
+        // Players without a seat at the table have no round to report, so the back button moves
+        // to the center alone.
+        if (Desk.Me.playState.playState < UserState.U_STATE_IN_DESK)
         {
             btnShowReport.SetActive(false);
             btnBackToHall.transform.localPosition = new Vector3(0f, -86.2f);

@@ -55,9 +55,9 @@ public class UITimeCount : MonoBehaviour
     /// <param name="opt"></param>
     public void RunClock(byte djs, byte opt = 0)
     {
-        // The clock never shows before the banker-chosen state, matching the report-button rule in
+        // The clock never shows to a player without a seat, matching the report-button rule in
         // UIStart.
-        if (Desk.Me.playState.playState < PlayState.PS_BANKER_CHOICED)
+        if (Desk.Me.playState.playState < UserState.U_STATE_IN_DESK)
         {
             return;
         }

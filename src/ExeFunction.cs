@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback with no arguments (timeouts, finished downloads).
+/// </summary>
+public delegate void ExeFunction();

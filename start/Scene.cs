@@ -1,0 +1,161 @@
+// The scene that the Unity editor would hold: the roots, the panels with their scripts, and the
+// inspector fields the code reads. Children the scripts look up come into being on demand.
+using UnityEngine;
+
+public static class Scene
+{
+    public static void Build()
+    {
+        // Scene roots; ErrorCode keeps its object across loads, so it stands alone.
+        GameObject global = new GameObject("Global");
+        global.AddComponent<UIGlobal>();
+        global.AddComponent<SoundHelper>();
+        global.AddComponent<GameRun>();
+        global.AddComponent<GameMsg>();
+        new GameObject("ErrorCode").AddComponent<ErrorCode>();
+        GameObject reciveMsg = new GameObject("UnityReciveMsg");
+        reciveMsg.AddComponent<cn.sharesdk.unity3d.ShareSDK>();
+        reciveMsg.AddComponent<GameBridge>();
+
+        GameObject prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+
+        GameObject login = new GameObject("UI_Login");
+        login.AddComponent<UILoginView>();
+        login.AddComponent<VersionCtrl>();
+        login.transform.Find("Statement").gameObject.SetActive(false);
+
+        GameObject hall = new GameObject("UI_Hall");
+        hall.AddComponent<UIHall>();
+        Panel<UICreateDesk>(hall);
+        Panel<UIJoinDesk>(hall);
+        Panel<UIAgent>(hall);
+        GameObject report = Panel<UIReport>(hall);
+        GameObject details = Child(report, "Details");
+        details.AddComponent<UIDetails>();
+        details.SetActive(false);
+        Panel<UIMail>(hall);
+        Panel<UIShare>(hall);
+        Panel<UIRule>(hall);
+        Panel<UIFeedback>(hall);
+
+        GameObject game = new GameObject("UIGame");
+        UIUserInfo userInfo = Child(game, "UI_UserInfo").AddComponent<UIUserInfo>();
+        UIChat chat = Panel<UIChat>(game).GetComponent<UIChat>();
+        // UIRubPoker2 starts before UIPoker, so its Hide at start does not open the commit panel.
+        UIRubPoker2 rub = Panel<UIRubPoker2>(game).GetComponent<UIRubPoker2>();
+        UIPoker poker = Panel<UIPoker>(game).GetComponent<UIPoker>();
+        UIChip chip = Panel<UIChip>(game).GetComponent<UIChip>();
+        Panel<UIStart>(game);
+        Panel<UIGameTips>(game);
+        Panel<UITimeCount>(game);
+        Panel<UIBet>(game);
+        Panel<UIGetBanker>(game);
+        Panel<UIGetBanker2>(game);
+        Panel<UICommitPoker>(game);
+        Panel<BtnRubPoker>(game);
+        Panel<UIDismiss>(game);
+        Panel<UIDisconnection>(game);
+        Panel<UITopInfo>(game);
+        Panel<UIMenu>(game);
+        Panel<UIPatternTip>(game);
+        Panel<UIChat2>(game);
+        Panel<UIVoice>(game);
+        Panel<UIBg>(game);
+
+        Panel<UILoading>(global);
+        Panel<UIMsgBox>(global);
+        Panel<ImageFactory>(global);
+        GameObject capture = Panel<UICaptureShare>(global);
+        capture.AddComponent<Camera>();
+        Panel<UITip>(global).AddComponent<UIPanel>();
+        GameObject endCount = Panel<UIEndCount>(global);
+        endCount.GetComponent<UIEndCount>().shareCamera = capture.GetComponent<Camera>();
+        for (int i = 0; i < 6; i++)
+        {
+            endCount.transform.Find("Center/Item" + i).gameObject.AddComponent<EndCountItem>();
+        }
+        Panel<UIPlayerInfo>(global);
+        Panel<UIGameSet>(global);
+        Panel<UIShop>(global);
+        Panel<UIBindAgent>(global);
+        Panel<UIBindAgent2>(global);
+
+        // Children whose scripts cache their own children in Awake, or carry inspector fields.
+        for (int i = 0; i < 6; i++)
+        {
+            Transform seat = poker.transform.Find("Player" + i);
+            seat.Find("PatternType").gameObject.AddComponent<UIPatternType>();
+            for (int j = 0; j < 5; j++)
+            {
+                Card(seat.Find("Poker/Poker" + j).gameObject);
+            }
+            userInfo.transform.Find("Player" + i + "/PlayerInfo/WinEffect").gameObject.AddComponent<WinEffect>();
+        }
+        for (int i = 0; i < 5; i++)
+        {
+            GameObject big = rub.transform.Find("Pokers/PokerBig" + i + "/PokerBig").gameObject;
+            big.AddComponent<PkBig>().texFore = big.transform.Find("face").gameObject.AddComponent<UITexture>();
+        }
+
+        // Prefabs held in inspector fields.
+        poker.objPokerForClone = Card(Child(prefabs, "Poker"));
+        GameObject chipItem = Child(prefabs, "Chip");
+        chipItem.AddComponent<UISprite>().spriteName = "chip";
+        Child(chipItem, "Label").AddComponent<UILabel>();
+        chip.chipForClone = chipItem;
+        GameObject gold = Child(prefabs, "Gold");
+        gold.AddComponent<UISprite>().spriteName = "gold";
+        gold.AddComponent<TweenPosition>();
+        gold.AddComponent<TweenScale>();
+        gold.AddComponent<TweenAlpha>();
+        chip.goldForClone = gold;
+        GameObject chatItem = Child(prefabs, "ChatItem");
+        Child(chatItem, "Label").AddComponent<UILabel>();
+        chat.prefabChatItem = chatItem;
+        for (int i = 0; i < 6; i++)
+        {
+            GameObject item = Child(prefabs, "RoomItem" + i);
+            item.AddComponent<UISprite>().spriteName = "item" + i;
+            item.AddComponent<UISpriteAnimation>();
+            userInfo.objRoomItems[i] = item;
+            GameObject face = Child(prefabs, "Expression" + (i + 1));
+            face.AddComponent<UISprite>().spriteName = "expression" + (i + 1);
+            face.AddComponent<UISpriteAnimation>();
+            userInfo.objExpressionItems[i] = face;
+        }
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go;
+    }
+
+    static GameObject Panel<T>(GameObject parent) where T : Component
+    {
+        GameObject go = Child(parent, typeof(T).Name);
+        go.AddComponent<T>();
+        return go;
+    }
+
+    // A card with the sprites its Pk script draws with.
+    static GameObject Card(GameObject go)
+    {
+        Pk pk = go.AddComponent<Pk>();
+        pk.tmp_back = Sprite(go, "back");
+        pk.tmp_face = Sprite(go, "face");
+        pk.tmp_paival = Sprite(go, "paival");
+        pk.tmp_dhua = Sprite(go, "dhua");
+        pk.tmp_dhua2 = Sprite(go, "dhua2");
+        pk.tmp_xhua = Sprite(go, "xhua");
+        pk.col = go.AddComponent<BoxCollider>();
+        return go;
+    }
+
+    static UISprite Sprite(GameObject parent, string name)
+    {
+        return Child(parent, name).AddComponent<UISprite>();
+    }
+}

@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The stand-in server as a child process; one at a time, restarted when a test wants other options.
+public static class Backend
+{
+    static Process process;
+    static string running;
+
+    public static void Ensure(string args = "")
+    {
+        if (process != null && !process.HasExited && running == args)
+        {
+            return;
+        }
+        Stop();
+        process = Launch("Server.dll", "--quiet " + args);
+        running = args;
+        string line;
+        while ((line = process.StandardOutput.ReadLine()) != null && !line.Contains("server ready"))
+        {
+        }
+        Assert.NotNull(line);
+        process.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
+    }
+
+    public static void Stop()
+    {
+        if (process != null && !process.HasExited)
+        {
+            process.Kill(true);
+            process.WaitForExit();
+        }
+        process = null;
+    }
+
+    public static Process Launch(string dll, string args)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, dll) + "\" " + args);
+        info.RedirectStandardInput = true;
+        info.RedirectStandardOutput = true;
+        info.RedirectStandardError = true;
+        info.UseShellExecute = false;
+        info.StandardOutputEncoding = Encoding.UTF8;
+        info.WorkingDirectory = AppContext.BaseDirectory;
+        Process p = Process.Start(info);
+        p.ErrorDataReceived += (s, e) => { };
+        p.BeginErrorReadLine();
+        return p;
+    }
+}
+
+// One program as a user runs it: typed commands in, printed screens out.
+public sealed class Player : IDisposable
+{
+    readonly Process process;
+    readonly List<string> screens = new List<string>();
+    readonly StringBuilder current = new StringBuilder();
+    readonly StringBuilder errors = new StringBuilder();
+    public readonly string DataPath;
+
+    public Player(string dataPath = null)
+    {
+        DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "niuniu-" + Guid.NewGuid().ToString("N"));
+        process = Backend.Launch("Start.dll", "--data \"" + DataPath + "\"");
+        Thread reader = new Thread(Read);
+        reader.IsBackground = true;
+        reader.Start();
+    }
+
+    void Read()
+    {
+        string line;
+        while ((line = process.StandardOutput.ReadLine()) != null)
+        {
+            lock (screens)
+            {
+                if (line.StartsWith("error: "))
+                {
+                    errors.AppendLine(line);
+                }
+                else if (line == "--- end ---")
+                {
+                    screens.Add(current.ToString());
+                    current.Clear();
+                    Monitor.PulseAll(screens);
+                }
+                else if (line != "--- screen ---")
+                {
+                    current.AppendLine(line);
+                }
+            }
+        }
+    }
+
+    public Player Do(params string[] commands)
+    {
+        foreach (string c in commands)
+        {
+            process.StandardInput.WriteLine(c);
+        }
+        process.StandardInput.Flush();
+        return this;
+    }
+
+    // The errors the program printed for commands it could not carry out (e.g. a hidden button).
+    public string Errors
+    {
+        get { lock (screens) { return errors.ToString(); } }
+    }
+
+    public string Screen()
+    {
+        lock (screens)
+        {
+            int have = screens.Count;
+            Do("show");
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (screens.Count == have)
+            {
+                Assert.True(DateTime.Now < end, "no screen printed");
+                Monitor.Wait(screens, 1000);
+            }
+            return screens[screens.Count - 1];
+        }
+    }
+
+    // Reads the screen until it shows TEXT, and returns that screen.
+    public string WaitFor(string text, int seconds = 30)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        string screen = Screen();
+        while (!screen.Contains(text))
+        {
+            Assert.True(DateTime.Now < end, "screen never showed \"" + text + "\":\n" + screen);
+            Thread.Sleep(300);
+            screen = Screen();
+        }
+        return screen;
+    }
+
+    // The first shown line whose path ends with PATHEND.
+    public static string Line(string screen, string pathEnd)
+    {
+        foreach (string line in screen.Split('\n'))
+        {
+            int space = line.IndexOf(' ');
+            if (space > 0 && line.Substring(0, space).EndsWith(pathEnd))
+            {
+                return line.Trim();
+            }
+        }
+        return null;
+    }
+
+    public bool Exited(int seconds)
+    {
+        return process.WaitForExit(seconds * 1000);
+    }
+
+    public void Dispose()
+    {
+        if (!process.HasExited)
+        {
+            try
+            {
+                Do("quit");
+            }
+            catch (IOException)
+            {
+            }
+            if (!process.WaitForExit(3000))
+            {
+                process.Kill(true);
+            }
+        }
+    }
+}
