@@ -45,6 +45,10 @@ public class GameRecordDetail : MonoBehaviour
         dictionary.Add("round", juhao);
         string key = juhao + "enckey";
         dictionary.Add("key", GameMath.getMd5Hash(key));
+        // The table root must be shown before the download can run on this overlay.
+        UIGlobal.ShowGame();
+        Show();
+        StartCoroutine(DownLoadDetail(GameConfig.URL_GetReplay, dictionary));
     }
     /// <summary>
     /// Parameters are appended without URL encoding; the first becomes "?k=v", the rest "&amp;k=v".

@@ -41,12 +41,12 @@ public static class GameSDK
         PlayerPrefs.SetString(KeyVisitorPwd, string.Empty);
     }
 
+    /// <summary>
+    /// Keeps the signed-in account as the stored one, so the next launch signs in with it.
+    /// </summary>
     public static void SavePlayerInfo(int gameId, string userId, string password, int sp)
     {
-        PlayerPrefs.SetInt("PlayerInfo_GameId", gameId);
-        PlayerPrefs.SetString("PlayerInfo_UserId", userId);
-        PlayerPrefs.SetString("PlayerInfo_Pwd", password);
-        PlayerPrefs.SetInt("PlayerInfo_Sp", sp);
+        SetVisitorAccount(userId, password);
     }
 
     /// <summary>

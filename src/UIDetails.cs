@@ -326,10 +326,10 @@ public class UIDetails : MonoBehaviour {
         form.AddField("timestamp", timestamp);
         form.AddField("sign", sign);
 
-        StartCoroutine(ReplayIE(url, form));
+        StartCoroutine(ReplayIE(url, form, juhao));
     }
 
-    IEnumerator ReplayIE(string url, WWWForm form)
+    IEnumerator ReplayIE(string url, WWWForm form, string juhao)
     {
         WWW www = new WWW(url, form);
         yield return www;
@@ -344,7 +344,7 @@ public class UIDetails : MonoBehaviour {
             Debug.LogError("result=" + result);
             if (result.Equals("200"))
             {
-
+                GameRecordDetail.Self.ShowRecordDetail(juhao);
             }
            
         }

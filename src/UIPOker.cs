@@ -740,6 +740,15 @@ public class UIPoker : MonoBehaviour
 		public AutoChuPai AutoPeiPai (List<Pk> handpai)	//吧k123匹配替换好，用来匹配
 		{
 				AutoChuPai autoPai = new AutoChuPai ();
+				// Special hands (five small, bomb, silver and gold niu) outrank any split, as in
+				// ChanceManager.getPaiType.
+				Paitype _spetype = CheckSpecialType (handpai);
+				if (_spetype != Paitype.NONE) {
+						autoPai.chutype = _spetype;
+						autoPai.chupailist = new List<Pk> (handpai);
+						OrderSpecialType (autoPai.chupailist, _spetype);
+						return autoPai;
+				}
 				int _sum = (int)handpai.Count;
 				// Tries every three-card combination of the hand in index order (ten for five
 				// cards) and stops at the first whose SpePaival sum is a nonzero multiple of ten;
@@ -1022,6 +1031,7 @@ public class UIPoker : MonoBehaviour
 					allPokerValue [lsInfo [i].playerIndex] [j].Visible = true;
 				}
 				SetPokerPattern (lsInfo [i].playerIndex, lsInfo [i].patternType);
+				ShowPokerPattern (lsInfo [i].playerIndex);
 			}
 		}
 		private Paitype BaseType (byte val)

@@ -10,6 +10,8 @@ public static class Program
 {
     static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
     static float resumeAt;
+    static GameObject dragging;
+    static Vector2 dragTo;
 
     public static int Main(string[] args)
     {
@@ -49,8 +51,15 @@ public static class Program
 
     static void ApplyCommands()
     {
+        // A drag lasts a frame: the finger moved in the last one (so Update saw it) and lifts now.
+        if (dragging != null)
+        {
+            EngineHost.Touch(dragTo, TouchPhase.Ended);
+            UICamera.Notify(dragging, "OnDragEnd", null);
+            dragging = null;
+        }
         string line;
-        while (Time.realtimeSinceStartup >= resumeAt && lines.TryDequeue(out line))
+        while (dragging == null && Time.realtimeSinceStartup >= resumeAt && lines.TryDequeue(out line))
         {
             try
             {
@@ -113,9 +122,13 @@ public static class Program
                     {
                         Vector2 delta = new Vector2(float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture),
                             float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture));
+                        Vector2 from = go.transform.position;
+                        EngineHost.Touch(from, TouchPhase.Began);
                         UICamera.Notify(go, "OnDragStart", null);
+                        dragTo = from + delta;
+                        EngineHost.Touch(dragTo, TouchPhase.Moved);
                         UICamera.Notify(go, "OnDrag", delta);
-                        UICamera.Notify(go, "OnDragEnd", null);
+                        dragging = go;
                     }
                     break;
                 }

@@ -27,10 +27,15 @@ public static class Scene
 
         GameObject hall = new GameObject("UI_Hall");
         hall.AddComponent<UIHall>();
+        // The room list's picture for "no rooms", hidden until a list comes back empty.
+        GameObject emptyTip = hall.transform.Find("Center/RoomList/emptyTip").gameObject;
+        emptyTip.AddComponent<UISprite>().spriteName = "emptyTip";
+        emptyTip.SetActive(false);
         Panel<UICreateDesk>(hall);
         Panel<UIJoinDesk>(hall);
         Panel<UIAgent>(hall);
         GameObject report = Panel<UIReport>(hall);
+        report.transform.Find("Tips").gameObject.AddComponent<UISprite>().spriteName = "emptyTip";
         GameObject details = Child(report, "Details");
         details.AddComponent<UIDetails>();
         details.SetActive(false);
@@ -54,14 +59,19 @@ public static class Scene
         Panel<UIGetBanker2>(game);
         Panel<UICommitPoker>(game);
         Panel<BtnRubPoker>(game);
-        Panel<UIDismiss>(game);
-        Panel<UIDisconnection>(game);
+        GameObject dismiss = Panel<UIDismiss>(game);
+        GameObject offline = Panel<UIDisconnection>(game);
         Panel<UITopInfo>(game);
         Panel<UIMenu>(game);
-        Panel<UIPatternTip>(game);
-        Panel<UIChat2>(game);
-        Panel<UIVoice>(game);
+        GameObject patternTip = Panel<UIPatternTip>(game);
+        // The two multiplier tables: niuniu pays 4x (Tip0) or 3x (Tip1).
+        patternTip.transform.Find("PanelTip/Tip0").gameObject.AddComponent<UISprite>().spriteName = "patternTip4x";
+        patternTip.transform.Find("PanelTip/Tip1").gameObject.AddComponent<UISprite>().spriteName = "patternTip3x";
+        GameObject chat2 = Panel<UIChat2>(game);
+        GameObject voice = Panel<UIVoice>(game);
         Panel<UIBg>(game);
+        // The replay overlay; its record's coin type stays the default (not the trial coin).
+        Panel<GameRecordDetail>(game);
 
         Panel<UILoading>(global);
         Panel<UIMsgBox>(global);
@@ -77,7 +87,8 @@ public static class Scene
         }
         Panel<UIPlayerInfo>(global);
         Panel<UIGameSet>(global);
-        Panel<UIShop>(global);
+        GameObject shop = Panel<UIShop>(global);
+        shop.transform.Find("Content1/ScrollView/Grid").gameObject.AddComponent<UIGrid>().maxPerLine = 3;
         Panel<UIBindAgent>(global);
         Panel<UIBindAgent2>(global);
 
@@ -91,11 +102,36 @@ public static class Scene
                 Card(seat.Find("Poker/Poker" + j).gameObject);
             }
             userInfo.transform.Find("Player" + i + "/PlayerInfo/WinEffect").gameObject.AddComponent<WinEffect>();
+            userInfo.transform.Find("Player" + i + "/PlayerInfo/BankerBg").gameObject.AddComponent<UISprite>().spriteName = "banker";
+            // Only seat 0 holds the sit-down button; the others are never shown.
+            userInfo.transform.Find("Seat" + i).gameObject.SetActive(i == 0);
         }
         for (int i = 0; i < 5; i++)
         {
             GameObject big = rub.transform.Find("Pokers/PokerBig" + i + "/PokerBig").gameObject;
             big.AddComponent<PkBig>().texFore = big.transform.Find("face").gameObject.AddComponent<UITexture>();
+        }
+
+        // What the table's prefabs draw: each seat's vote choice, offline and speaking marks; the chat window's
+        // emoji buttons and its phrases (the texts of Resources/Chinese/QuickChat).
+        for (int i = 0; i < 6; i++)
+        {
+            foreach (string opt in new[] { "Agree", "Disagree", "Waiting" })
+            {
+                Transform mark = dismiss.transform.Find("Center/Player/Player" + i + "/Opt" + opt);
+                mark.gameObject.AddComponent<UISprite>().spriteName = "dismiss_" + opt.ToLower();
+            }
+            offline.transform.Find("Disconnect/Player" + i).gameObject.AddComponent<UISprite>().spriteName = "offline";
+            voice.transform.Find("Voice" + i).gameObject.AddComponent<UISprite>().spriteName = "voice";
+            GameObject face = Child(chat2.transform.Find("Window/Expressions").gameObject, (i + 1).ToString());
+            face.AddComponent<UISprite>().spriteName = "expression" + (i + 1);
+        }
+        System.Xml.XmlDocument phrases = new System.Xml.XmlDocument();
+        phrases.LoadXml(Resources.Load("Chinese/QuickChat").ToString());
+        for (int i = 0; i < 10; i++)
+        {
+            Transform text = chat2.transform.Find("Window/QuickText/DragContent/" + (i + 1) + "/Text");
+            text.gameObject.AddComponent<UILabel>().text = phrases.DocumentElement.ChildNodes[i].InnerText;
         }
 
         // Prefabs held in inspector fields.
@@ -145,6 +181,7 @@ public static class Scene
     {
         Pk pk = go.AddComponent<Pk>();
         pk.tmp_back = Sprite(go, "back");
+        pk.tmp_back.spriteName = "PokerBack0";
         pk.tmp_face = Sprite(go, "face");
         pk.tmp_paival = Sprite(go, "paival");
         pk.tmp_dhua = Sprite(go, "dhua");

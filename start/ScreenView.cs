@@ -76,7 +76,24 @@ public static class ScreenView
         {
             return "(slider: " + ((UIProgressBar)c).value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ")";
         }
+        if (c is SoundHelper)
+        {
+            // The speakers' part: what would be heard, and at what level.
+            SoundHelper s = (SoundHelper)c;
+            return "(sound: music " + Level(s.BackSoundEnable, s.BackVolume) + (s.CurrentMusic.Length > 0 ? " " + s.CurrentMusic : "")
+                + ", effects " + Level(s.OtherSoundEnable, s.OtherVolume) + ")";
+        }
+        if (c is YunvaIM.YunVaImSDK && ((YunvaIM.YunVaImSDK)c).PlayingPath != null)
+        {
+            // The voice clip being played, by its file name (<channel><speaker's uid>.amr).
+            return "(voice: playing " + Path.GetFileName(((YunvaIM.YunVaImSDK)c).PlayingPath) + ")";
+        }
         return null;
+    }
+
+    static string Level(bool on, float volume)
+    {
+        return on ? volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) : "off";
     }
 
     public static string PathOf(Transform t)

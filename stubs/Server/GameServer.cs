@@ -8,6 +8,7 @@ public static class GameServer
     public const int Port = 4001;
     const int TokenMask = unchecked((int)0xFF00FFFF);
     static readonly Dictionary<int, Session> online = new Dictionary<int, Session>();
+    static readonly Dictionary<int, DateTime> down = new Dictionary<int, DateTime>();
 
     public static void Start()
     {
@@ -55,9 +56,29 @@ public static class GameServer
         }
     }
 
+    // Closes the game socket of player UID as a network drop would (the web API's /stand-in/drop?uid=UID), and keeps
+    // the network down for that player for SECS seconds (&secs=SECS): their game logins are cut off meanwhile.
+    public static bool Drop(int uid, int secs = 0)
+    {
+        Session s;
+        if (!online.TryGetValue(uid, out s))
+        {
+            return false;
+        }
+        down[uid] = DateTime.Now.AddSeconds(secs);
+        Net.Close(s);
+        return true;
+    }
+
     // 2-1: i32 sp, i32 gameId, str[32] uname, str[32] pwd, i32 ticket, u8 platform; token and uid in the header.
     static void Login(Session s, int token, int uid, R body)
     {
+        DateTime until;
+        if (down.TryGetValue(uid, out until) && DateTime.Now < until)
+        {
+            Net.Close(s);
+            return;
+        }
         body.I32();
         body.I32();
         string userId = body.Str(32);
@@ -91,7 +112,7 @@ public static class GameServer
         {
             w.I64(0);
         }
-        w.I64(a.Diamonds).I64(a.AgentId).Bytes(LoginServer.Loopback);
+        w.I64(a.Diamonds).I64(a.AgentId).I32(Table.IpInt(a.Ip));
         w.I64(a.GamesWon).I64(a.GamesPlayed - a.GamesWon).I64(0).I64(0);
         w.I32(a.GamesWon).I32(a.GamesPlayed - a.GamesWon).I32(0).I32(0).I32(0);
         w.U8(t == null ? 255 : t.SeatOf(a.Uid)).I32(t == null ? 0 : t.RoomIndex).I32(t == null ? 0 : t.RoomIndex);

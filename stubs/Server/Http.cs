@@ -107,6 +107,7 @@ public static class Http
             case "/Poker/Niuniu/getCombatRecord": return CombatRecord(f);
             case "/Poker/Niuniu/getCombatDetail": return CombatDetail(f);
             case "/Poker/Game/getGamePlayData": return GamePlayData(f);
+            case "/stand-in/drop": return Obj("result", GameServer.Drop(GetInt(f, "uid", 0), GetInt(f, "secs", 0)) ? 200 : 404);
         }
         return null;
     }
@@ -374,10 +375,11 @@ public static class Http
         return Obj("result", 200, "data", data);
     }
 
-    // The replay of one round, in the row layout GameRecordDetail reads ("status" "0", "Results").
+    // The replay of one round, in the row layout GameRecordDetail reads ("status" "0", "Results"); UIDetails posts
+    // the round as `senum`, GameRecordDetail asks for it as `round`.
     static JsonData GamePlayData(Dictionary<string, string> f)
     {
-        string senum = Get(f, "senum");
+        string senum = f.ContainsKey("senum") ? Get(f, "senum") : Get(f, "round");
         foreach (RoomRecord r in Store.Records)
         {
             foreach (RoundRecord round in r.Rounds)

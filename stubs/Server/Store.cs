@@ -107,7 +107,7 @@ public static class Store
     public static readonly HashSet<long> AgentIds = new HashSet<long> { 1001, 1002, 1003 };
     public static readonly List<Notice> SystemMsgs = new List<Notice>
     {
-        new Notice { Title = "系统公告", Content = "欢迎来到牛牛，祝您游戏愉快！" }
+        new Notice { Title = "系统公告", Content = "欢迎来到牛牛，祝您游戏愉快！[ENTER][TAB]文明游戏，禁止赌博。" }
     };
     public static readonly List<Goods> GoodsList = new List<Goods>
     {

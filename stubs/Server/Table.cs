@@ -36,15 +36,16 @@ public class Table
         DShowOk = 36, DSettle = 38, DOver = 43;
     public const int UInDesk = 2, UReady = 3, UOver = 6, UInGame = 31, UGrab = 32, UBankerOk = 33, UBet = 34,
         UDealOk = 35, UShow = 38, USettle = 39;
-    const int GrabSecs = 10, BetSecs = 10, ShowSecs = 15, ReadySecs = 15, VoteSecs = 60, AckSecs = 15, ProposeGap = 180;
+    const int GrabSecs = 10, BetSecs = 10, ShowSecs = 15, ReadySecs = 15, VoteSecs = 60, AckSecs = 10, ProposeGap = 180;
 
     public readonly string Key;
     public readonly string Arguments;
     public readonly Account Owner;
-    public readonly int PlayType, Rate, Difen, Rounds, Diamonds, PayType, IpLimit;
-    public readonly Seat[] Seats = new Seat[6];
-    public int Round;
-    public bool Closed;
+    public readonly int PlayType;
+    readonly int Rate, Difen, Rounds, Diamonds, PayType, IpLimit;
+    readonly Seat[] Seats = new Seat[6];
+    int Round;
+    bool Closed;
 
     readonly List<Session> watchers = new List<Session>();
     readonly Dictionary<int, int> promised = new Dictionary<int, int>();
@@ -177,12 +178,13 @@ public class Table
         return s;
     }
 
-    static int IpInt(string ip)
+    // An IPv4 address as the client's profile reads it (IPAddress.Parse of the number): the first octet highest.
+    public static int IpInt(string ip)
     {
         IPAddress a;
         if (IPAddress.TryParse(ip ?? "", out a) && a.GetAddressBytes().Length == 4)
         {
-            return BitConverter.ToInt32(a.GetAddressBytes(), 0);
+            return IPAddress.NetworkToHostOrder(BitConverter.ToInt32(a.GetAddressBytes(), 0));
         }
         return 0;
     }
@@ -342,7 +344,7 @@ public class Table
         SendAll(3, 3, new W().Bytes(PlayerList()));
     }
 
-    public bool CanLeave(Seat x)
+    bool CanLeave(Seat x)
     {
         return Closed || !x.Played;
     }
@@ -381,7 +383,7 @@ public class Table
         s.Send(2, 11, new W().U8(1).U8(2).ToArray());
     }
 
-    public void Detach(Session s, bool tell)
+    void Detach(Session s, bool tell)
     {
         Seat x = SeatOf(s);
         watchers.Remove(s);

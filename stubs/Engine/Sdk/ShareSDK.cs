@@ -1,5 +1,6 @@
 // Stand-in for the ShareSDK Unity plugin (cn.sharesdk.unity3d; the SDK and the chat app cannot be had here): sign-in
-// answers with a fixed stand-in user, sharing reports success and sends nothing anywhere. Answers come on a later frame.
+// answers with a stand-in user of this program's data folder, sharing reports success and sends nothing anywhere.
+// Answers come on a later frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -59,20 +60,34 @@ namespace cn.sharesdk.unity3d
 
     public class ShareSDK : MonoBehaviour
     {
-        // The chat-app profile of the stand-in user; GameBridge maps exactly these keys onto its WechatAuthInfo.
-        // Tests (or the start, for a second player) may change the entries.
-        public static Hashtable StandInUser = new Hashtable
+        // The chat-app profile of this program's stand-in user; GameBridge maps exactly these keys onto its
+        // WechatAuthInfo. Each data folder (each phone) is its own chat-app user, its ids and nickname taken from it.
+        static Hashtable s_User;
+
+        public static Hashtable StandInUser
         {
-            { "openid", "standin-openid-0001" },
-            { "unionid", "standin-unionid-0001" },
-            { "nickname", "微信玩家" },
-            { "sex", 1 },
-            { "headimgurl", "" },
-            { "country", "CN" },
-            { "province", "Guangdong" },
-            { "city", "Shenzhen" },
-            { "language", "zh_CN" }
-        };
+            get
+            {
+                if (s_User == null)
+                {
+                    string code = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(
+                        System.Text.Encoding.UTF8.GetBytes(EngineHost.DataPath))).Substring(0, 8).ToLowerInvariant();
+                    s_User = new Hashtable
+                    {
+                        { "openid", "standin-" + code },
+                        { "unionid", "standin-union-" + code },
+                        { "nickname", "微信玩家" + code.Substring(0, 4) },
+                        { "sex", 1 },
+                        { "headimgurl", "" },
+                        { "country", "CN" },
+                        { "province", "Guangdong" },
+                        { "city", "Shenzhen" },
+                        { "language", "zh_CN" }
+                    };
+                }
+                return s_User;
+            }
+        }
 
         // The last content shared by any instance, and where it went (for tests).
         public static ShareContent LastShared { get; private set; }
@@ -123,8 +138,11 @@ namespace cn.sharesdk.unity3d
             int reqID = ++lastReqID;
             LastShared = content;
             LastSharedPlatform = type;
-            Console.Error.WriteLine("share: " + type + " " + content.Title + " " + content.Text + " " + content.Url + " "
-                + (content.ImagePath ?? content.ImageUrl));
+            // On standard error for the log, and on standard output where the screen goes, as the share sheet would show.
+            string line = "share: " + type + " " + content.Title + " " + content.Text + " " + content.Url + " "
+                + (content.ImagePath ?? content.ImageUrl);
+            Console.Error.WriteLine(line);
+            Console.WriteLine(line);
             Answer(() => content.ToTable(), reqID, type, () => shareHandler);
             return reqID;
         }

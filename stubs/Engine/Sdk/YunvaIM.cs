@@ -1,11 +1,14 @@
 // Stand-in for the Yunva IM voice SDK (namespace YunvaIM; the SDK and its voice service cannot be had here): login,
-// channels, recording (a small silent AMR file), upload/download (a local store folder) and playback (silent, lasts
-// the clip's length), all answered through the SDK's callbacks on later frames. Clips do not reach other players yet:
-// every outgoing clip passes YunVaImSDK.SendClip and every incoming one YunVaImSDK.ReceiveClip.
+// channels, recording (a small silent AMR file), upload/download and playback (silent, lasts the clip's length), all
+// answered through the SDK's callbacks on later frames. The voice service is a folder that every program on this
+// machine reaches (<temp>/yunva-im): uploads go to its files/, a clip sent to a channel is a file in its folder for
+// that channel, and each program logged into the channel picks up the others' clips from there.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using LitJson;
 using UnityEngine;
 
 // Global on purpose: Voice.cs names it without `using YunvaIM;`.
@@ -161,8 +164,7 @@ namespace YunvaIM
 
     public class YunVaImSDK : MonoSingleton<YunVaImSDK>
     {
-        // Every clip this player sends to its channel goes here; nothing is connected yet (clips stay local).
-        public static Action<ImChannelMessageNotify> ClipSent;
+        static readonly string Service = Path.Combine(Path.GetTempPath(), "yunva-im");
 
         const int AmrFrameBytes = 32;
         const int AmrFrameMs = 20;
@@ -178,6 +180,8 @@ namespace YunvaIM
         public string PlayingPath { get; private set; }
         float recordStart;
         int playToken;
+        string lastRead;
+        float nextPoll;
 
         public void YvLog_setLogLevel(int level)
         {
@@ -233,9 +237,10 @@ namespace YunvaIM
             {
                 ImChannelMotifyResp resp = new ImChannelMotifyResp();
                 resp.result = IsLoggedIn ? 0 : 1;
-                if (resp.result == 0)
+                if (resp.result == 0 && ChannelWildcard != wildcard)
                 {
                     ChannelWildcard = wildcard;
+                    lastRead = DateTime.UtcNow.Ticks.ToString("D19");
                 }
                 cb(resp);
             });
@@ -277,7 +282,7 @@ namespace YunvaIM
             resp.voiceDurationTime = durationMs;
             if (IsLoggedIn && File.Exists(voicePath))
             {
-                string store = Path.Combine(DataPath(), "yunva_store");
+                string store = Path.Combine(Service, "files");
                 Directory.CreateDirectory(store);
                 string stored = Path.Combine(store, Guid.NewGuid().ToString("N") + ".amr");
                 File.Copy(voicePath, stored);
@@ -307,16 +312,46 @@ namespace YunvaIM
             });
         }
 
+        // Posts the clip to its channel: a file named by the send time (written whole, then renamed).
         void SendClip(ImChannelMessageNotify clip)
         {
-            if (ClipSent != null)
+            string channel = Path.Combine(Service, clip.wildcard);
+            Directory.CreateDirectory(channel);
+            string name = DateTime.UtcNow.Ticks.ToString("D19") + "-" + Guid.NewGuid().ToString("N");
+            File.WriteAllText(Path.Combine(channel, name + ".part"), JsonMapper.ToJson(clip));
+            File.Move(Path.Combine(channel, name + ".part"), Path.Combine(channel, name + ".json"));
+        }
+
+        // Picks up, a few times a second, the clips that others sent to my channel since I joined it.
+        void Update()
+        {
+            if (!IsLoggedIn || ChannelWildcard == null || Time.realtimeSinceStartup < nextPoll)
             {
-                ClipSent(clip);
+                return;
+            }
+            nextPoll = Time.realtimeSinceStartup + 0.3f;
+            string channel = Path.Combine(Service, ChannelWildcard);
+            if (!Directory.Exists(channel))
+            {
+                return;
+            }
+            foreach (string file in Directory.GetFiles(channel, "*.json").OrderBy(f => f, StringComparer.Ordinal))
+            {
+                string name = Path.GetFileNameWithoutExtension(file);
+                if (string.CompareOrdinal(name, lastRead) > 0)
+                {
+                    lastRead = name;
+                    ImChannelMessageNotify clip = JsonMapper.ToObject<ImChannelMessageNotify>(File.ReadAllText(file));
+                    if (clip.userId != NumericId(userId))
+                    {
+                        ReceiveClip(clip);
+                    }
+                }
             }
         }
 
         // A clip another player sent to a channel: it reaches the listeners on a later frame if this player is in it.
-        public void ReceiveClip(ImChannelMessageNotify clip)
+        void ReceiveClip(ImChannelMessageNotify clip)
         {
             Later(() =>
             {

@@ -65,6 +65,12 @@ namespace UnityEngine
             Input.Press(key);
         }
 
+        // The one finger on the screen: Began, Moved, ..., Ended (which lifts it).
+        public static void Touch(Vector2 position, TouchPhase phase)
+        {
+            Input.SetTouch(position, phase);
+        }
+
         public static void Frame()
         {
             s_MainThread = s_MainThread ?? Thread.CurrentThread;

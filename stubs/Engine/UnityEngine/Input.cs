@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input (the engine cannot be had here): keys come from EngineHost.PressKey; no mouse or touch.
+// Stand-in for UnityEngine.Input (the engine cannot be had here): keys come from EngineHost.PressKey; one touch (the
+// mouse follows it) comes from EngineHost.Touch while the host drags; no mouse buttons.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -43,20 +44,23 @@ namespace UnityEngine
         static readonly object s_Lock = new object();
         static HashSet<KeyCode> s_Pending = new HashSet<KeyCode>();
         static HashSet<KeyCode> s_Current = new HashSet<KeyCode>();
+        static Touch s_Touch;
+        static int s_TouchCount;
+        static Vector3 s_Mouse;
 
         public static Vector3 mousePosition
         {
-            get { return Vector3.zero; }
+            get { return s_Mouse; }
         }
 
         public static int touchCount
         {
-            get { return 0; }
+            get { return s_TouchCount; }
         }
 
         public static Touch GetTouch(int index)
         {
-            return new Touch();
+            return s_Touch;
         }
 
         public static bool GetMouseButtonDown(int button)
@@ -80,6 +84,13 @@ namespace UnityEngine
             {
                 s_Pending.Add(key);
             }
+        }
+
+        internal static void SetTouch(Vector2 position, TouchPhase phase)
+        {
+            s_Touch = new Touch { position = position, phase = phase };
+            s_TouchCount = phase == TouchPhase.Ended ? 0 : 1;
+            s_Mouse = new Vector3(position.x, position.y, 0);
         }
 
         internal static void BeginFrame()

@@ -176,9 +176,20 @@ namespace UnityEngine
     {
         readonly HashSet<Collider2D> m_Touching = new HashSet<Collider2D>();
 
+        // Touching as the physics would find it: boxes of Unity's default size (1 x 1) around both colliders overlap.
         public bool IsTouching(Collider2D collider)
         {
-            return m_Touching.Contains(collider);
+            if (m_Touching.Contains(collider))
+            {
+                return true;
+            }
+            if (collider == null || !enabled || !collider.enabled || !gameObject.activeInHierarchy
+                || !collider.gameObject.activeInHierarchy)
+            {
+                return false;
+            }
+            Vector3 d = transform.position - collider.transform.position;
+            return Mathf.Abs(d.x) <= 1 && Mathf.Abs(d.y) <= 1;
         }
 
         // Not in Unity: lets a test make two colliders touch.

@@ -1,0 +1,190 @@
+using Xunit;
+
+// Jobs 17-23: the hall's menus (mail, share, rules, customer service, settings, log off, exit).
+public class MenuTests
+{
+    const string Menus = "UI_Hall/TopAnchor/Top/menus/";
+    const string Set = "Global/UIGameSet/";
+
+    // A new guest signed in and in the hall.
+    static Player InHall()
+    {
+        Player p = new Player();
+        p.WaitFor("UI_Login/visitorBtn (button)");
+        p.Do("click UI_Login/visitorBtn");
+        p.WaitFor("userInfo/Name");
+        return p;
+    }
+
+    // The program started again on the same device: it signs in with the stored guest by itself.
+    static Player Relaunch(string dataPath)
+    {
+        Player p = new Player(dataPath);
+        p.WaitFor("userInfo/Name");
+        return p;
+    }
+
+    static string Settings(Player p)
+    {
+        p.Do("click " + Menus + "BtnMenu", "click " + Menus + "Menu/BtnSet");
+        return p.WaitFor(Set + "SoundEffect/Icon [");
+    }
+
+    static void AssertSound(string screen, string sound, string effectIcon, string effectSlider, string musicIcon, string musicSlider)
+    {
+        Assert.Equal("Global (sound: " + sound + ")", Player.Line(screen, "Global"));
+        Assert.Equal(Set + "SoundEffect/Icon [" + effectIcon + "]", Player.Line(screen, "SoundEffect/Icon"));
+        Assert.Equal(Set + "SoundEffect/Slider (slider: " + effectSlider + ")", Player.Line(screen, "SoundEffect/Slider"));
+        Assert.Equal(Set + "BackgroundSound/Icon [" + musicIcon + "]", Player.Line(screen, "BackgroundSound/Icon"));
+        Assert.Equal(Set + "BackgroundSound/Slider (slider: " + musicSlider + ")", Player.Line(screen, "BackgroundSound/Slider"));
+    }
+
+    [Fact]
+    public void Job17_ReadSystemMail()
+    {
+        Backend.Ensure();
+        using (Player p = InHall())
+        {
+            p.Do("click " + Menus + "BtnMessage");
+            string screen = p.WaitFor("MsgItem/content");
+            Assert.Equal("UI_Hall/UIMail/ScrollView/MsgItem/title \"系统公告\"", Player.Line(screen, "MsgItem/title"));
+            Assert.Equal("UI_Hall/UIMail/ScrollView/MsgItem/content \"欢迎来到牛牛，祝您游戏愉快！\\n　　文明游戏，禁止赌博。\"",
+                Player.Line(screen, "MsgItem/content"));
+            p.Do("click UI_Hall/UIMail/BtnClose");
+            Assert.DoesNotContain("UIMail", p.Screen());
+            p.Do("click " + Menus + "BtnMessage", "click UI_Hall/UIMail/Mask");
+            Assert.DoesNotContain("UIMail", p.Screen());
+            Assert.Equal("", p.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job18_ShareTheGameToFriendsAndMoments()
+    {
+        Backend.Ensure();
+        using (Player p = InHall())
+        {
+            const string content = " 牛元帅 激情斗牛，随时随地约上三五好友斗起来！亲，大家都在玩，就等你了！ http://share.example/niuniu.html"
+                + " http://127.0.0.1:8090/game/images/niuniu_icon.png";
+            p.Do("click " + Menus + "BtnShare", "click UI_Hall/UIShare/WeChatFriends");
+            Assert.Contains("share: WeChat" + content + "\n", p.WaitFor("share: WeChat "));
+            p.Do("click UI_Hall/UIShare/WeChatMoments");
+            string screen = p.WaitFor("share: WeChatMoments ");
+            Assert.Contains("share: WeChatMoments" + content + "\n", screen);
+            Assert.Contains("UI_Hall/UIShare/WeChatFriends (button)", screen);
+            p.Do("click UI_Hall/UIShare/Mask");
+            Assert.DoesNotContain("UIShare", p.Screen());
+            Assert.Equal("", p.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job19_ReadTheRules()
+    {
+        Backend.Ensure();
+        using (Player p = InHall())
+        {
+            p.Do("click " + Menus + "BtnMenu", "click " + Menus + "Menu/BtnRule");
+            string screen = p.WaitFor("UI_Hall/UIRule/BtnClose (button)");
+            Assert.DoesNotContain(Menus + "Menu/", screen);
+            p.Do("click UI_Hall/UIRule/BtnClose");
+            Assert.DoesNotContain("UIRule", p.Screen());
+            p.Do("click " + Menus + "BtnMenu", "click " + Menus + "Menu/BtnRule", "click UI_Hall/UIRule/Mask");
+            Assert.DoesNotContain("UIRule", p.Screen());
+            Assert.Equal("", p.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job20_OpenAndCloseCustomerService()
+    {
+        Backend.Ensure();
+        using (Player p = InHall())
+        {
+            p.Do("click " + Menus + "BtnMenu", "click " + Menus + "Menu/Btnkefu");
+            string screen = p.WaitFor("UI_Hall/UIFeedback/BtnClose (button)");
+            Assert.DoesNotContain(Menus + "Menu/", screen);
+            p.Do("click UI_Hall/UIFeedback/BtnClose");
+            Assert.DoesNotContain("UIFeedback", p.Screen());
+            Assert.Equal("", p.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job21_SoundSettingsTakeEffectAndPersist()
+    {
+        Backend.Ensure();
+        string data;
+        using (Player p = InHall())
+        {
+            data = p.DataPath;
+            AssertSound(Settings(p), "music 0.25 menuBGMMono, effects 0.25", "icon_voice2", "0.25", "icon_voice2", "0.25");
+            p.Do("click " + Set + "SoundEffect/Icon", "click " + Set + "BackgroundSound/Icon");
+            AssertSound(p.Screen(), "music off, effects off", "icon_voice1", "0", "icon_voice1", "0");
+            p.Do("click " + Set + "SoundEffect/Icon", "click " + Set + "BackgroundSound/Icon");
+            AssertSound(p.Screen(), "music 0.25 menuBGMMono, effects 0.25", "icon_voice2", "0.25", "icon_voice2", "0.25");
+            p.Do("type " + Set + "SoundEffect/Slider 0.6", "type " + Set + "BackgroundSound/Slider 0.8");
+            AssertSound(p.Screen(), "music 0.8 menuBGMMono, effects 0.6", "icon_voice2", "0.6", "icon_voice2", "0.8");
+            p.Do("type " + Set + "SoundEffect/Slider 0");
+            AssertSound(p.Screen(), "music 0.8 menuBGMMono, effects 0", "icon_voice1", "0", "icon_voice2", "0.8");
+            p.Do("type " + Set + "SoundEffect/Slider 0.6", "click " + Set + "BackgroundSound/Icon", "click " + Set + "BtnClose");
+            Assert.DoesNotContain("UIGameSet", p.Screen());
+            Assert.Equal("", p.Errors);
+        }
+        using (Player p = Relaunch(data))
+        {
+            AssertSound(Settings(p), "music off, effects 0.6", "icon_voice2", "0.6", "icon_voice1", "0");
+            p.Do("click " + Set + "BackgroundSound/Icon");
+            AssertSound(p.Screen(), "music 0.8 menuBGMMono, effects 0.6", "icon_voice2", "0.6", "icon_voice2", "0.8");
+            Assert.Equal("", p.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job22_LogOffReturnsToLoginWithoutAutomaticSignIn()
+    {
+        Backend.Ensure();
+        string data;
+        using (Player p = InHall())
+        {
+            data = p.DataPath;
+        }
+        using (Player p = Relaunch(data))
+        {
+            p.Do("click " + Menus + "BtnMenu", "click " + Menus + "Menu/BtnSet", "click " + Set + "btnLoginOff");
+            string screen = p.WaitFor("UI_Login/visitorBtn (button)");
+            Assert.DoesNotContain("UIGameSet", screen);
+            Assert.Equal("", p.Errors);
+        }
+        using (Player p = new Player(data))
+        {
+            p.WaitFor("UI_Login/visitorBtn (button)");
+            p.Do("wait 3");
+            string screen = p.Screen();
+            Assert.Contains("UI_Login/visitorBtn (button)", screen);
+            Assert.DoesNotContain("userInfo/Name", screen);
+        }
+    }
+
+    [Fact]
+    public void Job23_ExitAsksFirst()
+    {
+        Backend.Ensure();
+        using (Player p = InHall())
+        {
+            p.Do("click " + Menus + "BtnMenu", "click " + Menus + "Menu/BtnExit");
+            string screen = p.WaitFor("是否要退出游戏？");
+            Assert.Equal("Global/UIMsgBox/Label \"[7D2F00FF]是否要退出游戏？[-]\"", Player.Line(screen, "UIMsgBox/Label"));
+            Assert.Contains("Global/UIMsgBox/BtnCancel/Label \"取消\"", screen);
+            Assert.Contains("Global/UIMsgBox/BtnConfirm/Label \"确定\"", screen);
+            p.Do("click Global/UIMsgBox/BtnCancel");
+            Assert.DoesNotContain("UIMsgBox", p.Screen());
+            Assert.False(p.Exited(1));
+            p.Do("key Escape");
+            p.WaitFor("是否要退出游戏？");
+            p.Do("click Global/UIMsgBox/BtnConfirm");
+            Assert.True(p.Exited(10));
+            Assert.Equal("", p.Errors);
+        }
+    }
+}
