@@ -472,6 +472,7 @@ public class GameMsg : MonoBehaviour
         Desk.DeskState = (DeskState)deskState;
         Room.currRoomInfo.roomPlayType = playType;
         Desk.Playtype = playType;
+        UIGlobal.openNumWhileSendPoker = playType == 3 ? 4 : 0;
         Desk.CoinRate = coinRate;
         Room.currRoomInfo.coinType = coinType;
         Desk.BaseRate = baseRate;

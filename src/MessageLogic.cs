@@ -1878,6 +1878,8 @@ public class MessageLogic : MonoBehaviour
             Desk.Me.playState.playState = UserState.U_STATE_SIDE;
             Room.currRoomInfo.roomPlayType = playType;
             Desk.Playtype = playType;
+            // 明牌抢庄 deals four cards face up before the grab.
+            UIGlobal.openNumWhileSendPoker = playType == 3 ? 4 : 0;
             Desk.BaseRate = base_rate;
 
             UITopInfo.Self.SetDeskId(Desk.TableKey);
@@ -1974,6 +1976,7 @@ public class MessageLogic : MonoBehaviour
             Desk.Players[0] = Desk.Me;
             Desk.Me.PlayerIndex = 0;
             Desk.Me.playState.playState = UserState.U_STATE_IN_DESK;
+            UIUserInfo.Self.HideSeat(100);
             UIVoice.Instance.Enter(Desk.TableKey);
             ///牌桌中的文字聊天 按钮显示
             UIChat2.Self.ShowChatBtn(true);

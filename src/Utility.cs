@@ -517,12 +517,13 @@ public static class Utility
                 new Color32(0xcc, 0x00, 0x00, 0xFF);//红色
             int cardValue = value & 0x1F;
             string valueStr = "cardNB";
-            string valueName = cardValue == 14 ? "1" : cardValue.ToString();
-            // The returned rank maps the ace from 14 to 1. The mini variant below keeps 14.
-            if (cardValue == 14)
+            // The returned rank maps the ace from 14 to 1 and the two from 15 to 2. The mini variant
+            // below keeps 14.
+            if (cardValue == 14 || cardValue == 15)
             {
-                cardValue = 1;
+                cardValue -= 13;
             }
+            string valueName = cardValue.ToString();
             return new Tuple<string, Color32, int, int>(valueStr + valueName, color, cardValue, type);
         }
         return null;

@@ -26,6 +26,10 @@ public static class Program
             {
                 EngineHost.LogOverride = true;
             }
+            else if (args[i] == "--guest" && i + 1 < args.Length)
+            {
+                Scene.GuestNo = int.Parse(args[++i]);
+            }
         }
         Directory.CreateDirectory(EngineHost.DataPath);
 

@@ -4,6 +4,9 @@ using UnityEngine;
 
 public static class Scene
 {
+    // The login panel's inspector field: 1000-9999 signs a guest in under that fixed number.
+    public static int GuestNo;
+
     public static void Build()
     {
         // Scene roots; ErrorCode keeps its object across loads, so it stands alone.
@@ -21,7 +24,7 @@ public static class Scene
         prefabs.SetActive(false);
 
         GameObject login = new GameObject("UI_Login");
-        login.AddComponent<UILoginView>();
+        login.AddComponent<UILoginView>().testNo = GuestNo;
         login.AddComponent<VersionCtrl>();
         login.transform.Find("Statement").gameObject.SetActive(false);
 
@@ -106,6 +109,8 @@ public static class Scene
             // Only seat 0 holds the sit-down button; the others are never shown.
             userInfo.transform.Find("Seat" + i).gameObject.SetActive(i == 0);
         }
+        // The flying banker icon's "<nick> 成为庄家" line.
+        userInfo.transform.Find("BankerEffect/BankerTip/Label").gameObject.AddComponent<UILabel>();
         for (int i = 0; i < 5; i++)
         {
             GameObject big = rub.transform.Find("Pokers/PokerBig" + i + "/PokerBig").gameObject;

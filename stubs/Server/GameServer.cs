@@ -61,7 +61,7 @@ public static class GameServer
     public static bool Drop(int uid, int secs = 0)
     {
         Session s;
-        if (!online.TryGetValue(uid, out s))
+        if (!online.TryGetValue(uid, out s) || !s.Alive)
         {
             return false;
         }

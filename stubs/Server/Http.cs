@@ -216,7 +216,7 @@ public static class Http
 
     static JsonData Configs()
     {
-        JsonData rec = Obj("type", 6, "args1", "1#2#3", "args2", "10#20", "args3", "1#2", "args4", "0#1#2#3",
+        JsonData rec = Obj("type", 6, "args1", "1#2#3", "args2", Store.RoundChoices, "args3", "1#2", "args4", "0#1#2#3",
             "args5", "0#1", "args6", "#1#10#1#0#0#0");
         return Obj("result", 200, "record", Arr(rec));
     }

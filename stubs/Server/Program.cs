@@ -1,6 +1,6 @@
 // Stand-in for the game's backend servers (none can be had here): starts the login server, game server and web API on 127.0.0.1.
 // Options (or environment): --released-version X (RELEASED_VERSION), --diamonds N (START_DIAMONDS),
-// --agents 1001,1002 (AGENT_IDS), --quiet.
+// --agents 1001,1002 (AGENT_IDS), --rounds 1#10 (ROUND_CHOICES: the two round counts a room may have), --quiet.
 using System;
 using System.Linq;
 using System.Threading;
@@ -25,6 +25,11 @@ public static class Program
         if (v != null)
         {
             Store.StartDiamonds = long.Parse(v);
+        }
+        v = Option(args, "--rounds", "ROUND_CHOICES");
+        if (v != null)
+        {
+            Store.RoundChoices = v;
         }
         v = Option(args, "--agents", "AGENT_IDS");
         if (v != null)

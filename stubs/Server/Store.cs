@@ -122,6 +122,8 @@ public static class Store
     public static string ReleasedVersion = "0.0.1";
     public static string DownloadUrl = "http://127.0.0.1:8090/download";
     public static long StartDiamonds = 20;
+    // The round counts the create panel offers (its diamonds are "1#2", one pair each).
+    public static string RoundChoices = "10#20";
     public static int NextUid = 10001;
     public static bool Quiet;
     static readonly Random rnd = new Random();

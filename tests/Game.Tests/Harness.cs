@@ -13,6 +13,31 @@ public static class Backend
 {
     static Process process;
     static string running;
+    static readonly List<Process> launched = new List<Process>();
+
+    static Backend()
+    {
+        // Nothing the tests started outlives the test run.
+        AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+        {
+            lock (launched)
+            {
+                foreach (Process p in launched)
+                {
+                    try
+                    {
+                        if (!p.HasExited)
+                        {
+                            p.Kill(true);
+                        }
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                }
+            }
+        };
+    }
 
     public static void Ensure(string args = "")
     {
@@ -51,6 +76,10 @@ public static class Backend
         info.StandardOutputEncoding = Encoding.UTF8;
         info.WorkingDirectory = AppContext.BaseDirectory;
         Process p = Process.Start(info);
+        lock (launched)
+        {
+            launched.Add(p);
+        }
         p.ErrorDataReceived += (s, e) => { };
         p.BeginErrorReadLine();
         return p;
@@ -65,11 +94,13 @@ public sealed class Player : IDisposable
     readonly StringBuilder current = new StringBuilder();
     readonly StringBuilder errors = new StringBuilder();
     public readonly string DataPath;
+    static int guests = 999;
 
     public Player(string dataPath = null)
     {
         DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "niuniu-" + Guid.NewGuid().ToString("N"));
-        process = Backend.Launch("Start.dll", "--data \"" + DataPath + "\"");
+        // Every program of a run is a different guest (a random guest number could repeat).
+        process = Backend.Launch("Start.dll", "--data \"" + DataPath + "\" --guest " + Interlocked.Increment(ref guests));
         Thread reader = new Thread(Read);
         reader.IsBackground = true;
         reader.Start();

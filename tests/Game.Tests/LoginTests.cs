@@ -29,12 +29,12 @@ public class LoginTests
         return line.Substring(line.IndexOf('"') + 1).TrimEnd('"');
     }
 
-    // The stand-in server's means to drop a player's connection: true when that player was online.
-    static bool Drop(string uid)
+    // The stand-in server's means to drop a player's connection, the network staying down SECS seconds.
+    static string Drop(string uid, int secs)
     {
         using (HttpClient http = new HttpClient())
         {
-            return http.GetStringAsync("http://127.0.0.1:8090/stand-in/drop?uid=" + uid).Result.Contains("200");
+            return http.GetStringAsync("http://127.0.0.1:8090/stand-in/drop?uid=" + uid + "&secs=" + secs).Result;
         }
     }
 
@@ -139,17 +139,16 @@ public class LoginTests
         using (Player p = InHall())
         {
             string id = Text(p.Screen(), Strip + "ID");
-            Assert.True(Drop(id));
-            // Online again by itself: the next drop finds it connected.
-            for (int i = 0; !Drop(id); i++)
-            {
-                Assert.True(i < 50, "the program did not reconnect");
-                Thread.Sleep(200);
-            }
-            Thread.Sleep(2000);
+            Assert.Contains("200", Drop(id, 2));
+            p.WaitFor("连接服务器中...");
             string screen = p.Screen();
+            for (int i = 0; screen.Contains("连接服务器中"); i++)
+            {
+                Assert.True(i < 60, "the program did not reconnect");
+                Thread.Sleep(300);
+                screen = p.Screen();
+            }
             Assert.Equal(id, Text(screen, Strip + "ID"));
-            Assert.DoesNotContain("连接服务器中", screen);
             Assert.DoesNotContain("UIMsgBox", screen);
             Assert.DoesNotContain("UI_Login/", screen);
         }

@@ -26,7 +26,7 @@ public sealed class PlayedRoom
             Guest = Label(s, "userInfo/Name");
             GuestId = Label(s, "userInfo/ID");
             a.Do("click UI_Hall/Center/CreatDesk");
-            a.WaitFor("UICreateDesk/BtnCreat (button)");
+            a.WaitFor("UICreateDesk/Jushu/jushu0 (toggle: on)");
             a.Do("click UI_Hall/UICreateDesk/BtnCreat");
             Key = Label(a.WaitFor("DeskIdLabel/Label"), "DeskIdLabel/Label");
             b.Do("click UI_Hall/Center/JoinDesk");
@@ -204,7 +204,7 @@ public class RecordTests : IClassFixture<PlayedRoom>
             Assert.Equal("10", PlayedRoom.Label(screen, End + "Top/TurnNum/Label"));
             Assert.Equal(room.Owner, PlayedRoom.Label(screen, End + "Center/Item0/Name/Label"));
             Assert.Equal(room.Guest, PlayedRoom.Label(screen, End + "Center/Item1/Name/Label"));
-            Assert.Equal((mine >= 0 ? "+" : "") + mine, PlayedRoom.Label(screen, End + "Center/Item0/Score/Label"));
+            Assert.Equal((mine > 0 ? "+" : "") + mine, PlayedRoom.Label(screen, End + "Center/Item0/Score/Label"));
             if (mine != 0)
             {
                 Assert.Equal(mine > 0 ? "[icon_dayinjia]" : "[icon_tuhao]", PlayedRoom.Label(screen, End + "Center/Item0/Nick"));
@@ -244,6 +244,7 @@ public class RecordTests : IClassFixture<PlayedRoom>
             Assert.Contains("UIGame/UI_UserInfo/Player0/PlayerInfo/BankerBg [banker]", screen);
             Assert.DoesNotContain("Player1/PlayerInfo/BankerBg", screen);
             Assert.Equal("2", PlayedRoom.Label(screen, "UIChip/BetPosition/Player1/Bg/Label"));
+            Assert.Single(PlayedRoom.Lines(screen, "UIGame/UIChip/WinLose/").Where(l => l.EndsWith("[bg_uhead_red]")));
             Assert.Equal(room.Key, PlayedRoom.Label(screen, "UITopInfo/Left/DeskIdLabel/Label"));
             Assert.Equal(juhao, PlayedRoom.Label(screen, "UITopInfo/Right/Juhao"));
             Assert.Equal("抢庄", PlayedRoom.Label(screen, "UITopInfo/Left/PlayTypeLabel/Label"));

@@ -1,0 +1,668 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Jobs 24-33, 39, 40: a room played at the table by two programs, the owner A and B (each sees itself at Player0;
+// A sees B at Player1, B sees A at Player5). The stand-in offers rooms of 1 or 10 rounds here.
+public class TableTests
+{
+    const string Rounds = "--rounds 1#10";
+    const string Info = "UIGame/UI_UserInfo/";
+    const string Poker = "UIGame/UIPoker/";
+    const string Chip = "UIGame/UIChip/";
+    const string Top = "UIGame/UITopInfo/";
+    const string Start = "UIGame/UIStart/";
+    const string Create = "UI_Hall/UICreateDesk/";
+
+    sealed class Room : IDisposable
+    {
+        public Player A, B;
+        public string Key;
+        public int Rule;
+
+        public void Dispose()
+        {
+            foreach (Player p in new[] { A, B })
+            {
+                if (p != null)
+                {
+                    p.Dispose();
+                }
+            }
+        }
+    }
+
+    static string Text(string screen, string pathEnd)
+    {
+        string line = Player.Line(screen, pathEnd);
+        Assert.True(line != null, pathEnd + " not shown:\n" + screen);
+        return line.Substring(line.IndexOf('"') + 1).TrimEnd('"');
+    }
+
+    static Player Guest()
+    {
+        Player p = new Player();
+        p.WaitFor("UI_Login/visitorBtn (button)");
+        p.Do("click UI_Login/visitorBtn");
+        p.WaitFor("UI_Hall/TopAnchor/Top/userInfo/ID");
+        return p;
+    }
+
+    // A creates a room with banker rule RULE and the other OPTIONS clicked on the create panel, and sits down
+    // (with the fixed banker the owner is seated by the client itself).
+    static Room Open(int rule, params string[] options)
+    {
+        Backend.Ensure(Rounds);
+        Room r = new Room { Rule = rule, A = Guest() };
+        r.A.Do("click UI_Hall/Center/CreatDesk");
+        r.A.WaitFor(Create + "Jushu/jushu0/yuanbao");
+        r.A.Do("click " + Create + "BankerRule/rule" + rule);
+        foreach (string o in options)
+        {
+            r.A.Do("click " + Create + o);
+        }
+        r.A.Do("click " + Create + "BtnCreat");
+        r.Key = Text(r.A.WaitFor("DeskIdLabel/Label"), "DeskIdLabel/Label");
+        if (rule != 2)
+        {
+            r.A.Do("click " + Info + "Seat0");
+        }
+        r.A.WaitFor(Info + "Player0/PlayerInfo/BgPrepare [zhunbei]");
+        return r;
+    }
+
+    static void Enter(Player p, string key)
+    {
+        p.Do("click UI_Hall/Center/JoinDesk");
+        p.WaitFor("UI_Hall/UIJoinDesk/btnOk");
+        foreach (char d in key)
+        {
+            p.Do("click UI_Hall/UIJoinDesk/Num" + d);
+        }
+        p.Do("click UI_Hall/UIJoinDesk/btnOk");
+        p.WaitFor(Info + "Seat0 (button)");
+    }
+
+    // B enters by the room number and sits down; both are ready.
+    static Room Two(int rule, params string[] options)
+    {
+        Room r = Open(rule, options);
+        r.B = Guest();
+        Enter(r.B, r.Key);
+        r.B.Do("click " + Info + "Seat0");
+        r.B.WaitFor(Info + "Player0/PlayerInfo/BgPrepare [zhunbei]");
+        r.A.WaitFor(Info + "Player1/PlayerInfo/BgPrepare [zhunbei]");
+        return r;
+    }
+
+    static void StartHand(Room r)
+    {
+        r.A.Do("click " + Start + "BtnStart");
+        r.A.WaitFor("[FFFF00]1[-]/");
+        r.B.WaitFor("[FFFF00]1[-]/");
+    }
+
+    // The grab (A grabs, twice the stake in the open-card grab; B declines), then the non-banker bets 2.
+    static void GrabAndBet(Room r)
+    {
+        if (r.Rule == 0 || r.Rule == 3)
+        {
+            string grab = r.Rule == 0 ? "UIGame/UIGetBanker/" : "UIGame/UIGetBanker2/";
+            r.A.WaitFor(grab + "BtnBuQiang (button)");
+            r.B.WaitFor(grab + "BtnBuQiang (button)");
+            r.A.Do("click " + grab + (r.Rule == 0 ? "BtnQiang" : "BtnQiang2"));
+            r.B.Do("click " + grab + "BtnBuQiang");
+        }
+        Player bettor = null;
+        DateTime end = DateTime.Now.AddSeconds(30);
+        while (bettor == null)
+        {
+            Assert.True(DateTime.Now < end, "no bet buttons");
+            bettor = new[] { r.A, r.B }.FirstOrDefault(p => p.Screen().Contains("UIGame/UIBet/BtnBet1 (button)"));
+            Thread.Sleep(200);
+        }
+        bettor.Do("click UIGame/UIBet/BtnBet1");
+    }
+
+    static void Flip(Player p)
+    {
+        p.WaitFor("UIGame/BtnRubPoker/BtnTurnPoker (button)");
+        p.Do("click UIGame/BtnRubPoker/BtnTurnPoker");
+        p.WaitFor("UIGame/UICommitPoker/BtnCommitPoker (button)");
+    }
+
+    // A whole hand up to the round result on both screens.
+    static void PlayHand(Room r)
+    {
+        GrabAndBet(r);
+        foreach (Player p in new[] { r.A, r.B })
+        {
+            Flip(p);
+            p.Do("click UIGame/UICommitPoker/BtnCommitPoker");
+        }
+        r.A.WaitFor(Chip + "WinLose/Player1/BgWin");
+        r.B.WaitFor(Chip + "WinLose/Player5/BgWin");
+    }
+
+    static string WaitGone(Player p, string text, int seconds = 20)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        string screen = p.Screen();
+        while (screen.Contains(text))
+        {
+            Assert.True(DateTime.Now < end, "screen still shows \"" + text + "\":\n" + screen);
+            Thread.Sleep(300);
+            screen = p.Screen();
+        }
+        return screen;
+    }
+
+    // The pattern sprite's number on a seat (0 no niu ... 10 niuniu, then the special hands).
+    static int Pattern(string screen, int seat)
+    {
+        string line = Player.Line(screen, Poker + "Player" + seat + "/PatternType/pattern");
+        Assert.True(line != null, "no pattern at seat " + seat + ":\n" + screen);
+        return int.Parse(Regex.Match(line, @"\[Pattern(\d+)\]").Groups[1].Value);
+    }
+
+    // A +N/-N label as a number; the loss label's font draws its digits from the letters A-J.
+    static long WinLose(string screen, int seat)
+    {
+        string text = Text(screen, Chip + "WinLose/Player" + seat);
+        string sprite = Player.Line(screen, Chip + "WinLose/Player" + seat + "/BgWin");
+        if (text[0] == '+')
+        {
+            Assert.EndsWith("[bg_num_+]", sprite);
+            return long.Parse(text.Substring(1));
+        }
+        Assert.EndsWith("[bg_num_-]", sprite);
+        return -long.Parse(new string(text.Substring(1).Select(c => (char)(c - 17)).ToArray()));
+    }
+
+    static long Balance(string screen, int seat)
+    {
+        return long.Parse(Text(screen, Info + "Player" + seat + "/PlayerInfo/CoinIcon/Label"));
+    }
+
+    [Fact]
+    public void Job24_SitDownAndATakenSeatIsRefused()
+    {
+        using (Room r = Open(0))
+        {
+            string screen = r.A.Screen();
+            Assert.DoesNotContain(Info + "Seat0", screen);
+            Assert.Contains(Info + "Player0/PlayerInfo/Name \"", screen);
+            Assert.Contains("UIGame/UIChat2/ChatRoot/ChatButton (button)", screen);
+
+            r.B = Guest();
+            Enter(r.B, r.Key);
+            Assert.Equal(Text(screen, Info + "Player0/PlayerInfo/Name"), Text(r.B.Screen(), Info + "Player5/PlayerInfo/Name"));
+            List<Filler> others = new List<Filler>();
+            try
+            {
+                for (int i = 1; i <= 5; i++)
+                {
+                    others.Add(new Filler("F" + i, r.Key));
+                }
+                r.B.Do("click " + Info + "Seat0");
+                Assert.Contains("此座位已有玩家，请重新选择。", r.B.WaitFor("Global/UIMsgBox/"));
+                Assert.Equal("", r.A.Errors + r.B.Errors);
+            }
+            finally
+            {
+                others.ForEach(f => f.Dispose());
+            }
+        }
+    }
+
+    [Fact]
+    public void Job25_ShareTheRoomInvitation()
+    {
+        using (Room r = Open(1, "RateRule/rate1", "Difen/difen1"))
+        {
+            r.A.Do("click " + Start + "BtnShare");
+            string screen = r.A.WaitFor("share: WeChat");
+            Assert.Contains("share: WeChat 牛元帅【房间号：" + r.Key + "】 底分：2/4，10局，牛牛上庄，牛牛3倍。让我们斗起来！ ", screen);
+            Assert.Contains("?TableKey=" + r.Key + " ", screen);
+            Assert.Equal("", r.A.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job26_TheOwnerStartsOnceTwoPlayersAreReady()
+    {
+        using (Room r = Open(2))
+        {
+            r.A.Do("click " + Start + "BtnStart");
+            r.A.Screen();
+            Assert.Contains("error: not clickable " + Start + "BtnStart", r.A.Errors);
+            r.B = Guest();
+            Enter(r.B, r.Key);
+            Assert.DoesNotContain(Start + "BtnStart", r.B.Screen());
+            r.B.Do("click " + Info + "Seat0");
+            r.A.WaitFor(Info + "Player1/PlayerInfo/BgPrepare [zhunbei]");
+            r.A.Do("click " + Start + "BtnStart");
+            string screen = r.A.WaitFor(Top + "Right/Juhao");
+            Assert.Equal("[FFFF00]1[-]/10", Text(screen, Top + "Left/TurnIdLabel/Label"));
+            Assert.DoesNotContain(Start, screen);
+            Assert.Equal(Text(screen, Top + "Right/Juhao"), Text(r.B.WaitFor(Top + "Right/Juhao"), Top + "Right/Juhao"));
+        }
+    }
+
+    [Fact]
+    public void Job27_ReadyForTheFirstAndTheNextRound()
+    {
+        using (Room r = Two(2))
+        {
+            Assert.Contains(Info + "Player5/PlayerInfo/BgPrepare [zhunbei]", r.B.Screen());
+            Assert.Contains("等待房主", r.B.Screen());
+            StartHand(r);
+            Assert.DoesNotContain("BgPrepare", r.A.Screen());
+            PlayHand(r);
+            string screen = r.A.WaitFor(Start + "BtnReady (button)");
+            Assert.Contains("请准备下一局", screen);
+            r.A.Do("click " + Start + "BtnReady");
+            screen = r.A.WaitFor(Info + "Player0/PlayerInfo/BgPrepare [zhunbei]");
+            Assert.DoesNotContain(Start + "BtnReady", screen);
+            r.B.WaitFor(Info + "Player5/PlayerInfo/BgPrepare [zhunbei]");
+            r.B.Do("click " + Start + "BtnReady");
+            r.A.WaitFor("[FFFF00]2[-]/10");
+            Assert.Equal("", r.A.Errors + r.B.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job28_GrabTheBankerWithAMultipleOrDecline()
+    {
+        using (Room r = Two(3))
+        {
+            StartHand(r);
+            string screen = r.B.WaitFor("UIGame/UIGetBanker2/BtnQiang4 (button)");
+            Assert.Contains("请抢庄", screen);
+            r.A.Do("click UIGame/UIGetBanker2/BtnQiang2");
+            screen = r.B.WaitFor(Info + "Player5/BgGetBanker [qiang_x2]");
+            Assert.Contains("UIGame/UIGetBanker2/BtnBuQiang (button)", screen);
+            Assert.DoesNotContain("UIGetBanker2/", r.A.Screen());
+            r.B.Do("click UIGame/UIGetBanker2/BtnBuQiang");
+            screen = r.B.WaitFor(Info + "Player5/PlayerInfo/BankerBg [banker]");
+            Assert.Contains(Info + "Player5/BankerRate [GetBanker2]", screen);
+            Assert.DoesNotContain(Info + "Player0/PlayerInfo/BankerBg", screen);
+            Assert.DoesNotContain("UIGetBanker2/Btn", screen);
+            screen = r.A.WaitFor(Info + "Player0/PlayerInfo/BankerBg [banker]");
+            Assert.Contains(Info + "Player0/BankerRate [GetBanker2]", screen);
+            Assert.Contains("UIGame/UIBet/BtnBet1 (button)", r.B.WaitFor("请下注"));
+            Assert.Equal("", r.A.Errors + r.B.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job29_BetWithTheChipButtons()
+    {
+        using (Room r = Two(2, "Difen/difen1"))
+        {
+            StartHand(r);
+            string screen = r.B.WaitFor("UIGame/UIBet/BtnBet1 (button)");
+            Assert.Equal("2", Text(screen, "UIGame/UIBet/BtnBet0/Label"));
+            Assert.Equal("4", Text(screen, "UIGame/UIBet/BtnBet1/Label"));
+            Assert.DoesNotContain("UIGame/UIBet/", r.A.WaitFor("等待闲家下注..."));
+            r.B.Do("click UIGame/UIBet/BtnBet1");
+            screen = r.A.WaitFor(Chip + "BetPosition/Player1/Bg/Label \"4\"");
+            Assert.Contains("Chip(Clone) [", screen);
+            screen = r.B.WaitFor(Chip + "BetPosition/Player0/Bg/Label \"4\"");
+            Assert.DoesNotContain("UIGame/UIBet/", screen);
+            Assert.Equal("", r.A.Errors + r.B.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job30_FlipGetThePatternHintAndShow()
+    {
+        using (Room r = Two(0))
+        {
+            StartHand(r);
+            GrabAndBet(r);
+            string screen = r.B.WaitFor("UIGame/BtnRubPoker/BtnTurnPoker (button)");
+            Assert.Equal(5, Regex.Matches(screen, Poker + @"Player0/Poker/Poker\d/back \[").Count);
+            Assert.Equal(5, Regex.Matches(screen, Poker + @"Player5/Poker/Poker\d/back \[").Count);
+            Assert.DoesNotContain(Poker + "Player5/Poker/Poker0/paival", screen);
+            Flip(r.B);
+            screen = WaitGone(r.B, Poker + "Player0/Poker/Poker4/back");
+            Assert.Equal(5, Regex.Matches(screen, Poker + @"Player0/Poker/Poker\d/paival \[num_").Count);
+            r.B.Do("click UIGame/UICommitPoker/BtnGetPatternTip");
+            screen = r.B.WaitFor(Poker + "Player0/PatternType/pattern [Pattern");
+            int hint = Pattern(screen, 0);
+            r.B.Do("click UIGame/UICommitPoker/BtnCommitPoker");
+            screen = r.B.WaitFor("等待其他玩家摊牌...");
+            Assert.DoesNotContain("UICommitPoker/", screen);
+            Assert.Equal(hint, Pattern(r.A.WaitFor(Poker + "Player1/PatternType/pattern"), 1));
+            Assert.Equal("", r.A.Errors + r.B.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job31_RubTheCardsApartOrCancel()
+    {
+        using (Room r = Two(1))
+        {
+            StartHand(r);
+            GrabAndBet(r);
+            const string rub = "UIGame/BtnRubPoker/BtnRubPoker";
+            const string cards = "UIGame/UIRubPoker2/Pokers/PokerBig";
+            r.B.WaitFor(rub + " (button)");
+            r.B.Do("click " + rub);
+            r.B.WaitFor("UIGame/UIRubPoker2/BtnClose (button)");
+            r.B.Do("wait 2", "click UIGame/UIRubPoker2/BtnClose");
+            string screen = r.B.WaitFor(rub + " (button)");
+            Assert.DoesNotContain("UIRubPoker2/", screen);
+            Assert.Contains(Poker + "Player0/Poker/Poker0/back [", screen);
+
+            r.B.Do("click " + rub, "wait 2.5", "drag " + cards + "0/PokerBig 2 0", "wait 1");
+            for (int i = 0; i < 3; i++)
+            {
+                r.B.Do("drag " + cards + i + "/PokerBig 300 0", "wait 1");
+            }
+            Thread.Sleep(5000);
+            Assert.Contains("UIGame/UIRubPoker2/BtnClose (button)", r.B.Screen());
+            r.B.Do("drag " + cards + "3/PokerBig -100 -300");
+            screen = r.B.WaitFor("UIGame/UICommitPoker/BtnCommitPoker (button)");
+            Assert.DoesNotContain("UIRubPoker2/", screen);
+            Assert.DoesNotContain(Poker + "Player0/Poker/Poker0/back", screen);
+            r.B.Do("click UIGame/UICommitPoker/BtnCommitPoker");
+            r.A.WaitFor(Poker + "Player1/PatternType/pattern [Pattern");
+            Assert.Equal("", r.A.Errors + r.B.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job32_TheRoundResult()
+    {
+        using (Room r = Two(0))
+        {
+            StartHand(r);
+            GrabAndBet(r);
+            foreach (Player p in new[] { r.A, r.B })
+            {
+                Flip(p);
+                p.Do("click UIGame/UICommitPoker/BtnCommitPoker");
+            }
+            Assert.Contains("开始比牌", r.B.WaitFor(Chip + "PlayerPosition/Gold(Clone) [gold]"));
+            string a = r.A.WaitFor(Start + "BtnReady (button)");
+            string b = r.B.WaitFor(Start + "BtnReady (button)");
+            Assert.Equal(5, Regex.Matches(a, Poker + @"Player1/Poker/Poker\d/paival \[num_").Count);
+            Assert.Equal(5, Regex.Matches(b, Poker + @"Player5/Poker/Poker\d/paival \[num_").Count);
+            Assert.DoesNotContain("/back [", a + b);
+            Assert.Equal(Pattern(a, 0), Pattern(b, 5));
+            Assert.Equal(Pattern(a, 1), Pattern(b, 0));
+            long won = WinLose(a, 0);
+            Assert.NotEqual(0, won);
+            Assert.Equal(-won, WinLose(a, 1));
+            Assert.Equal(won, WinLose(b, 5));
+            Assert.Equal(won, Balance(a, 0));
+            Assert.Equal(-won, Balance(b, 0));
+            Assert.Contains("请准备下一局", b);
+            Assert.Equal("", r.A.Errors + r.B.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job33_TheRoomsFinalResultItsShareAndBackToTheHall()
+    {
+        using (Room r = Two(0, "Jushu/jushu0"))
+        {
+            StartHand(r);
+            PlayHand(r);
+            string screen = r.A.WaitFor(Start + "BtnShowReport (button)");
+            long won = Balance(screen, 0);
+            Assert.Contains(Start + "BtnBackToHall (button)", screen);
+            r.A.Do("click " + Start + "BtnShowReport");
+            screen = r.A.WaitFor("Global/UIEndCount/BtnReturn (button)");
+            const string end = "Global/UIEndCount/";
+            Assert.Equal(r.Key, Text(screen, end + "Top/RoomNum/Label"));
+            Assert.Equal("自由抢庄", Text(screen, end + "Top/PlayType/Label"));
+            Assert.Equal("1", Text(screen, end + "Top/TurnNum/Label"));
+            Assert.Equal((won > 0 ? "+" : "") + won, Text(screen, end + "Center/Item0/Score/Label"));
+            Assert.Equal((won < 0 ? "+" : "") + -won, Text(screen, end + "Center/Item1/Score/Label"));
+            Assert.Contains(end + "Center/Item" + (won > 0 ? 0 : 1) + "/Nick [icon_dayinjia]", screen);
+            Assert.Contains(end + "Center/Item" + (won > 0 ? 1 : 0) + "/Nick [icon_tuhao]", screen);
+
+            r.A.Do("click " + end + "BtnShare");
+            Assert.Contains("nnShare.png", r.A.WaitFor("share: WeChat 牛元帅 我的战绩 "));
+            r.A.Do("click " + end + "BtnReturn");
+            screen = r.A.WaitFor("UI_Hall/Center/CreatDesk (button)");
+            Assert.Equal("19", Text(screen, "userInfo/kuang/Yuanbao"));
+            r.B.Do("click " + Start + "BtnBackToHall");
+            r.B.WaitFor("UI_Hall/Center/CreatDesk (button)");
+            Assert.Equal("", r.A.Errors + r.B.Errors);
+        }
+    }
+
+    [Fact]
+    public void Job39_ThePatternAndMultiplierTable()
+    {
+        foreach (int rate in new[] { 0, 1 })
+        {
+            using (Room r = Open(0, "RateRule/rate" + rate))
+            {
+                const string tip = "UIGame/UIPatternTip/";
+                Assert.DoesNotContain(tip + "PanelTip", r.A.Screen());
+                r.A.Do("click " + tip + "BtnPatternTip");
+                string screen = r.A.WaitFor(tip + "PanelTip/");
+                Assert.Contains(tip + "PanelTip/Tip" + rate + " [patternTip" + (rate == 0 ? 4 : 3) + "x]", screen);
+                Assert.Single(Regex.Matches(screen, "PanelTip/Tip"));
+                r.A.Do("click " + tip + "BtnPatternTip");
+                WaitGone(r.A, tip + "PanelTip");
+                Assert.Equal("", r.A.Errors);
+            }
+        }
+    }
+
+    [Fact]
+    public void Job40_TheStatusBar()
+    {
+        using (Room r = Two(3, "Difen/difen2"))
+        {
+            string screen = r.A.Screen();
+            Assert.Equal(r.Key, Text(screen, Top + "Left/DeskIdLabel/Label"));
+            Assert.Equal("[FFFF00]0[-]/10", Text(screen, Top + "Left/TurnIdLabel/Label"));
+            Assert.Equal("明牌抢庄", Text(screen, Top + "Left/PlayTypeLabel/Label"));
+            Assert.Equal("3", Text(screen, Top + "Left/DijinLabel/Label"));
+            string clock = Text(screen, Top + "Right/Time");
+            Assert.Contains(clock, new[] { DateTime.Now, DateTime.Now.AddMinutes(-1) }.Select(t => t.ToShortTimeString()));
+            Assert.Null(Player.Line(screen, Top + "Right/Juhao"));
+            StartHand(r);
+            screen = r.B.WaitFor(Top + "Right/Juhao");
+            Assert.Equal("[FFFF00]1[-]/10", Text(screen, Top + "Left/TurnIdLabel/Label"));
+            Assert.StartsWith(r.Key, Text(screen, Top + "Right/Juhao"));
+            Assert.Equal(Text(screen, Top + "Right/Juhao"), Text(r.A.WaitFor(Top + "Right/Juhao"), Top + "Right/Juhao"));
+        }
+    }
+
+    // The client's seat mapping: every player sees the table turned so that their own seat is Player0.
+    [Fact]
+    public void SeatsAreTurnedSoThatEachPlayerSitsAtTheBottom()
+    {
+        using (Room r = Open(0))
+        {
+            List<Filler> others = new List<Filler>();
+            try
+            {
+                string nickA = Text(r.A.Screen(), Info + "Player0/PlayerInfo/Name");
+                others.Add(new Filler("F1", r.Key));
+                r.B = Guest();
+                Enter(r.B, r.Key);
+                r.B.Do("click " + Info + "Seat0");
+                string nickB = Text(r.B.WaitFor(Info + "Player0/PlayerInfo/BgPrepare"), Info + "Player0/PlayerInfo/Name");
+                others.Add(new Filler("F2", r.Key));
+                string a = r.A.WaitFor(Info + "Player3/PlayerInfo/Name");
+                string b = r.B.WaitFor(Info + "Player1/PlayerInfo/Name");
+                Assert.Equal(new[] { nickA, "F1", nickB, "F2" }, Enumerable.Range(0, 4).Select(i => Text(a, Info + "Player" + i + "/PlayerInfo/Name")));
+                Assert.Equal(new[] { nickB, "F2", nickA, "F1" }, new[] { 0, 1, 4, 5 }.Select(i => Text(b, Info + "Player" + i + "/PlayerInfo/Name")));
+                Assert.DoesNotContain(Info + "Player2/", b);
+            }
+            finally
+            {
+                others.ForEach(f => f.Dispose());
+            }
+        }
+    }
+
+    // Settlement as shown: the banker against the player, the winner's pattern times the bet by the 3x rate rule;
+    // the signs are opposite and the balances add up over the rounds.
+    [Fact]
+    public void TheRoundResultsFollowTheRateRuleAndTheBalancesAddUp()
+    {
+        using (Room r = Two(2, "RateRule/rate1"))
+        {
+            StartHand(r);
+            long total = 0;
+            for (int round = 1; round <= 2; round++)
+            {
+                PlayHand(r);
+                string screen = r.A.Screen();
+                int banker = Pattern(screen, 0), player = Pattern(screen, 1);
+                long won = WinLose(screen, 1);
+                if (banker != player)
+                {
+                    Assert.Equal(player > banker, won > 0);
+                }
+                int pattern = won > 0 ? player : banker;
+                int multiple = pattern > 10 ? 5 : pattern == 10 ? 3 : pattern >= 8 ? 2 : 1;
+                Assert.Equal(2 * multiple, Math.Abs(won));
+                Assert.Equal(-won, WinLose(screen, 0));
+                total += won;
+                Assert.Equal(total, Balance(screen, 1));
+                Assert.Equal(-total, Balance(screen, 0));
+                Assert.Equal(total, Balance(r.B.Screen(), 0));
+                if (round == 1)
+                {
+                    r.A.WaitFor(Start + "BtnReady (button)");
+                    r.B.WaitFor(Start + "BtnReady (button)");
+                    r.A.Do("click " + Start + "BtnReady");
+                    r.B.Do("click " + Start + "BtnReady");
+                    r.A.WaitFor("[FFFF00]2[-]/10");
+                }
+            }
+        }
+    }
+
+    // UIPoker's pattern hint: the three cards that make ten first, then the niu of the other two; the special hands
+    // (five small, bomb, gold and silver niu) before any split. Cards are (suit << 5) | face, A = 14, 2 = 15.
+    [Fact]
+    public void ThePatternHintOfAHand()
+    {
+        UIPoker poker = new GameObject("UIPoker").AddComponent<UIPoker>();
+        Func<int[], UIPoker.AutoChuPai> hint = faces => poker.AutoPeiPai(faces.Select((f, i) => Card((new[] { 1, 2, 4, 8 }[i % 4] << 5) | f)).ToList());
+
+        UIPoker.AutoChuPai niu7 = hint(new[] { 3, 5, 13, 7, 15 });
+        Assert.Equal(Paitype.NIU7, niu7.chutype);
+        Assert.Equal(new[] { 3, 5, 2 }, niu7.chupailist.Take(3).Select(p => (int)p.Paival));
+        Assert.Equal(Paitype.NIU1, hint(new[] { 14, 15, 8, 12, 13 }).chutype);
+        Assert.Equal(Paitype.NIUNIU, hint(new[] { 10, 11, 12, 5, 5 }).chutype);
+        Assert.Equal(Paitype.NIUNIU, hint(new[] { 14, 15, 7, 4, 6 }).chutype);
+        Assert.Equal(Paitype.NONE, hint(new[] { 14, 15, 4, 6, 8 }).chutype);
+        Assert.Equal(Paitype.FIVENIU, hint(new[] { 14, 14, 15, 15, 3 }).chutype);
+        Assert.Equal(Paitype.NIU5, hint(new[] { 14, 15, 3, 4, 5 }).chutype);
+        UIPoker.AutoChuPai bomb = hint(new[] { 5, 13, 13, 13, 13 });
+        Assert.Equal(Paitype.BOOMNIU, bomb.chutype);
+        Assert.Equal(new[] { 13, 13, 13 }, bomb.chupailist.Take(3).Select(p => (int)p.Paival));
+        Assert.Equal(Paitype.JINNIU, hint(new[] { 11, 12, 13, 11, 12 }).chutype);
+        Assert.Equal(Paitype.YINNIU, hint(new[] { 10, 11, 12, 13, 13 }).chutype);
+    }
+
+    static Pk Card(int value)
+    {
+        GameObject go = new GameObject("Poker");
+        Pk pk = go.AddComponent<Pk>();
+        pk.tmp_paival = go.transform.Find("paival").GetComponent<UISprite>();
+        pk.tmp_dhua = go.transform.Find("dhua").GetComponent<UISprite>();
+        pk.tmp_dhua2 = go.transform.Find("dhua2").GetComponent<UISprite>();
+        pk.tmp_xhua = go.transform.Find("xhua").GetComponent<UISprite>();
+        pk.RealVal = value;
+        return pk;
+    }
+
+    // A player on a bare connection (no program): signs in as a new guest named NICK, enters the room and sits down.
+    sealed class Filler : IDisposable
+    {
+        readonly TcpClient game = new TcpClient();
+
+        public Filler(string nick, string key)
+        {
+            byte[] login = new byte[115];
+            Put(login, 0, "filler-" + Guid.NewGuid().ToString("N").Substring(0, 16));
+            Put(login, 32, "pw");
+            Put(login, 66, nick);
+            byte[] reply;
+            using (TcpClient server = new TcpClient("127.0.0.1", 4000))
+            {
+                Send(server, 1, 1, 0, 0, login);
+                reply = Expect(server, 1, 1);
+            }
+            int token = BitConverter.ToInt32(reply, 5), uid = BitConverter.ToInt32(reply, 41);
+            byte[] enter = new byte[77];
+            Array.Copy(login, 0, enter, 8, 64);
+            game.Connect("127.0.0.1", 4001);
+            Send(game, 2, 1, token, uid, enter);
+            Assert.Equal(1, Expect(game, 2, 1)[0]);
+            Send(game, 2, 106, token, uid, Encoding.ASCII.GetBytes(key));
+            Assert.Equal(0, Expect(game, 2, 106)[0]);
+            Send(game, 2, 107, token, uid, new byte[4]);
+            Assert.Equal(0, Expect(game, 2, 107)[0]);
+        }
+
+        static void Put(byte[] body, int at, string text)
+        {
+            Encoding.ASCII.GetBytes(text).CopyTo(body, at);
+        }
+
+        // Frames: u16 body length, u16 cmd, u16 scmd, i32 token, i32 uid, body.
+        static void Send(TcpClient c, int cmd, int scmd, int token, int uid, byte[] body)
+        {
+            byte[] frame = new byte[14 + body.Length];
+            BitConverter.GetBytes((ushort)body.Length).CopyTo(frame, 0);
+            BitConverter.GetBytes((ushort)cmd).CopyTo(frame, 2);
+            BitConverter.GetBytes((ushort)scmd).CopyTo(frame, 4);
+            BitConverter.GetBytes(token).CopyTo(frame, 6);
+            BitConverter.GetBytes(uid).CopyTo(frame, 10);
+            body.CopyTo(frame, 14);
+            c.GetStream().Write(frame, 0, frame.Length);
+        }
+
+        static byte[] Expect(TcpClient c, int cmd, int scmd)
+        {
+            c.ReceiveTimeout = 10000;
+            while (true)
+            {
+                byte[] head = Read(c, 14);
+                byte[] body = Read(c, BitConverter.ToUInt16(head, 0));
+                if (BitConverter.ToUInt16(head, 2) == cmd && BitConverter.ToUInt16(head, 4) == scmd)
+                {
+                    return body;
+                }
+            }
+        }
+
+        static byte[] Read(TcpClient c, int n)
+        {
+            byte[] buf = new byte[n];
+            for (int got = 0; got < n; )
+            {
+                int k = c.GetStream().Read(buf, got, n - got);
+                Assert.True(k > 0, "connection closed");
+                got += k;
+            }
+            return buf;
+        }
+
+        public void Dispose()
+        {
+            game.Close();
+        }
+    }
+}
