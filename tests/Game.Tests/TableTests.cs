@@ -285,6 +285,10 @@ public class TableTests
             StartHand(r);
             string screen = r.B.WaitFor("UIGame/UIGetBanker2/BtnQiang4 (button)");
             Assert.Contains("请抢庄", screen);
+            // The open-card grab deals four cards first, one's own face up.
+            screen = WaitGone(r.B, Poker + "Player0/Poker/Poker0/back");
+            Assert.Equal(4, Regex.Matches(screen, Poker + @"Player0/Poker/Poker\d/paival \[num_").Count);
+            Assert.Equal(4, Regex.Matches(screen, Poker + @"Player5/Poker/Poker\d/back \[").Count);
             r.A.Do("click UIGame/UIGetBanker2/BtnQiang2");
             screen = r.B.WaitFor(Info + "Player5/BgGetBanker [qiang_x2]");
             Assert.Contains("UIGame/UIGetBanker2/BtnBuQiang (button)", screen);
@@ -357,17 +361,19 @@ public class TableTests
             r.B.WaitFor(rub + " (button)");
             r.B.Do("click " + rub);
             r.B.WaitFor("UIGame/UIRubPoker2/BtnClose (button)");
-            r.B.Do("wait 2", "click UIGame/UIRubPoker2/BtnClose");
+            r.B.Do("wait 0.5", "click UIGame/UIRubPoker2/BtnClose");
             string screen = r.B.WaitFor(rub + " (button)");
             Assert.DoesNotContain("UIRubPoker2/", screen);
             Assert.Contains(Poker + "Player0/Poker/Poker0/back [", screen);
 
-            r.B.Do("click " + rub, "wait 2.5", "drag " + cards + "0/PokerBig 2 0", "wait 1");
+            // The show countdown is 15 s: each card is pulled off once its drag's animation is over (0.5 s); a
+            // card dragged by a pixel still covers the next one and stays.
+            r.B.Do("click " + rub, "wait 2");
             for (int i = 0; i < 3; i++)
             {
-                r.B.Do("drag " + cards + i + "/PokerBig 300 0", "wait 1");
+                r.B.Do("drag " + cards + i + "/PokerBig 300 0", "wait 0.7");
             }
-            Thread.Sleep(5000);
+            r.B.Do("drag " + cards + "3/PokerBig 2 0", "wait 2");
             Assert.Contains("UIGame/UIRubPoker2/BtnClose (button)", r.B.Screen());
             r.B.Do("drag " + cards + "3/PokerBig -100 -300");
             screen = r.B.WaitFor("UIGame/UICommitPoker/BtnCommitPoker (button)");
