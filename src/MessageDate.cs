@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using System.Security.Cryptography;
 
 /// <summary>
 /// One socket message: command pair, body buffer and read cursor. Integers are little-endian.
@@ -160,15 +159,6 @@ public class MessageDate
     /// </summary>
     public static string JalrevexPwdMd5(string pwd)
     {
-        using (MD5 md5 = MD5.Create())
-        {
-            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(pwd));
-            StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < hash.Length; i++)
-            {
-                sb.Append(hash[i].ToString("x2"));
-            }
-            return sb.ToString();
-        }
+        return GameMath.getMd5Hash(pwd);
     }
 }

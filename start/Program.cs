@@ -149,6 +149,11 @@ public static class Program
         {
             UICamera.hoveredObject = go;
             UICamera.selectedObject = go;
+            if (message == "OnClick" || true.Equals(arg))
+            {
+                // The press of the mouse button, which the panels' Update sees in the next frame.
+                EngineHost.PressKey(KeyCode.Mouse0);
+            }
             UICamera.Notify(go, message, arg);
         }
     }

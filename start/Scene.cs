@@ -34,6 +34,10 @@ public static class Scene
         GameObject emptyTip = hall.transform.Find("Center/RoomList/emptyTip").gameObject;
         emptyTip.AddComponent<UISprite>().spriteName = "emptyTip";
         emptyTip.SetActive(false);
+        // A press on anything without its panel's tag closes the hall's drop menu, the game menu and
+        // the pattern tips, so their own parts carry the tag.
+        Tag(hall, "dropMenu", "TopAnchor/Top/menus/BtnMenu", "TopAnchor/Top/menus/Menu/BtnRule",
+            "TopAnchor/Top/menus/Menu/Btnkefu", "TopAnchor/Top/menus/Menu/BtnSet", "TopAnchor/Top/menus/Menu/BtnExit");
         Panel<UICreateDesk>(hall);
         Panel<UIJoinDesk>(hall);
         Panel<UIAgent>(hall);
@@ -65,8 +69,10 @@ public static class Scene
         GameObject dismiss = Panel<UIDismiss>(game);
         GameObject offline = Panel<UIDisconnection>(game);
         Panel<UITopInfo>(game);
-        Panel<UIMenu>(game);
+        Tag(Panel<UIMenu>(game), "Menu", "PanelBtns/BtnMenu", "PanelBtns/Bg/BtnLeave", "PanelBtns/Bg/BtnDismiss",
+            "PanelBtns/Bg/BtnSet");
         GameObject patternTip = Panel<UIPatternTip>(game);
+        Tag(patternTip, "PatternTips", "BtnPatternTip", "PanelTip/Tip0", "PanelTip/Tip1");
         // The two multiplier tables: niuniu pays 4x (Tip0) or 3x (Tip1).
         patternTip.transform.Find("PanelTip/Tip0").gameObject.AddComponent<UISprite>().spriteName = "patternTip4x";
         patternTip.transform.Find("PanelTip/Tip1").gameObject.AddComponent<UISprite>().spriteName = "patternTip3x";
@@ -164,6 +170,14 @@ public static class Scene
             face.AddComponent<UISprite>().spriteName = "expression" + (i + 1);
             face.AddComponent<UISpriteAnimation>();
             userInfo.objExpressionItems[i] = face;
+        }
+    }
+
+    static void Tag(GameObject parent, string tag, params string[] paths)
+    {
+        foreach (string path in paths)
+        {
+            parent.transform.Find(path).gameObject.tag = tag;
         }
     }
 

@@ -87,7 +87,7 @@ public static class Backend
 }
 
 // One program as a user runs it: typed commands in, printed screens out.
-public sealed class Player : IDisposable
+public sealed class Client : IDisposable
 {
     readonly Process process;
     readonly List<string> screens = new List<string>();
@@ -96,7 +96,7 @@ public sealed class Player : IDisposable
     public readonly string DataPath;
     static int guests = 999;
 
-    public Player(string dataPath = null)
+    public Client(string dataPath = null)
     {
         DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "niuniu-" + Guid.NewGuid().ToString("N"));
         // Every program of a run is a different guest (a random guest number could repeat).
@@ -131,7 +131,7 @@ public sealed class Player : IDisposable
         }
     }
 
-    public Player Do(params string[] commands)
+    public Client Do(params string[] commands)
     {
         foreach (string c in commands)
         {
@@ -175,6 +175,24 @@ public sealed class Player : IDisposable
             screen = Screen();
         }
         return screen;
+    }
+
+    // A new guest (the server's released version is lower than the client's), signed in and in the hall.
+    public static Client Guest()
+    {
+        Client p = new Client();
+        p.WaitFor("UI_Login/visitorBtn (button)");
+        p.Do("click UI_Login/visitorBtn");
+        p.WaitFor("UI_Hall/TopAnchor/Top/userInfo/ID");
+        return p;
+    }
+
+    // The text of the first shown label whose path ends with PATHEND.
+    public static string Text(string screen, string pathEnd)
+    {
+        string line = Line(screen, pathEnd);
+        Assert.True(line != null, pathEnd + " not shown:\n" + screen);
+        return line.Substring(line.IndexOf('"') + 1).TrimEnd('"');
     }
 
     // The first shown line whose path ends with PATHEND.

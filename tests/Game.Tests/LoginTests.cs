@@ -11,23 +11,6 @@ public class LoginTests
     const string Login = "UI_Login/";
     const string Strip = "UI_Hall/TopAnchor/Top/userInfo/";
 
-    // A new guest signed in and in the hall.
-    static Player InHall()
-    {
-        Player p = new Player();
-        p.WaitFor(Login + "visitorBtn (button)");
-        p.Do("click " + Login + "visitorBtn");
-        p.WaitFor(Strip + "ID");
-        return p;
-    }
-
-    // The text of the label whose path ends with PATHEND.
-    static string Text(string screen, string pathEnd)
-    {
-        string line = Player.Line(screen, pathEnd);
-        Assert.NotNull(line);
-        return line.Substring(line.IndexOf('"') + 1).TrimEnd('"');
-    }
 
     // The stand-in server's means to drop a player's connection, the network staying down SECS seconds.
     static string Drop(string uid, int secs)
@@ -42,11 +25,11 @@ public class LoginTests
     public void Job1_VersionCheck()
     {
         Backend.Ensure("--released-version 9.9.9");
-        using (Player p = new Player())
+        using (Client p = new Client())
         {
             string screen = p.WaitFor("检测到有新版本，请更新！");
-            Assert.Equal("确认更新", Text(screen, "UIMsgBox/BtnCancel/Label"));
-            Assert.Equal("暂不更新", Text(screen, "UIMsgBox/BtnConfirm/Label"));
+            Assert.Equal("确认更新", Client.Text(screen, "UIMsgBox/BtnCancel/Label"));
+            Assert.Equal("暂不更新", Client.Text(screen, "UIMsgBox/BtnConfirm/Label"));
             Assert.DoesNotContain(Login + "wechatBtn", screen);
             p.Do("click Global/UIMsgBox/BtnCancel");
             screen = p.WaitFor(Login + "wechatBtn (button)");
@@ -54,7 +37,7 @@ public class LoginTests
             Assert.Equal("", p.Errors);
         }
         Backend.Ensure();
-        using (Player p = new Player())
+        using (Client p = new Client())
         {
             string screen = p.WaitFor(Login + "visitorBtn (button)");
             Assert.DoesNotContain("UIMsgBox", screen);
@@ -66,7 +49,7 @@ public class LoginTests
     public void Job2_UserAgreement()
     {
         Backend.Ensure();
-        using (Player p = new Player())
+        using (Client p = new Client())
         {
             p.WaitFor(Login + "visitorBtn (button)");
             p.Do("click " + Login + "BottomAnchor/stateBtn/Label");
@@ -81,26 +64,26 @@ public class LoginTests
     public void Job3_ChatAppSignIn()
     {
         Backend.Ensure("--released-version 1.0.0");
-        using (Player p = new Player())
-        using (Player other = new Player())
+        using (Client p = new Client())
+        using (Client other = new Client())
         {
             p.WaitFor(Login + "wechatBtn (button)");
             p.Do("click " + Login + "wechatBtn");
             string screen = p.WaitFor("请确认并同意用户协议!");
-            Assert.Equal(Login + "BottomAnchor/stateBtn (toggle: off)", Player.Line(screen, "stateBtn"));
+            Assert.Equal(Login + "BottomAnchor/stateBtn (toggle: off)", Client.Line(screen, "stateBtn"));
             p.Do("click Global/UIMsgBox/BtnCenterConfirm", "click " + Login + "BottomAnchor/stateBtn");
-            Assert.Equal(Login + "BottomAnchor/stateBtn (toggle: on)", Player.Line(p.Screen(), "stateBtn"));
+            Assert.Equal(Login + "BottomAnchor/stateBtn (toggle: on)", Client.Line(p.Screen(), "stateBtn"));
             p.Do("click " + Login + "wechatBtn");
             screen = p.WaitFor(Strip + "ID");
-            Assert.StartsWith("微信玩家", Text(screen, Strip + "Name"));
+            Assert.StartsWith("微信玩家", Client.Text(screen, Strip + "Name"));
             Assert.Equal("", p.Errors);
 
             // Another phone is another chat-app user, so another account.
             other.WaitFor(Login + "wechatBtn (button)");
             other.Do("click " + Login + "BottomAnchor/stateBtn", "click " + Login + "wechatBtn");
             string otherScreen = other.WaitFor(Strip + "ID");
-            Assert.NotEqual(Text(screen, Strip + "ID"), Text(otherScreen, Strip + "ID"));
-            Assert.NotEqual(Text(screen, Strip + "Name"), Text(otherScreen, Strip + "Name"));
+            Assert.NotEqual(Client.Text(screen, Strip + "ID"), Client.Text(otherScreen, Strip + "ID"));
+            Assert.NotEqual(Client.Text(screen, Strip + "Name"), Client.Text(otherScreen, Strip + "Name"));
         }
     }
 
@@ -109,26 +92,26 @@ public class LoginTests
     {
         Backend.Ensure();
         string dataPath, id;
-        using (Player p = InHall())
+        using (Client p = Client.Guest())
         {
             dataPath = p.DataPath;
-            id = Text(p.Screen(), Strip + "ID");
+            id = Client.Text(p.Screen(), Strip + "ID");
         }
         // The next launch signs in with the stored account, without a click.
-        using (Player p = new Player(dataPath))
+        using (Client p = new Client(dataPath))
         {
-            Assert.Equal(id, Text(p.WaitFor(Strip + "ID"), Strip + "ID"));
+            Assert.Equal(id, Client.Text(p.WaitFor(Strip + "ID"), Strip + "ID"));
         }
         // A phone whose stored account is a known one with a wrong password.
         string other = Path.Combine(Path.GetTempPath(), "niuniu-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(other);
         File.WriteAllLines(Path.Combine(other, "PlayerPrefs.txt"), File.ReadAllLines(Path.Combine(dataPath, "PlayerPrefs.txt"))
             .Select(l => l.StartsWith("s\tVisitorPwd\t") ? "s\tVisitorPwd\twrong" : l));
-        using (Player p = new Player(other))
+        using (Client p = new Client(other))
         {
             string screen = p.WaitFor("用户名或密码不正确");
             Assert.Contains(Login + "visitorBtn (button)", screen);
-            Assert.Null(Player.Line(screen, Strip + "ID"));
+            Assert.Null(Client.Line(screen, Strip + "ID"));
         }
     }
 
@@ -136,9 +119,9 @@ public class LoginTests
     public void Job5_ReconnectAfterDrop()
     {
         Backend.Ensure();
-        using (Player p = InHall())
+        using (Client p = Client.Guest())
         {
-            string id = Text(p.Screen(), Strip + "ID");
+            string id = Client.Text(p.Screen(), Strip + "ID");
             Assert.Contains("200", Drop(id, 2));
             p.WaitFor("连接服务器中...");
             string screen = p.Screen();
@@ -148,7 +131,7 @@ public class LoginTests
                 Thread.Sleep(300);
                 screen = p.Screen();
             }
-            Assert.Equal(id, Text(screen, Strip + "ID"));
+            Assert.Equal(id, Client.Text(screen, Strip + "ID"));
             Assert.DoesNotContain("UIMsgBox", screen);
             Assert.DoesNotContain("UI_Login/", screen);
         }
@@ -158,18 +141,18 @@ public class LoginTests
     public void Job6_ProfileStripAndPopup()
     {
         Backend.Ensure();
-        using (Player p = InHall())
+        using (Client p = Client.Guest())
         {
             string screen = p.Screen();
-            string id = Text(screen, Strip + "ID");
-            Assert.Equal("玩家" + id, Text(screen, Strip + "Name"));
-            Assert.Equal("20", Text(screen, Strip + "kuang/Yuanbao"));
+            string id = Client.Text(screen, Strip + "ID");
+            Assert.Equal("玩家" + id, Client.Text(screen, Strip + "Name"));
+            Assert.Equal("20", Client.Text(screen, Strip + "kuang/Yuanbao"));
             p.Do("click " + Strip + "headkuang");
             screen = p.WaitFor("UIPlayerInfo/Hall/Id/Label");
-            Assert.Equal(id, Text(screen, "Hall/Id/Label"));
-            Assert.Equal("玩家" + id, Text(screen, "Hall/Sex/Name"));
-            Assert.Equal("127.0.0.1", Text(screen, "Hall/Ip/Label"));
-            Assert.Equal("0", Text(screen, "Hall/Jushu/Label"));
+            Assert.Equal(id, Client.Text(screen, "Hall/Id/Label"));
+            Assert.Equal("玩家" + id, Client.Text(screen, "Hall/Sex/Name"));
+            Assert.Equal("127.0.0.1", Client.Text(screen, "Hall/Ip/Label"));
+            Assert.Equal("0", Client.Text(screen, "Hall/Jushu/Label"));
             p.Do("click Global/UIPlayerInfo/Mask");
             Assert.DoesNotContain("UIPlayerInfo", p.Screen());
             Assert.Equal("", p.Errors);

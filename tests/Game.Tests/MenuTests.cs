@@ -6,25 +6,15 @@ public class MenuTests
     const string Menus = "UI_Hall/TopAnchor/Top/menus/";
     const string Set = "Global/UIGameSet/";
 
-    // A new guest signed in and in the hall.
-    static Player InHall()
-    {
-        Player p = new Player();
-        p.WaitFor("UI_Login/visitorBtn (button)");
-        p.Do("click UI_Login/visitorBtn");
-        p.WaitFor("userInfo/Name");
-        return p;
-    }
-
     // The program started again on the same device: it signs in with the stored guest by itself.
-    static Player Relaunch(string dataPath)
+    static Client Relaunch(string dataPath)
     {
-        Player p = new Player(dataPath);
+        Client p = new Client(dataPath);
         p.WaitFor("userInfo/Name");
         return p;
     }
 
-    static string Settings(Player p)
+    static string Settings(Client p)
     {
         p.Do("click " + Menus + "BtnMenu", "click " + Menus + "Menu/BtnSet");
         return p.WaitFor(Set + "SoundEffect/Icon [");
@@ -32,24 +22,24 @@ public class MenuTests
 
     static void AssertSound(string screen, string sound, string effectIcon, string effectSlider, string musicIcon, string musicSlider)
     {
-        Assert.Equal("Global (sound: " + sound + ")", Player.Line(screen, "Global"));
-        Assert.Equal(Set + "SoundEffect/Icon [" + effectIcon + "]", Player.Line(screen, "SoundEffect/Icon"));
-        Assert.Equal(Set + "SoundEffect/Slider (slider: " + effectSlider + ")", Player.Line(screen, "SoundEffect/Slider"));
-        Assert.Equal(Set + "BackgroundSound/Icon [" + musicIcon + "]", Player.Line(screen, "BackgroundSound/Icon"));
-        Assert.Equal(Set + "BackgroundSound/Slider (slider: " + musicSlider + ")", Player.Line(screen, "BackgroundSound/Slider"));
+        Assert.Equal("Global (sound: " + sound + ")", Client.Line(screen, "Global"));
+        Assert.Equal(Set + "SoundEffect/Icon [" + effectIcon + "]", Client.Line(screen, "SoundEffect/Icon"));
+        Assert.Equal(Set + "SoundEffect/Slider (slider: " + effectSlider + ")", Client.Line(screen, "SoundEffect/Slider"));
+        Assert.Equal(Set + "BackgroundSound/Icon [" + musicIcon + "]", Client.Line(screen, "BackgroundSound/Icon"));
+        Assert.Equal(Set + "BackgroundSound/Slider (slider: " + musicSlider + ")", Client.Line(screen, "BackgroundSound/Slider"));
     }
 
     [Fact]
     public void Job17_ReadSystemMail()
     {
         Backend.Ensure();
-        using (Player p = InHall())
+        using (Client p = Client.Guest())
         {
             p.Do("click " + Menus + "BtnMessage");
             string screen = p.WaitFor("MsgItem/content");
-            Assert.Equal("UI_Hall/UIMail/ScrollView/MsgItem/title \"系统公告\"", Player.Line(screen, "MsgItem/title"));
+            Assert.Equal("UI_Hall/UIMail/ScrollView/MsgItem/title \"系统公告\"", Client.Line(screen, "MsgItem/title"));
             Assert.Equal("UI_Hall/UIMail/ScrollView/MsgItem/content \"欢迎来到牛牛，祝您游戏愉快！\\n　　文明游戏，禁止赌博。\"",
-                Player.Line(screen, "MsgItem/content"));
+                Client.Line(screen, "MsgItem/content"));
             p.Do("click UI_Hall/UIMail/BtnClose");
             Assert.DoesNotContain("UIMail", p.Screen());
             p.Do("click " + Menus + "BtnMessage", "click UI_Hall/UIMail/Mask");
@@ -62,7 +52,7 @@ public class MenuTests
     public void Job18_ShareTheGameToFriendsAndMoments()
     {
         Backend.Ensure();
-        using (Player p = InHall())
+        using (Client p = Client.Guest())
         {
             const string content = " 牛元帅 激情斗牛，随时随地约上三五好友斗起来！亲，大家都在玩，就等你了！ http://share.example/niuniu.html"
                 + " http://127.0.0.1:8090/game/images/niuniu_icon.png";
@@ -82,7 +72,7 @@ public class MenuTests
     public void Job19_ReadTheRules()
     {
         Backend.Ensure();
-        using (Player p = InHall())
+        using (Client p = Client.Guest())
         {
             p.Do("click " + Menus + "BtnMenu", "click " + Menus + "Menu/BtnRule");
             string screen = p.WaitFor("UI_Hall/UIRule/BtnClose (button)");
@@ -99,7 +89,7 @@ public class MenuTests
     public void Job20_OpenAndCloseCustomerService()
     {
         Backend.Ensure();
-        using (Player p = InHall())
+        using (Client p = Client.Guest())
         {
             p.Do("click " + Menus + "BtnMenu", "click " + Menus + "Menu/Btnkefu");
             string screen = p.WaitFor("UI_Hall/UIFeedback/BtnClose (button)");
@@ -115,7 +105,7 @@ public class MenuTests
     {
         Backend.Ensure();
         string data;
-        using (Player p = InHall())
+        using (Client p = Client.Guest())
         {
             data = p.DataPath;
             AssertSound(Settings(p), "music 0.25 menuBGMMono, effects 0.25", "icon_voice2", "0.25", "icon_voice2", "0.25");
@@ -131,7 +121,7 @@ public class MenuTests
             Assert.DoesNotContain("UIGameSet", p.Screen());
             Assert.Equal("", p.Errors);
         }
-        using (Player p = Relaunch(data))
+        using (Client p = Relaunch(data))
         {
             AssertSound(Settings(p), "music off, effects 0.6", "icon_voice2", "0.6", "icon_voice1", "0");
             p.Do("click " + Set + "BackgroundSound/Icon");
@@ -145,18 +135,18 @@ public class MenuTests
     {
         Backend.Ensure();
         string data;
-        using (Player p = InHall())
+        using (Client p = Client.Guest())
         {
             data = p.DataPath;
         }
-        using (Player p = Relaunch(data))
+        using (Client p = Relaunch(data))
         {
             p.Do("click " + Menus + "BtnMenu", "click " + Menus + "Menu/BtnSet", "click " + Set + "btnLoginOff");
             string screen = p.WaitFor("UI_Login/visitorBtn (button)");
             Assert.DoesNotContain("UIGameSet", screen);
             Assert.Equal("", p.Errors);
         }
-        using (Player p = new Player(data))
+        using (Client p = new Client(data))
         {
             p.WaitFor("UI_Login/visitorBtn (button)");
             p.Do("wait 3");
@@ -170,11 +160,11 @@ public class MenuTests
     public void Job23_ExitAsksFirst()
     {
         Backend.Ensure();
-        using (Player p = InHall())
+        using (Client p = Client.Guest())
         {
             p.Do("click " + Menus + "BtnMenu", "click " + Menus + "Menu/BtnExit");
             string screen = p.WaitFor("是否要退出游戏？");
-            Assert.Equal("Global/UIMsgBox/Label \"[7D2F00FF]是否要退出游戏？[-]\"", Player.Line(screen, "UIMsgBox/Label"));
+            Assert.Equal("Global/UIMsgBox/Label \"[7D2F00FF]是否要退出游戏？[-]\"", Client.Line(screen, "UIMsgBox/Label"));
             Assert.Contains("Global/UIMsgBox/BtnCancel/Label \"取消\"", screen);
             Assert.Contains("Global/UIMsgBox/BtnConfirm/Label \"确定\"", screen);
             p.Do("click Global/UIMsgBox/BtnCancel");

@@ -15,8 +15,8 @@ public sealed class PlayedRoom
     public PlayedRoom()
     {
         Backend.Ensure();
-        using (Player a = RecordTests.InHall())
-        using (Player b = RecordTests.InHall())
+        using (Client a = RecordTests.InHall())
+        using (Client b = RecordTests.InHall())
         {
             OwnerData = a.DataPath;
             string s = a.Screen();
@@ -50,7 +50,7 @@ public sealed class PlayedRoom
                 b.Do("click UIGame/UIGetBanker/BtnBuQiang");
                 b.WaitFor("UIBet/BtnBet1 (button)");
                 b.Do("click UIGame/UIBet/BtnBet1");
-                foreach (Player p in new[] { a, b })
+                foreach (Client p in new[] { a, b })
                 {
                     p.WaitFor("BtnRubPoker/BtnTurnPoker (button)");
                     p.Do("click UIGame/BtnRubPoker/BtnTurnPoker");
@@ -75,7 +75,7 @@ public sealed class PlayedRoom
 
     public static string Label(string screen, string pathEnd)
     {
-        string line = Player.Line(screen, pathEnd);
+        string line = Client.Line(screen, pathEnd);
         Assert.True(line != null, pathEnd + " not shown:\n" + screen);
         Match m = Regex.Match(line, "\"(.*)\"$");
         return m.Success ? m.Groups[1].Value : line.Substring(line.IndexOf(' ') + 1);
@@ -100,23 +100,22 @@ public class RecordTests : IClassFixture<PlayedRoom>
         this.room = room;
     }
 
-    public static Player InHall(string data = null)
+    public static Client InHall(string data = null)
     {
-        Player p = new Player(data);
         if (data == null)
         {
-            p.WaitFor("UI_Login/visitorBtn (button)");
-            p.Do("click UI_Login/visitorBtn");
+            return Client.Guest();
         }
+        Client p = new Client(data);
         p.WaitFor("userInfo/Name");
         return p;
     }
 
     // The owner's program started again, with the record list open.
-    Player OwnerRecords(out string screen)
+    Client OwnerRecords(out string screen)
     {
         Backend.Ensure();
-        Player p = InHall(room.OwnerData);
+        Client p = InHall(room.OwnerData);
         p.Do("click UI_Hall/TopAnchor/Top/menus/BtnRecord");
         screen = p.WaitFor(List + "header/Owner");
         return p;
@@ -131,7 +130,7 @@ public class RecordTests : IClassFixture<PlayedRoom>
     public void Job14_RecordListAndRoundDetails()
     {
         string screen;
-        using (Player p = OwnerRecords(out screen))
+        using (Client p = OwnerRecords(out screen))
         {
             Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d$", PlayedRoom.Label(screen, "header/Date"));
             Assert.Equal(room.Owner + "创建的房间(房号:" + room.Key + ")", PlayedRoom.Label(screen, "header/Owner"));
@@ -180,7 +179,7 @@ public class RecordTests : IClassFixture<PlayedRoom>
             Assert.Equal("", p.Errors);
         }
         // With no records, the empty tip shows.
-        using (Player p = InHall())
+        using (Client p = InHall())
         {
             p.Do("click UI_Hall/TopAnchor/Top/menus/BtnRecord");
             screen = p.WaitFor("UI_Hall/UIReport/Tips [emptyTip]");
@@ -192,7 +191,7 @@ public class RecordTests : IClassFixture<PlayedRoom>
     public void Job15_ShareARecordAsAnImage()
     {
         string screen;
-        using (Player p = OwnerRecords(out screen))
+        using (Client p = OwnerRecords(out screen))
         {
             long mine = Score(screen, 0);
             p.Do("click " + List + "header/Share");
@@ -226,7 +225,7 @@ public class RecordTests : IClassFixture<PlayedRoom>
     public void Job16_ReplayARound()
     {
         string screen;
-        using (Player p = OwnerRecords(out screen))
+        using (Client p = OwnerRecords(out screen))
         {
             p.Do("click " + List + "header/Detail");
             screen = p.WaitFor(Details + "Total/player0");

@@ -13,7 +13,7 @@ public class RoomTests
     const string SitButton = "UIGame/UI_UserInfo/Seat0 (button)";
 
     // A fresh guest, from the login screen to the hall.
-    static Player Login(Player p)
+    static Client Login(Client p)
     {
         p.WaitFor("UI_Login/visitorBtn");
         p.Do("click UI_Login/visitorBtn");
@@ -22,7 +22,7 @@ public class RoomTests
     }
 
     // Opens the create dialog, picks TOGGLES (e.g. "Difen/difen2") and creates; returns the table's screen.
-    static string CreateRoom(Player p, params string[] toggles)
+    static string CreateRoom(Client p, params string[] toggles)
     {
         p.Do("click UI_Hall/Center/CreatDesk");
         p.WaitFor(Create + "Jushu/jushu1/yuanbao");
@@ -36,11 +36,11 @@ public class RoomTests
 
     static string Key(string screen)
     {
-        string line = Player.Line(screen, Top + "DeskIdLabel/Label");
+        string line = Client.Line(screen, Top + "DeskIdLabel/Label");
         return line.Substring(line.IndexOf('"')).Trim('"');
     }
 
-    static void Keypad(Player p, string digits)
+    static void Keypad(Client p, string digits)
     {
         foreach (char c in digits)
         {
@@ -49,7 +49,7 @@ public class RoomTests
     }
 
     // Joins by number from the hall; returns the table's screen.
-    static string JoinRoom(Player p, string key)
+    static string JoinRoom(Client p, string key)
     {
         p.Do("click UI_Hall/Center/JoinDesk");
         p.WaitFor(Join + "btnOk");
@@ -64,9 +64,9 @@ public class RoomTests
         // A fresh server holds no tables.
         Backend.Stop();
         Backend.Ensure();
-        using (Player early = new Player())
-        using (Player owner = new Player())
-        using (Player visitor = new Player())
+        using (Client early = new Client())
+        using (Client owner = new Client())
+        using (Client visitor = new Client())
         {
             string empty = Login(early).WaitFor(EmptyTip);
             Assert.DoesNotContain(Row, empty);
@@ -97,7 +97,7 @@ public class RoomTests
     public void Job8_CreateRoomWithChosenRules_OpensTableForOwner_TooFewDiamondsOpensShop()
     {
         Backend.Ensure("--diamonds 1");
-        using (Player p = Login(new Player()))
+        using (Client p = Login(new Client()))
         {
             p.Do("click UI_Hall/Center/CreatDesk");
             string dialog = p.WaitFor(Create + "Jushu/jushu1/yuanbao");
@@ -138,8 +138,8 @@ public class RoomTests
     public void Job9_JoinByNumber_ShortOrUnknownNumberRefused()
     {
         Backend.Ensure();
-        using (Player owner = new Player())
-        using (Player p = new Player())
+        using (Client owner = new Client())
+        using (Client p = new Client())
         {
             string key = Key(CreateRoom(Login(owner)));
             Login(p).Do("click UI_Hall/Center/JoinDesk");
@@ -172,9 +172,9 @@ public class RoomTests
     public void Job10_WatchRoomWithoutSitting_SpectatorBeforeAndDuringHand()
     {
         Backend.Ensure();
-        using (Player owner = new Player())
-        using (Player other = new Player())
-        using (Player watcher = new Player())
+        using (Client owner = new Client())
+        using (Client other = new Client())
+        using (Client watcher = new Client())
         {
             string key = Key(CreateRoom(Login(owner)));
             owner.Do("click UIGame/UI_UserInfo/Seat0");

@@ -14,18 +14,16 @@ public class ShopTests
     const string Spinner = "Global/UILoading/Bg/Label \"请稍后...\"";
 
     // A fresh guest (the server's released version is lower than the client's) in the hall.
-    static Player Guest()
+    static Client Guest()
     {
         Backend.Ensure();
-        Player p = new Player();
-        p.WaitFor("UI_Login/visitorBtn");
-        p.Do("click UI_Login/visitorBtn");
+        Client p = Client.Guest();
         p.WaitFor(Diamonds);
         return p;
     }
 
     // Reads the screen until OK holds for it, and returns that screen.
-    static string WaitUntil(Player p, Func<string, bool> ok, string what, int seconds = 10)
+    static string WaitUntil(Client p, Func<string, bool> ok, string what, int seconds = 10)
     {
         DateTime end = DateTime.Now.AddSeconds(seconds);
         string screen = p.Screen();
@@ -45,7 +43,7 @@ public class ShopTests
 
     // Buys the goods row INDEX from the hall: the order is placed, the pay call answers well before the spinner's
     // 30 s timeout, and the hall's diamond label is re-read; returns the hall screen.
-    static string Buy(Player p, int index)
+    static string Buy(Client p, int index)
     {
         p.Do("click UI_Hall/TopAnchor/Top/userInfo/kuang");
         p.WaitFor("\"328元\"");
@@ -58,11 +56,11 @@ public class ShopTests
     {
         // The chat-app login: buying needs a bound agent, so the bind offer comes first.
         Backend.Ensure("--released-version 1.0.0");
-        using (Player p = new Player())
+        using (Client p = new Client())
         {
             p.WaitFor("UI_Login/wechatBtn");
             p.Do("click UI_Login/BottomAnchor/stateBtn", "click UI_Login/wechatBtn");
-            string before = Player.Line(p.WaitFor(Diamonds), Diamonds);
+            string before = Client.Line(p.WaitFor(Diamonds), Diamonds);
             p.Do("click UI_Hall/TopAnchor/Top/userInfo/kuang");
             string shop = p.WaitFor("\"328元\"");
             string[] amounts = { "6", "12", "30", "68", "128", "328" };
@@ -83,12 +81,12 @@ public class ShopTests
             p.Do("click Global/UIBindAgent/Content1/SkipButton");
             string hall = WaitUntil(p, s => !s.Contains(Spinner), "the spinner gone");
             Assert.DoesNotContain("Global/UIBindAgent/", hall);
-            Assert.Equal(before, Player.Line(hall, Diamonds));
+            Assert.Equal(before, Client.Line(hall, Diamonds));
 
             p.Do("click UI_Hall/TopAnchor/Top/userInfo/kuang", "wait 0.5", "click Global/UIShop/tab2/Sprite");
             string records = p.WaitFor(Records);
-            Assert.Equal(Records + "/Grid/Item2(Clone)/Amount \"12\"", Player.Line(records, "/Amount"));
-            Assert.Equal(Records + "/Grid/Item2(Clone)/Status \"待支付\"", Player.Line(records, "/Status"));
+            Assert.Equal(Records + "/Grid/Item2(Clone)/Amount \"12\"", Client.Line(records, "/Amount"));
+            Assert.Equal(Records + "/Grid/Item2(Clone)/Status \"待支付\"", Client.Line(records, "/Status"));
             Assert.Equal("", p.Errors);
         }
     }
@@ -98,24 +96,24 @@ public class ShopTests
     {
         // The guest login: buying goes straight to the order and the pay call.
         string data, before;
-        using (Player p = Guest())
+        using (Client p = Guest())
         {
             data = p.DataPath;
-            before = Player.Line(p.Screen(), Diamonds);
-            Assert.Equal(before, Player.Line(Buy(p, 5), Diamonds));
+            before = Client.Line(p.Screen(), Diamonds);
+            Assert.Equal(before, Client.Line(Buy(p, 5), Diamonds));
             Assert.Equal("", p.Errors);
         }
         // The server's count, read at the next sign-in, is unchanged too.
-        using (Player p = new Player(data))
+        using (Client p = new Client(data))
         {
-            Assert.Equal(before, Player.Line(p.WaitFor(Diamonds), Diamonds));
+            Assert.Equal(before, Client.Line(p.WaitFor(Diamonds), Diamonds));
         }
     }
 
     [Fact]
     public void Job12_RechargeHistory_ListsUnpaidOrders_PagesOnDrag()
     {
-        using (Player p = Guest())
+        using (Client p = Guest())
         {
             for (int i = 0; i < 9; i++)
             {
@@ -126,8 +124,8 @@ public class ShopTests
             Assert.Equal(8, Count(page1, "/Status \"待支付\""));
             Assert.Equal(8, Count(page1, "/ProxyId \"未绑定\""));
             // Newest first: the ninth order was the 30-diamond row, 30元.
-            Assert.EndsWith("/Amount \"30\"", Player.Line(page1, "/Amount"));
-            Assert.EndsWith("/Price \"30\"", Player.Line(page1, "/Price"));
+            Assert.EndsWith("/Amount \"30\"", Client.Line(page1, "/Amount"));
+            Assert.EndsWith("/Price \"30\"", Client.Line(page1, "/Price"));
 
             p.Do("drag " + Records + " 0 300");
             string page2 = WaitUntil(p, s => Count(s, "/Status ") == 9, "9 rows");
@@ -143,7 +141,7 @@ public class ShopTests
     public void Job13_BindAgent_AndApplyToBeOne()
     {
         string data;
-        using (Player p = Guest())
+        using (Client p = Guest())
         {
             data = p.DataPath;
             p.Do("click UI_Hall/TopAnchor/Top/menus/BtnDaili");
@@ -173,7 +171,7 @@ public class ShopTests
             Assert.Contains(Agent + "applyContent/input_name <input: >", screen);
         }
         // The binding is the server's: the next session of the same guest shows it as bound.
-        using (Player p = new Player(data))
+        using (Client p = new Client(data))
         {
             p.WaitFor(Diamonds);
             p.Do("click UI_Hall/TopAnchor/Top/menus/BtnDaili");

@@ -19,7 +19,7 @@ public class TableSocialTests
 
     sealed class Two : IDisposable
     {
-        public Player A, B;
+        public Client A, B;
         public string Key, UidA, UidB, NickA, NickB, DiamondsA;
 
         public void Dispose()
@@ -35,21 +35,13 @@ public class TableSocialTests
         }
     }
 
-    static string Text(string screen, string pathEnd)
-    {
-        string line = Player.Line(screen, pathEnd);
-        Assert.NotNull(line);
-        return line.Substring(line.IndexOf('"') + 1).TrimEnd('"');
-    }
 
-    static Player Guest(out string uid, out string nick)
+    static Client Guest(out string uid, out string nick)
     {
-        Player p = new Player();
-        p.WaitFor("UI_Login/visitorBtn (button)");
-        p.Do("click UI_Login/visitorBtn");
-        string screen = p.WaitFor(Strip + "ID");
-        uid = Text(screen, Strip + "ID");
-        nick = Text(screen, Strip + "Name");
+        Client p = Client.Guest();
+        string screen = p.Screen();
+        uid = Client.Text(screen, Strip + "ID");
+        nick = Client.Text(screen, Strip + "Name");
         return p;
     }
 
@@ -78,11 +70,11 @@ public class TableSocialTests
         {
             t.A = Guest(out t.UidA, out t.NickA);
             t.B = Guest(out t.UidB, out t.NickB);
-            t.DiamondsA = Text(t.A.Screen(), Strip + "kuang/Yuanbao");
+            t.DiamondsA = Client.Text(t.A.Screen(), Strip + "kuang/Yuanbao");
             t.A.Do("click UI_Hall/Center/CreatDesk");
             t.A.WaitFor("UI_Hall/UICreateDesk/Jushu/jushu0/yuanbao");
             t.A.Do("click UI_Hall/UICreateDesk/BtnCreat");
-            t.Key = Text(t.A.WaitFor("DeskIdLabel/Label"), "DeskIdLabel/Label");
+            t.Key = Client.Text(t.A.WaitFor("DeskIdLabel/Label"), "DeskIdLabel/Label");
             t.A.Do("click " + Info + "Seat0");
             t.A.WaitFor(Info + "Player0/PlayerInfo/Name \"" + t.NickA + "\"");
             Join(t);
@@ -112,7 +104,7 @@ public class TableSocialTests
         t.B.WaitFor("请摊牌");
     }
 
-    static void Propose(Player p)
+    static void Propose(Client p)
     {
         p.Do("click " + Menu + "BtnMenu", "click " + Menu + "Bg/BtnDismiss");
     }
@@ -128,7 +120,7 @@ public class TableSocialTests
     }
 
     // Reads the screen until it no longer shows TEXT.
-    static string WaitGone(Player p, string text, int seconds = 20)
+    static string WaitGone(Client p, string text, int seconds = 20)
     {
         DateTime end = DateTime.Now.AddSeconds(seconds);
         string screen = p.Screen();
@@ -169,7 +161,7 @@ public class TableSocialTests
         {
             Propose(t.B);
             string screen = t.A.WaitFor(Vote + "BtnDisagree (button)");
-            Assert.Equal(t.NickB, Text(screen, Vote + "Center/Who/Label"));
+            Assert.Equal(t.NickB, Client.Text(screen, Vote + "Center/Who/Label"));
             Assert.Contains(Vote + "Center/Player/Player1/OptAgree [dismiss_agree]", screen);
             Assert.Contains(Vote + "Center/Player/Player0/OptWaiting [dismiss_waiting]", screen);
             Assert.Contains(Vote + "BtnAgree/TimeLabel \"(5", screen);
@@ -181,9 +173,9 @@ public class TableSocialTests
             t.B.WaitFor(passed);
             t.A.Do("click Global/UIMsgBox/BtnCenterConfirm", "click UIGame/UIStart/BtnShowReport");
             screen = t.A.WaitFor("UIEndCount/Center/Item1/Name/Label");
-            Assert.Equal(t.NickA, Text(screen, "UIEndCount/Center/Item0/Name/Label"));
-            Assert.Equal(t.NickB, Text(screen, "UIEndCount/Center/Item1/Name/Label"));
-            Assert.Equal(t.Key, Text(screen, "UIEndCount/Top/RoomNum/Label"));
+            Assert.Equal(t.NickA, Client.Text(screen, "UIEndCount/Center/Item0/Name/Label"));
+            Assert.Equal(t.NickB, Client.Text(screen, "UIEndCount/Center/Item1/Name/Label"));
+            Assert.Equal(t.Key, Client.Text(screen, "UIEndCount/Top/RoomNum/Label"));
             t.A.Do("click Global/UIEndCount/BtnReturn");
             t.A.WaitFor("UI_Hall/Center/CreatDesk (button)");
             Assert.Equal("", t.A.Errors + t.B.Errors);
@@ -231,7 +223,7 @@ public class TableSocialTests
             t.A.Do("click Global/UIMsgBox/BtnCenterConfirm");
             t.B.Do("click Global/UIMsgBox/BtnCenterConfirm");
             string hall = t.A.WaitFor("UI_Hall/Center/CreatDesk (button)");
-            Assert.Equal(t.DiamondsA, Text(hall, Strip + "kuang/Yuanbao"));
+            Assert.Equal(t.DiamondsA, Client.Text(hall, Strip + "kuang/Yuanbao"));
             t.B.WaitFor("UI_Hall/Center/CreatDesk (button)");
             Assert.Equal("", t.A.Errors);
         }
@@ -266,7 +258,7 @@ public class TableSocialTests
         {
             t.B.WaitFor(Voice + "VoiceRoot/VoiceButton (button)");
             t.A.Do("press " + Voice + "VoiceRoot/VoiceButton", "wait 1.5");
-            Assert.Equal("手指滑动    取消发送", Text(t.A.WaitFor("VoiceAnimate/TipsContainer/Label"), "TipsContainer/Label"));
+            Assert.Equal("手指滑动    取消发送", Client.Text(t.A.WaitFor("VoiceAnimate/TipsContainer/Label"), "TipsContainer/Label"));
             t.A.Do("release " + Voice + "VoiceRoot/VoiceButton");
             string screen = t.B.WaitFor(Voice + "Voice5 [voice]");
             Assert.Contains("YunVaImSDK (voice: playing " + t.Key + t.UidA + ".amr)", screen);
@@ -297,11 +289,11 @@ public class TableSocialTests
 
             t.A.Do("click " + Info + "Player1/PlayerInfo");
             string screen = t.A.WaitFor(Details + "Id/Label");
-            Assert.Equal(t.NickB, Text(screen, Details + "Sex/Name"));
-            Assert.Equal(t.UidB, Text(screen, Details + "Id/Label"));
-            Assert.Equal("无法获取", Text(screen, Details + "Add/Label"));
-            Assert.Equal("0", Text(screen, Details + "Jushu/Label"));
-            Assert.Equal("127.0.0.1", Text(screen, Details + "Ip/Label"));
+            Assert.Equal(t.NickB, Client.Text(screen, Details + "Sex/Name"));
+            Assert.Equal(t.UidB, Client.Text(screen, Details + "Id/Label"));
+            Assert.Equal("无法获取", Client.Text(screen, Details + "Add/Label"));
+            Assert.Equal("0", Client.Text(screen, Details + "Jushu/Label"));
+            Assert.Equal("127.0.0.1", Client.Text(screen, Details + "Ip/Label"));
 
             t.A.Do("click " + Details + "ScrollView/Grid/Item2");
             t.A.WaitFor(Info + "RoomItem2(Clone) [item2]");
@@ -377,7 +369,7 @@ public class TableSocialTests
             Assert.Contains(Info + "Player5/PlayerInfo/BankerBg [banker]", screen);
 
             t.B.Do("click UIGame/UIBet/BtnBet1");
-            foreach (Player p in new[] { t.A, t.B })
+            foreach (Client p in new[] { t.A, t.B })
             {
                 p.WaitFor("UIGame/BtnRubPoker/BtnTurnPoker (button)");
                 p.Do("click UIGame/BtnRubPoker/BtnTurnPoker");
@@ -385,11 +377,11 @@ public class TableSocialTests
                 p.Do("click UIGame/UICommitPoker/BtnCommitPoker");
             }
             string end = t.B.WaitFor("UIGame/UIStart/BtnReady (button)");
-            string score = Text(end, Info + "Player0/PlayerInfo/CoinIcon/Label");
+            string score = Client.Text(end, Info + "Player0/PlayerInfo/CoinIcon/Label");
             DropAndBack(t);
             screen = t.B.WaitFor("UIGame/UIStart/BtnReady (button)");
-            Assert.Equal(score, Text(screen, Info + "Player0/PlayerInfo/CoinIcon/Label"));
-            Assert.Equal("[FFFF00]1[-]/10", Text(screen, "TurnIdLabel/Label"));
+            Assert.Equal(score, Client.Text(screen, Info + "Player0/PlayerInfo/CoinIcon/Label"));
+            Assert.Equal("[FFFF00]1[-]/10", Client.Text(screen, "TurnIdLabel/Label"));
             Assert.Equal("", t.A.Errors + t.B.Errors);
         }
     }

@@ -22,13 +22,13 @@ public class TableTests
 
     sealed class Room : IDisposable
     {
-        public Player A, B;
+        public Client A, B;
         public string Key;
         public int Rule;
 
         public void Dispose()
         {
-            foreach (Player p in new[] { A, B })
+            foreach (Client p in new[] { A, B })
             {
                 if (p != null)
                 {
@@ -38,28 +38,13 @@ public class TableTests
         }
     }
 
-    static string Text(string screen, string pathEnd)
-    {
-        string line = Player.Line(screen, pathEnd);
-        Assert.True(line != null, pathEnd + " not shown:\n" + screen);
-        return line.Substring(line.IndexOf('"') + 1).TrimEnd('"');
-    }
-
-    static Player Guest()
-    {
-        Player p = new Player();
-        p.WaitFor("UI_Login/visitorBtn (button)");
-        p.Do("click UI_Login/visitorBtn");
-        p.WaitFor("UI_Hall/TopAnchor/Top/userInfo/ID");
-        return p;
-    }
 
     // A creates a room with banker rule RULE and the other OPTIONS clicked on the create panel, and sits down
     // (with the fixed banker the owner is seated by the client itself).
     static Room Open(int rule, params string[] options)
     {
         Backend.Ensure(Rounds);
-        Room r = new Room { Rule = rule, A = Guest() };
+        Room r = new Room { Rule = rule, A = Client.Guest() };
         r.A.Do("click UI_Hall/Center/CreatDesk");
         r.A.WaitFor(Create + "Jushu/jushu0/yuanbao");
         r.A.Do("click " + Create + "BankerRule/rule" + rule);
@@ -68,7 +53,7 @@ public class TableTests
             r.A.Do("click " + Create + o);
         }
         r.A.Do("click " + Create + "BtnCreat");
-        r.Key = Text(r.A.WaitFor("DeskIdLabel/Label"), "DeskIdLabel/Label");
+        r.Key = Client.Text(r.A.WaitFor("DeskIdLabel/Label"), "DeskIdLabel/Label");
         if (rule != 2)
         {
             r.A.Do("click " + Info + "Seat0");
@@ -77,7 +62,7 @@ public class TableTests
         return r;
     }
 
-    static void Enter(Player p, string key)
+    static void Enter(Client p, string key)
     {
         p.Do("click UI_Hall/Center/JoinDesk");
         p.WaitFor("UI_Hall/UIJoinDesk/btnOk");
@@ -93,7 +78,7 @@ public class TableTests
     static Room Two(int rule, params string[] options)
     {
         Room r = Open(rule, options);
-        r.B = Guest();
+        r.B = Client.Guest();
         Enter(r.B, r.Key);
         r.B.Do("click " + Info + "Seat0");
         r.B.WaitFor(Info + "Player0/PlayerInfo/BgPrepare [zhunbei]");
@@ -119,7 +104,7 @@ public class TableTests
             r.A.Do("click " + grab + (r.Rule == 0 ? "BtnQiang" : "BtnQiang2"));
             r.B.Do("click " + grab + "BtnBuQiang");
         }
-        Player bettor = null;
+        Client bettor = null;
         DateTime end = DateTime.Now.AddSeconds(30);
         while (bettor == null)
         {
@@ -130,7 +115,7 @@ public class TableTests
         bettor.Do("click UIGame/UIBet/BtnBet1");
     }
 
-    static void Flip(Player p)
+    static void Flip(Client p)
     {
         p.WaitFor("UIGame/BtnRubPoker/BtnTurnPoker (button)");
         p.Do("click UIGame/BtnRubPoker/BtnTurnPoker");
@@ -141,7 +126,7 @@ public class TableTests
     static void PlayHand(Room r)
     {
         GrabAndBet(r);
-        foreach (Player p in new[] { r.A, r.B })
+        foreach (Client p in new[] { r.A, r.B })
         {
             Flip(p);
             p.Do("click UIGame/UICommitPoker/BtnCommitPoker");
@@ -150,7 +135,7 @@ public class TableTests
         r.B.WaitFor(Chip + "WinLose/Player5/BgWin");
     }
 
-    static string WaitGone(Player p, string text, int seconds = 20)
+    static string WaitGone(Client p, string text, int seconds = 20)
     {
         DateTime end = DateTime.Now.AddSeconds(seconds);
         string screen = p.Screen();
@@ -166,7 +151,7 @@ public class TableTests
     // The pattern sprite's number on a seat (0 no niu ... 10 niuniu, then the special hands).
     static int Pattern(string screen, int seat)
     {
-        string line = Player.Line(screen, Poker + "Player" + seat + "/PatternType/pattern");
+        string line = Client.Line(screen, Poker + "Player" + seat + "/PatternType/pattern");
         Assert.True(line != null, "no pattern at seat " + seat + ":\n" + screen);
         return int.Parse(Regex.Match(line, @"\[Pattern(\d+)\]").Groups[1].Value);
     }
@@ -174,8 +159,8 @@ public class TableTests
     // A +N/-N label as a number; the loss label's font draws its digits from the letters A-J.
     static long WinLose(string screen, int seat)
     {
-        string text = Text(screen, Chip + "WinLose/Player" + seat);
-        string sprite = Player.Line(screen, Chip + "WinLose/Player" + seat + "/BgWin");
+        string text = Client.Text(screen, Chip + "WinLose/Player" + seat);
+        string sprite = Client.Line(screen, Chip + "WinLose/Player" + seat + "/BgWin");
         if (text[0] == '+')
         {
             Assert.EndsWith("[bg_num_+]", sprite);
@@ -187,7 +172,7 @@ public class TableTests
 
     static long Balance(string screen, int seat)
     {
-        return long.Parse(Text(screen, Info + "Player" + seat + "/PlayerInfo/CoinIcon/Label"));
+        return long.Parse(Client.Text(screen, Info + "Player" + seat + "/PlayerInfo/CoinIcon/Label"));
     }
 
     [Fact]
@@ -200,9 +185,9 @@ public class TableTests
             Assert.Contains(Info + "Player0/PlayerInfo/Name \"", screen);
             Assert.Contains("UIGame/UIChat2/ChatRoot/ChatButton (button)", screen);
 
-            r.B = Guest();
+            r.B = Client.Guest();
             Enter(r.B, r.Key);
-            Assert.Equal(Text(screen, Info + "Player0/PlayerInfo/Name"), Text(r.B.Screen(), Info + "Player5/PlayerInfo/Name"));
+            Assert.Equal(Client.Text(screen, Info + "Player0/PlayerInfo/Name"), Client.Text(r.B.Screen(), Info + "Player5/PlayerInfo/Name"));
             List<Filler> others = new List<Filler>();
             try
             {
@@ -242,16 +227,16 @@ public class TableTests
             r.A.Do("click " + Start + "BtnStart");
             r.A.Screen();
             Assert.Contains("error: not clickable " + Start + "BtnStart", r.A.Errors);
-            r.B = Guest();
+            r.B = Client.Guest();
             Enter(r.B, r.Key);
             Assert.DoesNotContain(Start + "BtnStart", r.B.Screen());
             r.B.Do("click " + Info + "Seat0");
             r.A.WaitFor(Info + "Player1/PlayerInfo/BgPrepare [zhunbei]");
             r.A.Do("click " + Start + "BtnStart");
             string screen = r.A.WaitFor(Top + "Right/Juhao");
-            Assert.Equal("[FFFF00]1[-]/10", Text(screen, Top + "Left/TurnIdLabel/Label"));
+            Assert.Equal("[FFFF00]1[-]/10", Client.Text(screen, Top + "Left/TurnIdLabel/Label"));
             Assert.DoesNotContain(Start, screen);
-            Assert.Equal(Text(screen, Top + "Right/Juhao"), Text(r.B.WaitFor(Top + "Right/Juhao"), Top + "Right/Juhao"));
+            Assert.Equal(Client.Text(screen, Top + "Right/Juhao"), Client.Text(r.B.WaitFor(Top + "Right/Juhao"), Top + "Right/Juhao"));
         }
     }
 
@@ -312,8 +297,8 @@ public class TableTests
         {
             StartHand(r);
             string screen = r.B.WaitFor("UIGame/UIBet/BtnBet1 (button)");
-            Assert.Equal("2", Text(screen, "UIGame/UIBet/BtnBet0/Label"));
-            Assert.Equal("4", Text(screen, "UIGame/UIBet/BtnBet1/Label"));
+            Assert.Equal("2", Client.Text(screen, "UIGame/UIBet/BtnBet0/Label"));
+            Assert.Equal("4", Client.Text(screen, "UIGame/UIBet/BtnBet1/Label"));
             Assert.DoesNotContain("UIGame/UIBet/", r.A.WaitFor("等待闲家下注..."));
             r.B.Do("click UIGame/UIBet/BtnBet1");
             screen = r.A.WaitFor(Chip + "BetPosition/Player1/Bg/Label \"4\"");
@@ -392,7 +377,7 @@ public class TableTests
         {
             StartHand(r);
             GrabAndBet(r);
-            foreach (Player p in new[] { r.A, r.B })
+            foreach (Client p in new[] { r.A, r.B })
             {
                 Flip(p);
                 p.Do("click UIGame/UICommitPoker/BtnCommitPoker");
@@ -429,11 +414,11 @@ public class TableTests
             r.A.Do("click " + Start + "BtnShowReport");
             screen = r.A.WaitFor("Global/UIEndCount/BtnReturn (button)");
             const string end = "Global/UIEndCount/";
-            Assert.Equal(r.Key, Text(screen, end + "Top/RoomNum/Label"));
-            Assert.Equal("自由抢庄", Text(screen, end + "Top/PlayType/Label"));
-            Assert.Equal("1", Text(screen, end + "Top/TurnNum/Label"));
-            Assert.Equal((won > 0 ? "+" : "") + won, Text(screen, end + "Center/Item0/Score/Label"));
-            Assert.Equal((won < 0 ? "+" : "") + -won, Text(screen, end + "Center/Item1/Score/Label"));
+            Assert.Equal(r.Key, Client.Text(screen, end + "Top/RoomNum/Label"));
+            Assert.Equal("自由抢庄", Client.Text(screen, end + "Top/PlayType/Label"));
+            Assert.Equal("1", Client.Text(screen, end + "Top/TurnNum/Label"));
+            Assert.Equal((won > 0 ? "+" : "") + won, Client.Text(screen, end + "Center/Item0/Score/Label"));
+            Assert.Equal((won < 0 ? "+" : "") + -won, Client.Text(screen, end + "Center/Item1/Score/Label"));
             Assert.Contains(end + "Center/Item" + (won > 0 ? 0 : 1) + "/Nick [icon_dayinjia]", screen);
             Assert.Contains(end + "Center/Item" + (won > 0 ? 1 : 0) + "/Nick [icon_tuhao]", screen);
 
@@ -441,7 +426,7 @@ public class TableTests
             Assert.Contains("nnShare.png", r.A.WaitFor("share: WeChat 牛元帅 我的战绩 "));
             r.A.Do("click " + end + "BtnReturn");
             screen = r.A.WaitFor("UI_Hall/Center/CreatDesk (button)");
-            Assert.Equal("19", Text(screen, "userInfo/kuang/Yuanbao"));
+            Assert.Equal("19", Client.Text(screen, "userInfo/kuang/Yuanbao"));
             r.B.Do("click " + Start + "BtnBackToHall");
             r.B.WaitFor("UI_Hall/Center/CreatDesk (button)");
             Assert.Equal("", r.A.Errors + r.B.Errors);
@@ -474,18 +459,18 @@ public class TableTests
         using (Room r = Two(3, "Difen/difen2"))
         {
             string screen = r.A.Screen();
-            Assert.Equal(r.Key, Text(screen, Top + "Left/DeskIdLabel/Label"));
-            Assert.Equal("[FFFF00]0[-]/10", Text(screen, Top + "Left/TurnIdLabel/Label"));
-            Assert.Equal("明牌抢庄", Text(screen, Top + "Left/PlayTypeLabel/Label"));
-            Assert.Equal("3", Text(screen, Top + "Left/DijinLabel/Label"));
-            string clock = Text(screen, Top + "Right/Time");
+            Assert.Equal(r.Key, Client.Text(screen, Top + "Left/DeskIdLabel/Label"));
+            Assert.Equal("[FFFF00]0[-]/10", Client.Text(screen, Top + "Left/TurnIdLabel/Label"));
+            Assert.Equal("明牌抢庄", Client.Text(screen, Top + "Left/PlayTypeLabel/Label"));
+            Assert.Equal("3", Client.Text(screen, Top + "Left/DijinLabel/Label"));
+            string clock = Client.Text(screen, Top + "Right/Time");
             Assert.Contains(clock, new[] { DateTime.Now, DateTime.Now.AddMinutes(-1) }.Select(t => t.ToShortTimeString()));
-            Assert.Null(Player.Line(screen, Top + "Right/Juhao"));
+            Assert.Null(Client.Line(screen, Top + "Right/Juhao"));
             StartHand(r);
             screen = r.B.WaitFor(Top + "Right/Juhao");
-            Assert.Equal("[FFFF00]1[-]/10", Text(screen, Top + "Left/TurnIdLabel/Label"));
-            Assert.StartsWith(r.Key, Text(screen, Top + "Right/Juhao"));
-            Assert.Equal(Text(screen, Top + "Right/Juhao"), Text(r.A.WaitFor(Top + "Right/Juhao"), Top + "Right/Juhao"));
+            Assert.Equal("[FFFF00]1[-]/10", Client.Text(screen, Top + "Left/TurnIdLabel/Label"));
+            Assert.StartsWith(r.Key, Client.Text(screen, Top + "Right/Juhao"));
+            Assert.Equal(Client.Text(screen, Top + "Right/Juhao"), Client.Text(r.A.WaitFor(Top + "Right/Juhao"), Top + "Right/Juhao"));
         }
     }
 
@@ -498,17 +483,17 @@ public class TableTests
             List<Filler> others = new List<Filler>();
             try
             {
-                string nickA = Text(r.A.Screen(), Info + "Player0/PlayerInfo/Name");
+                string nickA = Client.Text(r.A.Screen(), Info + "Player0/PlayerInfo/Name");
                 others.Add(new Filler("F1", r.Key));
-                r.B = Guest();
+                r.B = Client.Guest();
                 Enter(r.B, r.Key);
                 r.B.Do("click " + Info + "Seat0");
-                string nickB = Text(r.B.WaitFor(Info + "Player0/PlayerInfo/BgPrepare"), Info + "Player0/PlayerInfo/Name");
+                string nickB = Client.Text(r.B.WaitFor(Info + "Player0/PlayerInfo/BgPrepare"), Info + "Player0/PlayerInfo/Name");
                 others.Add(new Filler("F2", r.Key));
                 string a = r.A.WaitFor(Info + "Player3/PlayerInfo/Name");
                 string b = r.B.WaitFor(Info + "Player1/PlayerInfo/Name");
-                Assert.Equal(new[] { nickA, "F1", nickB, "F2" }, Enumerable.Range(0, 4).Select(i => Text(a, Info + "Player" + i + "/PlayerInfo/Name")));
-                Assert.Equal(new[] { nickB, "F2", nickA, "F1" }, new[] { 0, 1, 4, 5 }.Select(i => Text(b, Info + "Player" + i + "/PlayerInfo/Name")));
+                Assert.Equal(new[] { nickA, "F1", nickB, "F2" }, Enumerable.Range(0, 4).Select(i => Client.Text(a, Info + "Player" + i + "/PlayerInfo/Name")));
+                Assert.Equal(new[] { nickB, "F2", nickA, "F1" }, new[] { 0, 1, 4, 5 }.Select(i => Client.Text(b, Info + "Player" + i + "/PlayerInfo/Name")));
                 Assert.DoesNotContain(Info + "Player2/", b);
             }
             finally

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input (the engine cannot be had here): keys come from EngineHost.PressKey; one touch (the
-// mouse follows it) comes from EngineHost.Touch while the host drags; no mouse buttons.
+// mouse follows it) comes from EngineHost.Touch while the host drags; the mouse button (KeyCode.Mouse0) is pressed through EngineHost.PressKey.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -22,6 +22,7 @@ namespace UnityEngine
         LeftShift = 304,
         RightControl = 305,
         LeftControl = 306,
+        Mouse0 = 323,
     }
 
     public enum TouchPhase
@@ -65,7 +66,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return s_Current.Contains(KeyCode.Mouse0 + button);
         }
 
         public static bool GetKeyDown(KeyCode key)
