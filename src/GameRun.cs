@@ -103,8 +103,8 @@ public class GameRun : MonoBehaviour
     private void exitDesk(Player p)
     {
         print("exitDesk::p.PlayerIndex:" + p.PlayerIndex);
-        // Only indexes below 5 have a seat panel and tip to hide.
-        if (p.PlayerIndex < 5)
+        // Indexes 0 to 5 have a seat panel and tip to hide.
+        if (p.PlayerIndex < Desk.maxPlayerCount)
         {
             UIUserInfo.Self.HidePlayer(p.PlayerIndex);
             UIGameTips.Self.HidePlayerTip(p.PlayerIndex);

@@ -86,6 +86,23 @@ public static class Backend
     }
 }
 
+// Two programs at one table: the owner A and the other player B.
+public class TwoPlayers : IDisposable
+{
+    public Client A, B;
+
+    public void Dispose()
+    {
+        foreach (Client p in new[] { A, B })
+        {
+            if (p != null)
+            {
+                p.Dispose();
+            }
+        }
+    }
+}
+
 // One program as a user runs it: typed commands in, printed screens out.
 public sealed class Client : IDisposable
 {

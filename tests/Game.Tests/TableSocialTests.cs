@@ -17,22 +17,9 @@ public class TableSocialTests
     const string Voice = "UIGame/UIVoice/";
     const string Details = "Global/UIPlayerInfo/Game/";
 
-    sealed class Two : IDisposable
+    sealed class Two : TwoPlayers
     {
-        public Client A, B;
         public string Key, UidA, UidB, NickA, NickB, DiamondsA;
-
-        public void Dispose()
-        {
-            if (A != null)
-            {
-                A.Dispose();
-            }
-            if (B != null)
-            {
-                B.Dispose();
-            }
-        }
     }
 
 
@@ -48,17 +35,23 @@ public class TableSocialTests
     // B joins the table by its number and sits down.
     static void Join(Two t)
     {
-        t.B.Do("click UI_Hall/Center/JoinDesk");
-        t.B.WaitFor("UI_Hall/UIJoinDesk/btnOk");
-        foreach (char d in t.Key)
-        {
-            t.B.Do("click UI_Hall/UIJoinDesk/Num" + d);
-        }
-        t.B.Do("click UI_Hall/UIJoinDesk/btnOk");
-        t.B.WaitFor("DeskIdLabel/Label \"" + t.Key + "\"");
-        t.B.Do("click " + Info + "Seat0");
-        t.B.WaitFor(Info + "Player0/PlayerInfo/Name \"" + t.NickB + "\"");
+        Join(t.B, t.Key, t.NickB);
         t.A.WaitFor(Info + "Player1/PlayerInfo/BgPrepare [zhunbei]");
+    }
+
+    // P joins the table KEY by its number and sits down.
+    static void Join(Client p, string key, string nick)
+    {
+        p.Do("click UI_Hall/Center/JoinDesk");
+        p.WaitFor("UI_Hall/UIJoinDesk/btnOk");
+        foreach (char d in key)
+        {
+            p.Do("click UI_Hall/UIJoinDesk/Num" + d);
+        }
+        p.Do("click UI_Hall/UIJoinDesk/btnOk");
+        p.WaitFor("DeskIdLabel/Label \"" + key + "\"");
+        p.Do("click " + Info + "Seat0");
+        p.WaitFor(Info + "Player0/PlayerInfo/Name \"" + nick + "\"");
     }
 
     // A creates a room and sits, B joins and sits; with START, A starts the first hand.
@@ -138,6 +131,12 @@ public class TableSocialTests
     {
         using (Two t = AtTable(false))
         {
+            // The owner leaves and comes back; B sees the owner at its last seat panel, Player5.
+            t.A.Do("click " + Menu + "BtnMenu", "click " + Menu + "Bg/BtnLeave");
+            t.A.WaitFor("UI_Hall/Center/CreatDesk (button)");
+            WaitGone(t.B, Info + "Player5/PlayerInfo/Name");
+            Join(t.A, t.Key, t.NickA);
+
             t.B.Do("click " + Menu + "BtnMenu", "click " + Menu + "Bg/BtnLeave");
             string hall = t.B.WaitFor("UI_Hall/Center/CreatDesk (button)");
             Assert.DoesNotContain("UIGame/", hall);

@@ -20,22 +20,10 @@ public class TableTests
     const string Start = "UIGame/UIStart/";
     const string Create = "UI_Hall/UICreateDesk/";
 
-    sealed class Room : IDisposable
+    sealed class Room : TwoPlayers
     {
-        public Client A, B;
         public string Key;
         public int Rule;
-
-        public void Dispose()
-        {
-            foreach (Client p in new[] { A, B })
-            {
-                if (p != null)
-                {
-                    p.Dispose();
-                }
-            }
-        }
     }
 
 
