@@ -151,7 +151,7 @@ public class RecordTests : IClassFixture<PlayedRoom>
             }
             // A short first page: dragging to the end asks for no further page.
             p.Do("drag UI_Hall/UIReport/ScrollView 0 300", "wait 1");
-            Assert.Single(p.Screen().Split('\n').Where(l => l.Contains("header/Owner")));
+            Assert.Single(p.Screen().Split('\n'), l => l.Contains("header/Owner"));
 
             p.Do("click " + List + "header/Detail");
             screen = p.WaitFor(Details + "Total/player0");
@@ -243,7 +243,7 @@ public class RecordTests : IClassFixture<PlayedRoom>
             Assert.Contains("UIGame/UI_UserInfo/Player0/PlayerInfo/BankerBg [banker]", screen);
             Assert.DoesNotContain("Player1/PlayerInfo/BankerBg", screen);
             Assert.Equal("2", PlayedRoom.Label(screen, "UIChip/BetPosition/Player1/Bg/Label"));
-            Assert.Single(PlayedRoom.Lines(screen, "UIGame/UIChip/WinLose/").Where(l => l.EndsWith("[bg_uhead_red]")));
+            Assert.Single(PlayedRoom.Lines(screen, "UIGame/UIChip/WinLose/"), l => l.EndsWith("[bg_uhead_red]"));
             Assert.Equal(room.Key, PlayedRoom.Label(screen, "UITopInfo/Left/DeskIdLabel/Label"));
             Assert.Equal(juhao, PlayedRoom.Label(screen, "UITopInfo/Right/Juhao"));
             Assert.Equal("抢庄", PlayedRoom.Label(screen, "UITopInfo/Left/PlayTypeLabel/Label"));
