@@ -45,10 +45,7 @@ public static class Desk
     /// </summary>
     public static void Clear()
     {
-        for (int i = 0; i < Players.Length; i++)
-        {
-            Players[i] = new Player();
-        }
+        InitDeskPlayer();
         DeskState = DeskState.D_STATE_WAIT_START;
         Playtype = 0;
         TableKey = string.Empty;
@@ -126,7 +123,7 @@ public static class Desk
         }
         for (int i = 0; i < maxPlayerCount; i++)
         {
-            if (Players[i] != null && Players[i].Siteid == siteId)
+            if (Players[i].Siteid == siteId)
             {
                 return (byte)i;
             }
@@ -136,7 +133,7 @@ public static class Desk
 
     public static byte GetSiteIdByPlayerIndex(byte playerIndex)
     {
-        if (playerIndex >= maxPlayerCount || Players[playerIndex] == null)
+        if (playerIndex >= maxPlayerCount)
         {
             return 255;
         }
@@ -166,7 +163,7 @@ public static class Desk
     {
         for (int i = 0; i < maxPlayerCount; i++)
         {
-            if (Players[i] != null && Players[i].Enable && Players[i].m_Uid == uid)
+            if (Players[i].Enable && Players[i].m_Uid == uid)
             {
                 return (byte)i;
             }
@@ -211,7 +208,7 @@ public static class Desk
         List<Player> list = new List<Player>();
         for (int i = 0; i < maxPlayerCount; i++)
         {
-            if (Players[i] != null && Players[i].Enable)
+            if (Players[i].Enable)
             {
                 list.Add(Players[i]);
             }
@@ -227,7 +224,7 @@ public static class Desk
         List<Player> list = new List<Player>();
         for (int i = 0; i < maxPlayerCount; i++)
         {
-            if (Players[i] != null && Players[i].Enable && Players[i].playState.playState > UserState.U_STATE_LOOKON)
+            if (Players[i].Enable && Players[i].playState.playState > UserState.U_STATE_LOOKON)
             {
                 list.Add(Players[i]);
             }

@@ -67,7 +67,7 @@ public static class GameSDK
     #region 工具
     public static string Md5(string text)
     {
-        return MessageDate.JalrevexPwdMd5(text);
+        return GameMath.getMd5Hash(text);
     }
 
     public static string GetRandom(int length)

@@ -22,8 +22,7 @@ namespace ClientSocket
 
         public static void Short16ToBytes(short value, byte[] bytes, int offset)
         {
-            bytes[offset] = (byte)value;
-            bytes[offset + 1] = (byte)(value >> 8);
+            Ushort16ToBytes((UInt16)value, bytes, offset);
         }
 
         public static void Ushort16ToBytes(UInt16 value, byte[] bytes, int offset)

@@ -1,10 +1,8 @@
 using UnityEngine;
-using System.Collections;
-using System.Collections.Generic;
 
 /// <summary>
-/// Scene singleton that plays the game's sounds. There is no audio device here, so playing a clip
-/// records it: CurrentMusic is the music that would be heard, LastEffect the last effect heard.
+/// Scene singleton that plays the game's sounds. There is no audio device here, so playing music
+/// records it as CurrentMusic, the music that would be heard; effects leave nothing behind.
 /// Switches and volumes come from the settings panel (BackSoundEnable/OtherSoundEnable and
 /// MessageLogic.event_SetSound: type 1 effects, type 2 music) and start from the stored prefs.
 /// </summary>
@@ -18,8 +16,6 @@ public class SoundHelper : MonoBehaviour
     float otherVolume = 0.25f;
 
     string backSoundName = string.Empty;
-    string lastEffect = string.Empty;
-    Dictionary<SoundType, string> channels = new Dictionary<SoundType, string>();
 
     private SoundHelper()
     {
@@ -28,8 +24,6 @@ public class SoundHelper : MonoBehaviour
 
     void Awake()
     {
-        Self = this;
-
         // On a first launch both switches start on, so the settings panel does not mute the game.
         if (!PlayerPrefs.HasKey("IsBackSoundOpen"))
         {
@@ -84,10 +78,6 @@ public class SoundHelper : MonoBehaviour
         set
         {
             otherSoundEnable = value;
-            if (!value)
-            {
-                channels.Clear();
-            }
         }
     }
 
@@ -107,14 +97,6 @@ public class SoundHelper : MonoBehaviour
         }
     }
 
-    bool IsEffectAudible
-    {
-        get
-        {
-            return otherSoundEnable && otherVolume > 0;
-        }
-    }
-
     /// <summary>
     /// The music being heard, or empty when music is off, muted or stopped.
     /// </summary>
@@ -125,62 +107,19 @@ public class SoundHelper : MonoBehaviour
             return backSoundEnable && backVolume > 0 ? backSoundName : string.Empty;
         }
     }
-
-    public string LastEffect
-    {
-        get
-        {
-            return lastEffect;
-        }
-    }
-
-    /// <summary>
-    /// The clip playing on a channel, or empty.
-    /// </summary>
-    public string Playing(SoundType type)
-    {
-        if (type == SoundType.backSound)
-        {
-            return CurrentMusic;
-        }
-        string name;
-        return channels.TryGetValue(type, out name) ? name : string.Empty;
-    }
     #endregion
 
     #region Play
     /// <summary>
-    /// Fire-and-forget effect, heard after delay seconds.
+    /// Fire-and-forget effect, heard after delay seconds; with no audio device nothing is kept.
     /// </summary>
     public void PlayOneShot(string clipName, SoundType type, float delay = 0f)
     {
-        if (delay > 0 && gameObject.activeInHierarchy)
-        {
-            StartCoroutine(DelayOneShot(clipName, delay));
-        }
-        else
-        {
-            OneShot(clipName);
-        }
-    }
-
-    IEnumerator DelayOneShot(string clipName, float delay)
-    {
-        yield return new WaitForSeconds(delay);
-        OneShot(clipName);
-    }
-
-    void OneShot(string clipName)
-    {
-        if (IsEffectAudible)
-        {
-            lastEffect = clipName;
-        }
     }
 
     /// <summary>
-    /// Plays on the channel of type, replacing what it played. The music clip is kept and heard
-    /// whenever the music switch stored in the prefs is on.
+    /// Plays on the channel of type. The music clip is kept and heard whenever the music switch
+    /// stored in the prefs is on; other channels are effects.
     /// </summary>
     public void PlaySound(string clipName, SoundType type)
     {
@@ -188,13 +127,6 @@ public class SoundHelper : MonoBehaviour
         {
             backSoundName = clipName;
             backSoundEnable = PlayerPrefs.GetInt("IsBackSoundOpen") == 1;
-            return;
-        }
-
-        if (IsEffectAudible)
-        {
-            channels[type] = clipName;
-            lastEffect = clipName;
         }
     }
 
@@ -203,10 +135,6 @@ public class SoundHelper : MonoBehaviour
         if (type == SoundType.backSound)
         {
             backSoundName = string.Empty;
-        }
-        else
-        {
-            channels.Remove(type);
         }
     }
     #endregion

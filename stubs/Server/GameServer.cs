@@ -58,7 +58,7 @@ public static class GameServer
 
     // Closes the game socket of player UID as a network drop would (the web API's /stand-in/drop?uid=UID), and keeps
     // the network down for that player for SECS seconds (&secs=SECS): their game logins are cut off meanwhile.
-    public static bool Drop(int uid, int secs = 0)
+    public static bool Drop(int uid, int secs)
     {
         Session s;
         if (!online.TryGetValue(uid, out s) || !s.Alive)
@@ -119,6 +119,9 @@ public static class GameServer
         w.U8(1).U8(t == null ? 0 : t.PlayType).Str("", 19);
         w.I32((int)a.RegisterTime).Str(a.City, 36);
         s.Send(2, 1, w.ToArray());
-        Tables.OnGameLogin(s);
+        if (t != null)
+        {
+            t.Reconnect(s);
+        }
     }
 }

@@ -279,7 +279,6 @@ public static class Http
         o.OrderId = "NN" + DateTime.Now.ToString("yyyyMMddHHmmss") + (Store.Orders.Count + 1).ToString("D4");
         o.Uid = a.Uid;
         o.AgentId = a.AgentId;
-        o.GoodsId = g.Id;
         o.Diamonds = g.Amount;
         o.Price = g.Price;
         Store.Orders.Add(o);
@@ -325,24 +324,6 @@ public static class Http
         return Code("10000");
     }
 
-    static string OfflineKey(RoomRecord r)
-    {
-        if (r.OfflineKey.Length == 0)
-        {
-            r.OfflineKey = r.TabKey + r.StartTime.ToString("yyyyMMddHHmmss");
-        }
-        return r.OfflineKey;
-    }
-
-    static string Senum(RoomRecord r, RoundRecord round)
-    {
-        if (round.Senum.Length == 0)
-        {
-            round.Senum = OfflineKey(r) + round.Sort.ToString("D2");
-        }
-        return round.Senum;
-    }
-
     static JsonData CombatRecord(Dictionary<string, string> f)
     {
         int uid = GetInt(f, "uid", 0);
@@ -350,7 +331,7 @@ public static class Http
         int size = Math.Max(1, GetInt(f, "size", 5));
         JsonData data = Arr(Store.Records.Where(r => r.Players.Any(p => p.Uid == uid)).OrderByDescending(r => r.EndTime)
             .Skip((page - 1) * size).Take(size)
-            .Select(r => Obj("tabkey", r.TabKey, "offlinekey", OfflineKey(r), "dtime", r.EndTime.ToString("yyyy-MM-dd HH:mm"),
+            .Select(r => Obj("tabkey", r.TabKey, "offlinekey", r.OfflineKey, "dtime", r.EndTime.ToString("yyyy-MM-dd HH:mm"),
                 "owner", r.Owner, "difen", r.Difen.ToString(), "ptype", r.PlayType.ToString(), "rounds", r.RoundCount.ToString(),
                 "players", Arr(r.Players.Take(6).Select(p => Obj("uid", p.Uid, "nick", p.Nick, "balance", p.Total.ToString(),
                     "siteId", p.Seat)).ToArray()))).ToArray());
@@ -360,12 +341,12 @@ public static class Http
     static JsonData CombatDetail(Dictionary<string, string> f)
     {
         string key = Get(f, "offlinekey");
-        RoomRecord r = Store.Records.FirstOrDefault(x => x.OfflineKey.Length > 0 && x.OfflineKey == key);
+        RoomRecord r = Store.Records.FirstOrDefault(x => x.OfflineKey == key);
         if (r == null)
         {
             return Obj("result", 404, "data", Arr());
         }
-        JsonData data = Arr(r.Rounds.Select(round => Obj("senum", Senum(r, round), "sort", round.Sort,
+        JsonData data = Arr(r.Rounds.Select(round => Obj("senum", round.Senum, "sort", round.Sort,
             "dtime", round.Time.ToString("HH:mm:ss"),
             "players", Arr(r.Players.Take(6).Select(p =>
             {
@@ -384,7 +365,7 @@ public static class Http
         {
             foreach (RoundRecord round in r.Rounds)
             {
-                if (round.Senum.Length == 0 || round.Senum != senum)
+                if (round.Senum != senum)
                 {
                     continue;
                 }

@@ -9,14 +9,13 @@ public delegate void FrameHandler(Session s, int cmd, int scmd, int token, int u
 
 public static class Net
 {
-    public static TcpListener Listen(int port, FrameHandler onFrame, Action<Session> onClose)
+    public static void Listen(int port, FrameHandler onFrame, Action<Session> onClose)
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Thread t = new Thread(() => AcceptLoop(listener, onFrame, onClose));
         t.IsBackground = true;
         t.Start();
-        return listener;
     }
 
     static void AcceptLoop(TcpListener listener, FrameHandler onFrame, Action<Session> onClose)

@@ -39,7 +39,6 @@ public class RoundPlayer
     public int[] Cards = new int[5];
     public int Pattern;
     public int Bet;
-    public int Grab;
     public bool Banker;
     public long Score;
 }
@@ -56,13 +55,10 @@ public class RoomRecord
 {
     public string TabKey = "";
     public string OfflineKey = "";
-    public int OwnerUid;
     public string Owner = "";
     public int PlayType;
     public int Difen = 1;
     public int RoundCount;
-    public string Arguments = "";
-    public DateTime StartTime = DateTime.Now;
     public DateTime EndTime = DateTime.Now;
     public List<RecordPlayer> Players = new List<RecordPlayer>();
     public List<RoundRecord> Rounds = new List<RoundRecord>();
@@ -83,7 +79,6 @@ public class PayOrder
     public string OrderId = "";
     public int Uid;
     public long AgentId;
-    public int GoodsId;
     public int Diamonds;
     public int Price;
     public int Status;
@@ -235,12 +230,6 @@ public class W
     public W U8(int v)
     {
         buf.Add((byte)v);
-        return this;
-    }
-
-    public W I16(int v)
-    {
-        buf.AddRange(BitConverter.GetBytes((short)v));
         return this;
     }
 

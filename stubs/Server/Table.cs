@@ -13,7 +13,6 @@ public class Seat
     public int State = Table.UInDesk;
     public long Score;
     public bool Played;
-    public bool Paid;
     public bool InHand;
     public bool Shown;
     public int[] Cards = new int[5];
@@ -149,11 +148,7 @@ public class Table
 
     void SendAll(int cmd, int scmd, W w)
     {
-        byte[] body = w.ToArray();
-        foreach (Session s in Audience())
-        {
-            s.Send(cmd, scmd, body);
-        }
+        SendOthers(null, cmd, scmd, w);
     }
 
     void SendOthers(Session not, int cmd, int scmd, W w)
@@ -312,9 +307,10 @@ public class Table
 
     void Sit(Session s)
     {
-        if (SeatOf(s) != null)
+        Seat mine = SeatOf(s);
+        if (mine != null)
         {
-            s.Send(2, 107, new W().U8(41).U8(Index(SeatOf(s))).ToArray());
+            s.Send(2, 107, new W().U8(41).U8(Index(mine)).ToArray());
             return;
         }
         int want;
@@ -536,8 +532,8 @@ public class Table
             }
             record = new RoomRecord
             {
-                TabKey = Key, OfflineKey = Key + DateTime.Now.ToString("yyyyMMddHHmmss"), OwnerUid = Owner.Uid,
-                Owner = Owner.Nick, PlayType = PlayType, Difen = Difen, RoundCount = Rounds, Arguments = Arguments
+                TabKey = Key, OfflineKey = Key + DateTime.Now.ToString("yyyyMMddHHmmss"), Owner = Owner.Nick,
+                PlayType = PlayType, Difen = Difen, RoundCount = Rounds
             };
             Store.Records.Add(record);
         }
@@ -563,13 +559,12 @@ public class Table
                 x.Cards[i] = deck[0];
                 deck.RemoveAt(0);
             }
-            if (PayType != 1 && !x.Paid)
-            {
-                x.Account.Diamonds = Math.Max(0, x.Account.Diamonds - Diamonds);
-            }
-            x.Paid = true;
             if (!x.Played)
             {
+                if (PayType != 1)
+                {
+                    x.Account.Diamonds = Math.Max(0, x.Account.Diamonds - Diamonds);
+                }
                 x.Played = true;
                 record.Players.Add(new RecordPlayer { Uid = x.Account.Uid, Nick = x.Account.Nick, Seat = Index(x) });
             }
@@ -652,8 +647,8 @@ public class Table
         for (int guard = 0; guard < 20 && !Closed && voteBy < 0; guard++)
         {
             pending.RemoveWhere(k => !Seated.Any(x => x.Online && k.Split(':')[1] == x.Account.Uid.ToString()));
-            bool acked = pending.Count == 0 || DateTime.Now >= deadline;
             bool timeUp = DateTime.Now >= deadline;
+            bool acked = pending.Count == 0 || timeUp;
             int before = desk;
             switch (desk)
             {
@@ -916,8 +911,7 @@ public class Table
             rr.Players.Add(new RoundPlayer
             {
                 Uid = x.Account.Uid, Nick = x.Account.Nick, Seat = Index(x), Cards = (int[])x.Cards.Clone(),
-                Pattern = Niuniu.Pattern(x.Cards), Bet = (int)x.Bet, Grab = x.Grab == 255 ? 0 : x.Grab,
-                Banker = x == b, Score = x.Win
+                Pattern = Niuniu.Pattern(x.Cards), Bet = (int)x.Bet, Banker = x == b, Score = x.Win
             });
             RecordPlayer rp = record.Players.FirstOrDefault(p => p.Uid == x.Account.Uid);
             if (rp != null)

@@ -90,15 +90,6 @@ public static class Tables
         }
     }
 
-    public static void OnGameLogin(Session s)
-    {
-        Table t = FindTableOf(s.Account.Uid);
-        if (t != null)
-        {
-            t.Reconnect(s);
-        }
-    }
-
     public static void Tick()
     {
         foreach (Table t in open.ToArray())
