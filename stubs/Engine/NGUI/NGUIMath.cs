@@ -1,6 +1,5 @@
 // Stand-in for NGUI 3.x's helpers NGUIMath and BetterList<T>. Widget bounds use each widget's width/height
 // centred on its position, through the parents' local positions and scales (rotation is ignored).
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -85,7 +84,7 @@ public static class NGUIMath
     }
 }
 
-public class BetterList<T> : IEnumerable<T>
+public class BetterList<T>
 {
     public T[] buffer;
     public int size = 0;
@@ -93,7 +92,6 @@ public class BetterList<T> : IEnumerable<T>
     public T this[int i]
     {
         get { return buffer[i]; }
-        set { buffer[i] = value; }
     }
 
     public void Add(T item)
@@ -145,10 +143,5 @@ public class BetterList<T> : IEnumerable<T>
         {
             yield return buffer[i];
         }
-    }
-
-    IEnumerator IEnumerable.GetEnumerator()
-    {
-        return GetEnumerator();
     }
 }

@@ -4,11 +4,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public abstract class UIWidgetContainer : MonoBehaviour
-{
-}
-
-public class UIToggle : UIWidgetContainer
+public class UIToggle : MonoBehaviour
 {
     [SerializeField] bool mIsActive;
     [SerializeField] UIWidget mActiveSprite;
@@ -42,7 +38,6 @@ public class UIToggle : UIWidgetContainer
             }
             return mActiveSprite;
         }
-        set { mActiveSprite = value; }
     }
 
     void OnClick()
@@ -54,33 +49,13 @@ public class UIToggle : UIWidgetContainer
     }
 }
 
-public class UIButtonColor : UIWidgetContainer
+public class UIButton : MonoBehaviour
 {
     public Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 }
 
-public class UIButton : UIButtonColor
+public class UIGrid : MonoBehaviour
 {
-    public List<EventDelegate> onClick = new List<EventDelegate>();
-
-    void OnClick()
-    {
-        if (enabled)
-        {
-            EventDelegate.Execute(onClick);
-        }
-    }
-}
-
-public class UIGrid : UIWidgetContainer
-{
-    public enum Arrangement
-    {
-        Horizontal,
-        Vertical,
-    }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
     public int maxPerLine = 0;
@@ -99,15 +74,13 @@ public class UIGrid : UIWidgetContainer
             int line = maxPerLine > 0 ? i / maxPerLine : 0;
             int pos = maxPerLine > 0 ? i % maxPerLine : i;
             float z = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(pos * cellWidth, -line * cellHeight, z)
-                : new Vector3(line * cellWidth, -pos * cellHeight, z);
+            t.localPosition = new Vector3(pos * cellWidth, -line * cellHeight, z);
             i++;
         }
     }
 }
 
-public class UIProgressBar : UIWidgetContainer
+public class UIProgressBar : MonoBehaviour
 {
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -165,7 +138,6 @@ public class UIInput : MonoBehaviour
             }
             return mLabel;
         }
-        set { mLabel = value; }
     }
 
     // The typed text; the label shows it, or its starting text while the value is empty.
@@ -187,12 +159,6 @@ public class UIInput : MonoBehaviour
     {
         get { return mSelected; }
         set { mSelected = value; }
-    }
-
-    // What NGUI does on Enter: runs onSubmit.
-    public void Submit()
-    {
-        EventDelegate.Execute(onSubmit);
     }
 
     static UILabel FindLabel(Transform t)
@@ -293,7 +259,6 @@ public class UIRoot : MonoBehaviour
 public class UISpriteAnimation : MonoBehaviour
 {
     [SerializeField] int mIndex;
-    [SerializeField] bool mActive = true;
 
     public int frameIndex
     {
@@ -301,13 +266,7 @@ public class UISpriteAnimation : MonoBehaviour
         set { mIndex = value; }
     }
 
-    public bool isPlaying
-    {
-        get { return mActive; }
-    }
-
     public void Play()
     {
-        mActive = true;
     }
 }

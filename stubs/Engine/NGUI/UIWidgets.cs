@@ -14,7 +14,7 @@ public abstract class UIRect : MonoBehaviour
             Transform p = transform.parent;
             for (Transform t = p; t != null; t = t.parent)
             {
-                UIRect r = FindOwn(t.gameObject);
+                UIRect r = t.GetComponent<UIRect>();
                 if (r != null)
                 {
                     return r;
@@ -24,22 +24,10 @@ public abstract class UIRect : MonoBehaviour
         }
     }
 
-    internal static UIRect FindOwn(GameObject go)
-    {
-        foreach (Component c in go.GetComponents<Component>())
-        {
-            if (c is UIRect r)
-            {
-                return r;
-            }
-        }
-        return null;
-    }
-
     // The rect whose alpha stands for the object: its own one, or a UIWidget added to hold it.
     internal static UIRect AlphaTarget(GameObject go)
     {
-        UIRect r = FindOwn(go);
+        UIRect r = go.GetComponent<UIRect>();
         return r != null ? r : go.GetComponent<UIWidget>();
     }
 }
@@ -156,9 +144,7 @@ public class UILabel : UIWidget
     public enum Effect
     {
         None,
-        Shadow,
         Outline,
-        Outline8,
     }
 
     [SerializeField] string mText = "";

@@ -1,7 +1,6 @@
 // Stand-in for the project's custom iTween (positional API: object, time, delay, target in local space). Each call
 // adds one iTween component to the object that waits out the delay, then moves the value linearly over the time.
 // When a tween starts it stops a running tween of the same kind on that object; other kinds run alongside.
-using System.Reflection;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
@@ -187,33 +186,12 @@ public class iTween : MonoBehaviour
         }
         if (mCallTarget != null)
         {
-            Call(mCallTarget);
+            mCallTarget.SendMessage(mOnComplete, mParam);
             return;
         }
         for (Transform t = transform; t != null; t = t.parent)
         {
-            Call(t.gameObject);
-        }
-    }
-
-    void Call(GameObject go)
-    {
-        foreach (Component c in go.GetComponents<Component>())
-        {
-            if (c == null)
-            {
-                continue;
-            }
-            for (System.Type type = c.GetType(); type != null; type = type.BaseType)
-            {
-                MethodInfo m = type.GetMethod(mOnComplete, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (m != null)
-                {
-                    ParameterInfo[] ps = m.GetParameters();
-                    m.Invoke(c, ps.Length == 0 ? null : new object[] { mParam });
-                    break;
-                }
-            }
+            t.gameObject.SendMessage(mOnComplete, mParam);
         }
     }
 }

@@ -17,27 +17,18 @@ namespace UnityEngine
 
     public class AndroidJavaObject
     {
-        // Only a test may set this: the payment then answers paid.
-        public static bool PayAnswerPaid { get; set; }
-        // The order JSON of the last DoWeChatPay (for tests).
-        public static string LastPayOrder { get; private set; }
-
-        public string ClassName { get; private set; }
-
         public AndroidJavaObject(string className)
         {
-            ClassName = className;
         }
 
         public void Call(string methodName, params object[] args)
         {
             if (methodName == "DoWeChatPay")
             {
-                LastPayOrder = args != null && args.Length > 0 ? args[0] as string : null;
                 // The pay result as the activity reports it (WeChat's PayResp): errCode 0 paid, -2 not paid.
                 Dictionary<string, object> result = new Dictionary<string, object>();
-                result["errCode"] = PayAnswerPaid ? 0 : -2;
-                result["errStr"] = PayAnswerPaid ? "" : "not paid";
+                result["errCode"] = -2;
+                result["errStr"] = "not paid";
                 result["extData"] = "";
                 result["openId"] = "";
                 result["prepayId"] = "";

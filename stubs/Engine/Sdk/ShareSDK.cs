@@ -89,10 +89,6 @@ namespace cn.sharesdk.unity3d
             }
         }
 
-        // The last content shared by any instance, and where it went (for tests).
-        public static ShareContent LastShared { get; private set; }
-        public static PlatformType LastSharedPlatform { get; private set; }
-
         public ResponseHandler authHandler;
         public ResponseHandler showUserHandler;
         public ResponseHandler shareHandler;
@@ -136,8 +132,6 @@ namespace cn.sharesdk.unity3d
         public int ShareContent(PlatformType type, ShareContent content)
         {
             int reqID = ++lastReqID;
-            LastShared = content;
-            LastSharedPlatform = type;
             // On standard error for the log, and on standard output where the screen goes, as the share sheet would show.
             string line = "share: " + type + " " + content.Title + " " + content.Text + " " + content.Url + " "
                 + (content.ImagePath ?? content.ImageUrl);

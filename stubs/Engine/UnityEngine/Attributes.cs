@@ -1,14 +1,8 @@
-// Stand-in for UnityEngine's script attributes and SendMessageOptions (the engine cannot be had here).
+// Stand-in for UnityEngine's script attributes (the engine cannot be had here).
 using System;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1,
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute
     {

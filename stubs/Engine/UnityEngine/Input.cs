@@ -29,9 +29,7 @@ namespace UnityEngine
     {
         Began,
         Moved,
-        Stationary,
         Ended,
-        Canceled,
     }
 
     public struct Touch

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Component, Behaviour and MonoBehaviour (the engine cannot be had here): coroutines, Invoke, lifecycle state.
-using System;
 using System.Collections;
 using System.Reflection;
 
@@ -30,35 +29,14 @@ namespace UnityEngine
             set { m_GameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
         public Component GetComponent(string type)
         {
             return m_GameObject.GetComponent(type);
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return m_GameObject.GetComponentInChildren<T>();
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return m_GameObject.GetComponents<T>();
         }
     }
 
@@ -147,11 +125,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             Coroutines.CancelInvokes(this, methodName);
-        }
-
-        public void CancelInvoke()
-        {
-            Coroutines.CancelInvokes(this, null);
         }
     }
 }

@@ -90,11 +90,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Instantiate((Object)original);
-        }
-
-        public static Object Instantiate(Object original)
-        {
             if (IsNull(original))
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -102,7 +97,7 @@ namespace UnityEngine
             GameObject srcGo = original is Component oc ? oc.gameObject : original as GameObject;
             if (srcGo == null)
             {
-                Object copy = (Object)original.MemberwiseClone();
+                T copy = (T)original.MemberwiseClone();
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -117,7 +112,7 @@ namespace UnityEngine
                 }
             }
             EngineHost.ActivateIfActive(clone);
-            return map[original];
+            return (T)map[original];
         }
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
@@ -211,12 +206,8 @@ namespace UnityEngine
             }
             if (vt.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(vt))
             {
-                object n = RuntimeHelpers.GetUninitializedObject(vt);
                 ConstructorInfo ctor = vt.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-                if (ctor != null)
-                {
-                    n = ctor.Invoke(null);
-                }
+                object n = ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(vt);
                 CopyFields(v, n, map, depth + 1);
                 return n;
             }

@@ -68,22 +68,17 @@ namespace UnityEngine
         {
             lock (s_Lock)
             {
-                Write(key, value);
+                Values[key] = value;
+                var sb = new StringBuilder();
+                foreach (KeyValuePair<string, object> kv in s_Values)
+                {
+                    string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+                    string v = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+                    sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(v)).Append('\n');
+                }
+                Directory.CreateDirectory(EngineHost.DataPath);
+                File.WriteAllText(FilePath, sb.ToString(), Encoding.UTF8);
             }
-        }
-
-        static void Write(string key, object value)
-        {
-            Values[key] = value;
-            var sb = new StringBuilder();
-            foreach (KeyValuePair<string, object> kv in s_Values)
-            {
-                string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                string v = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
-                sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(v)).Append('\n');
-            }
-            Directory.CreateDirectory(EngineHost.DataPath);
-            File.WriteAllText(FilePath, sb.ToString(), Encoding.UTF8);
         }
 
         static T Get<T>(string key, T defaultValue)

@@ -5,17 +5,12 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB4444 = 2,
         RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5,
     }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
@@ -30,26 +25,17 @@ namespace UnityEngine
             get { return 720; }
         }
 
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get; set; }
     }
 
     public class Texture : Object
     {
-        internal int m_Width, m_Height;
-
-        public int width
-        {
-            get { return m_Width; }
-        }
-
-        public int height
-        {
-            get { return m_Height; }
-        }
     }
 
     public class Texture2D : Texture
     {
+        readonly int m_Width, m_Height;
+
         public Texture2D(int width, int height)
         {
             m_Width = width;
@@ -103,8 +89,6 @@ namespace UnityEngine
 
         public RenderTexture(int width, int height, int depth)
         {
-            m_Width = width;
-            m_Height = height;
         }
     }
 
@@ -161,11 +145,7 @@ namespace UnityEngine
         }
     }
 
-    public class Collider : Behaviour
-    {
-    }
-
-    public class BoxCollider : Collider
+    public class BoxCollider : Behaviour
     {
         [SerializeField] Vector3 m_Center;
 
@@ -174,15 +154,9 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        readonly HashSet<Collider2D> m_Touching = new HashSet<Collider2D>();
-
         // Touching as the physics would find it: boxes of Unity's default size (1 x 1) around both colliders overlap.
         public bool IsTouching(Collider2D collider)
         {
-            if (m_Touching.Contains(collider))
-            {
-                return true;
-            }
             if (collider == null || !enabled || !collider.enabled || !gameObject.activeInHierarchy
                 || !collider.gameObject.activeInHierarchy)
             {
@@ -190,19 +164,6 @@ namespace UnityEngine
             }
             Vector3 d = transform.position - collider.transform.position;
             return Mathf.Abs(d.x) <= 1 && Mathf.Abs(d.y) <= 1;
-        }
-
-        // Not in Unity: lets a test make two colliders touch.
-        public void SetTouching(Collider2D collider, bool touching)
-        {
-            if (touching)
-            {
-                m_Touching.Add(collider);
-            }
-            else
-            {
-                m_Touching.Remove(collider);
-            }
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources, TextAsset and AudioClip (the engine cannot be had here): text files from Resources/ beside the program.
+// Stand-in for UnityEngine.Resources and TextAsset (the engine cannot be had here): text files from Resources/ beside the program.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,10 +25,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class AudioClip : Object
-    {
-    }
-
     public static class Resources
     {
         static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
@@ -52,13 +48,9 @@ namespace UnityEngine
                 return o;
             }
             string file = FindFile(path);
-            if (type == typeof(Texture2D) || type == typeof(Texture))
+            if (type == typeof(Texture2D))
             {
                 o = new Texture2D(8, 8);
-            }
-            else if (type == typeof(AudioClip))
-            {
-                o = new AudioClip();
             }
             else if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
             {
