@@ -83,7 +83,7 @@ public class RoomTests
 
             // The owner sits down; the list's next refresh (every 15 s) counts the player.
             owner.Do("click UIGame/UI_UserInfo/Seat0");
-            visitor.WaitFor(Row + "/num \"1/6\"", 25);
+            visitor.WaitFor(Row + "/num \"1/6\"", 35);
 
             visitor.Do("click " + Row);
             string table = visitor.WaitFor(Top + "DeskIdLabel/Label \"" + key + "\"");

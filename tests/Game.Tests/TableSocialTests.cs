@@ -264,6 +264,7 @@ public class TableSocialTests
             Assert.DoesNotContain(Voice + "Voice0", screen);
             t.A.WaitFor(Voice + "Voice0 [voice]");
             WaitGone(t.B, Voice + "Voice5");
+            WaitGone(t.B, "voice: playing");
 
             t.A.Do("press " + Voice + "VoiceRoot/VoiceButton", "wait 0.5", "release " + Voice + "VoiceRoot/VoiceButton");
             for (int i = 0; i < 8; i++)
