@@ -194,6 +194,20 @@ public sealed class Client : IDisposable
         return screen;
     }
 
+    // Reads the screen until it no longer shows TEXT, and returns that screen.
+    public string WaitGone(string text, int seconds = 20)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        string screen = Screen();
+        while (screen.Contains(text))
+        {
+            Assert.True(DateTime.Now < end, "screen still shows \"" + text + "\":\n" + screen);
+            Thread.Sleep(300);
+            screen = Screen();
+        }
+        return screen;
+    }
+
     // A new guest (the server's released version is lower than the client's), signed in and in the hall.
     public static Client Guest()
     {

@@ -112,20 +112,6 @@ public class TableSocialTests
         }
     }
 
-    // Reads the screen until it no longer shows TEXT.
-    static string WaitGone(Client p, string text, int seconds = 20)
-    {
-        DateTime end = DateTime.Now.AddSeconds(seconds);
-        string screen = p.Screen();
-        while (screen.Contains(text))
-        {
-            Assert.True(DateTime.Now < end, "screen still shows \"" + text + "\":\n" + screen);
-            Thread.Sleep(300);
-            screen = p.Screen();
-        }
-        return screen;
-    }
-
     [Fact]
     public void Job34_LeaveBeforeAHandButNotDuringOne()
     {
@@ -134,13 +120,13 @@ public class TableSocialTests
             // The owner leaves and comes back; B sees the owner at its last seat panel, Player5.
             t.A.Do("click " + Menu + "BtnMenu", "click " + Menu + "Bg/BtnLeave");
             t.A.WaitFor("UI_Hall/Center/CreatDesk (button)");
-            WaitGone(t.B, Info + "Player5/PlayerInfo/Name");
+            t.B.WaitGone(Info + "Player5/PlayerInfo/Name");
             Join(t.A, t.Key, t.NickA);
 
             t.B.Do("click " + Menu + "BtnMenu", "click " + Menu + "Bg/BtnLeave");
             string hall = t.B.WaitFor("UI_Hall/Center/CreatDesk (button)");
             Assert.DoesNotContain("UIGame/", hall);
-            WaitGone(t.A, t.NickB);
+            t.A.WaitGone(t.NickB);
 
             Join(t);
             t.A.Do("click UIGame/UIStart/BtnStart");
@@ -263,8 +249,8 @@ public class TableSocialTests
             Assert.Contains("YunVaImSDK (voice: playing " + t.Key + t.UidA + ".amr)", screen);
             Assert.DoesNotContain(Voice + "Voice0", screen);
             t.A.WaitFor(Voice + "Voice0 [voice]");
-            WaitGone(t.B, Voice + "Voice5");
-            WaitGone(t.B, "voice: playing");
+            t.B.WaitGone(Voice + "Voice5");
+            t.B.WaitGone("voice: playing");
 
             t.A.Do("press " + Voice + "VoiceRoot/VoiceButton", "wait 0.5", "release " + Voice + "VoiceRoot/VoiceButton");
             for (int i = 0; i < 8; i++)
@@ -285,7 +271,7 @@ public class TableSocialTests
             t.B.WaitFor(Voice + "VoiceRoot/VoiceButton (button)");
             t.B.Do("press " + Voice + "VoiceRoot/VoiceButton", "wait 1.2", "release " + Voice + "VoiceRoot/VoiceButton");
             t.A.WaitFor(Voice + "Voice1 [voice]");
-            WaitGone(t.A, "voice: playing");
+            t.A.WaitGone("voice: playing");
 
             t.A.Do("click " + Info + "Player1/PlayerInfo");
             string screen = t.A.WaitFor(Details + "Id/Label");
@@ -331,8 +317,8 @@ public class TableSocialTests
             Drop(t.UidB, 3);
             t.A.WaitFor("UIGame/UIDisconnection/Disconnect/Player1 [offline]", 5);
             t.B.WaitFor("连接服务器中...", 5);
-            WaitGone(t.A, "Disconnect/Player1", 20);
-            string screen = WaitGone(t.B, "连接服务器中...");
+            t.A.WaitGone("Disconnect/Player1", 20);
+            string screen = t.B.WaitGone("连接服务器中...");
             Assert.Equal(before, Table(screen));
             Assert.Contains("请摊牌", screen);
             Assert.Contains("UIGame/BtnRubPoker/BtnTurnPoker (button)", screen);
@@ -346,8 +332,8 @@ public class TableSocialTests
     {
         Drop(t.UidB, 2);
         t.A.WaitFor("UIGame/UIDisconnection/Disconnect/Player1 [offline]", 5);
-        WaitGone(t.A, "Disconnect/Player1");
-        WaitGone(t.B, "连接服务器中...");
+        t.A.WaitGone("Disconnect/Player1");
+        t.B.WaitGone("连接服务器中...");
     }
 
     // The 4-2 snapshot after a reconnect brings back each stage of a hand: the grab, the bets, the round's end.

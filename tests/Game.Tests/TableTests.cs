@@ -123,19 +123,6 @@ public class TableTests
         r.B.WaitFor(Chip + "WinLose/Player5/BgWin");
     }
 
-    static string WaitGone(Client p, string text, int seconds = 20)
-    {
-        DateTime end = DateTime.Now.AddSeconds(seconds);
-        string screen = p.Screen();
-        while (screen.Contains(text))
-        {
-            Assert.True(DateTime.Now < end, "screen still shows \"" + text + "\":\n" + screen);
-            Thread.Sleep(300);
-            screen = p.Screen();
-        }
-        return screen;
-    }
-
     // The pattern sprite's number on a seat (0 no niu ... 10 niuniu, then the special hands).
     static int Pattern(string screen, int seat)
     {
@@ -259,7 +246,7 @@ public class TableTests
             string screen = r.B.WaitFor("UIGame/UIGetBanker2/BtnQiang4 (button)");
             Assert.Contains("请抢庄", screen);
             // The open-card grab deals four cards first, one's own face up.
-            screen = WaitGone(r.B, Poker + "Player0/Poker/Poker0/back");
+            screen = r.B.WaitGone(Poker + "Player0/Poker/Poker0/back");
             Assert.Equal(4, Regex.Matches(screen, Poker + @"Player0/Poker/Poker\d/paival \[num_").Count);
             Assert.Equal(4, Regex.Matches(screen, Poker + @"Player5/Poker/Poker\d/back \[").Count);
             r.A.Do("click UIGame/UIGetBanker2/BtnQiang2");
@@ -309,7 +296,7 @@ public class TableTests
             Assert.Equal(5, Regex.Matches(screen, Poker + @"Player5/Poker/Poker\d/back \[").Count);
             Assert.DoesNotContain(Poker + "Player5/Poker/Poker0/paival", screen);
             Flip(r.B);
-            screen = WaitGone(r.B, Poker + "Player0/Poker/Poker4/back");
+            screen = r.B.WaitGone(Poker + "Player0/Poker/Poker4/back");
             Assert.Equal(5, Regex.Matches(screen, Poker + @"Player0/Poker/Poker\d/paival \[num_").Count);
             r.B.Do("click UIGame/UICommitPoker/BtnGetPatternTip");
             screen = r.B.WaitFor(Poker + "Player0/PatternType/pattern [Pattern");
@@ -435,7 +422,7 @@ public class TableTests
                 Assert.Contains(tip + "PanelTip/Tip" + rate + " [patternTip" + (rate == 0 ? 4 : 3) + "x]", screen);
                 Assert.Single(Regex.Matches(screen, "PanelTip/Tip"));
                 r.A.Do("click " + tip + "BtnPatternTip");
-                WaitGone(r.A, tip + "PanelTip");
+                r.A.WaitGone(tip + "PanelTip");
                 Assert.Equal("", r.A.Errors);
             }
         }
