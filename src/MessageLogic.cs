@@ -2205,6 +2205,11 @@ public class MessageLogic : MonoBehaviour
         {
             UIChat2.Self.ChatInfo(3, 3, siteId, itemIndex);
         }
+        else if (type2 == 5 && event_Chat != null)
+        {
+            // UIChat's phrases travel as text (MessageChatType.Desk_Player); its DeskChat shows them as a phrase.
+            event_Chat(type1, 3, playerIndex, effstr);
+        }
     }
     /// <summary>
 	/// 返回对应页码的玩家列表信息，并刷新玩家列表

@@ -67,6 +67,11 @@ public static class Scene
         Panel<UICommitPoker>(game);
         Panel<BtnRubPoker>(game);
         GameObject dismiss = Panel<UIDismiss>(game);
+        // The vote's rows side by side and the quick phrases one under another, all on the screen.
+        dismiss.transform.Find("Center/Player").gameObject.AddComponent<UIGrid>().cellWidth = 150;
+        UIGrid phraseGrid = chat.transform.Find("PanelTip/ScrollView/Grid").gameObject.AddComponent<UIGrid>();
+        phraseGrid.maxPerLine = 1;
+        phraseGrid.cellHeight = 60;
         GameObject offline = Panel<UIDisconnection>(game);
         Panel<UITopInfo>(game);
         Tag(Panel<UIMenu>(game), "Menu", "PanelBtns/BtnMenu", "PanelBtns/Bg/BtnLeave", "PanelBtns/Bg/BtnDismiss",
@@ -112,6 +117,7 @@ public static class Scene
             }
             userInfo.transform.Find("Player" + i + "/PlayerInfo/WinEffect").gameObject.AddComponent<WinEffect>();
             userInfo.transform.Find("Player" + i + "/PlayerInfo/BankerBg").gameObject.AddComponent<UISprite>().spriteName = "banker";
+            userInfo.transform.Find("Player" + i + "/PlayerInfo/BgFinish").gameObject.AddComponent<UISprite>().spriteName = "finish";
             // Only seat 0 holds the sit-down button; the others are never shown.
             userInfo.transform.Find("Seat" + i).gameObject.SetActive(i == 0);
         }
@@ -160,12 +166,17 @@ public static class Scene
         GameObject chatItem = Child(prefabs, "ChatItem");
         Child(chatItem, "Label").AddComponent<UILabel>();
         chat.prefabChatItem = chatItem;
-        for (int i = 0; i < 6; i++)
+        // A prop for each of the seven prop buttons of the player's details (Item0-Item6).
+        userInfo.objRoomItems = new GameObject[7];
+        for (int i = 0; i < 7; i++)
         {
             GameObject item = Child(prefabs, "RoomItem" + i);
             item.AddComponent<UISprite>().spriteName = "item" + i;
             item.AddComponent<UISpriteAnimation>();
             userInfo.objRoomItems[i] = item;
+        }
+        for (int i = 0; i < 6; i++)
+        {
             GameObject face = Child(prefabs, "Expression" + (i + 1));
             face.AddComponent<UISprite>().spriteName = "expression" + (i + 1);
             face.AddComponent<UISpriteAnimation>();

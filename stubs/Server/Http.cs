@@ -49,15 +49,21 @@ public static class Http
                 }
             }
             string path = ctx.Request.Url.AbsolutePath;
-            JsonData answer;
+            JsonData answer = null;
+            byte[] image;
             lock (Store.Lock)
             {
-                answer = Route(path, f);
+                image = Avatar(path);
+                if (image == null)
+                {
+                    answer = Route(path, f);
+                }
             }
-            Store.Log("http " + ctx.Request.HttpMethod + " " + path + (answer == null ? " -> 404" : ""));
-            byte[] body = Encoding.UTF8.GetBytes(answer == null ? "{\"result\":404}" : answer.ToJson());
-            ctx.Response.StatusCode = answer == null ? 404 : 200;
-            ctx.Response.ContentType = "application/json; charset=utf-8";
+            bool found = image != null || answer != null;
+            Store.Log("http " + ctx.Request.HttpMethod + " " + path + (found ? "" : " -> 404"));
+            byte[] body = image ?? Encoding.UTF8.GetBytes(answer == null ? "{\"result\":404}" : answer.ToJson());
+            ctx.Response.StatusCode = found ? 200 : 404;
+            ctx.Response.ContentType = image != null ? "image/jpeg" : "application/json; charset=utf-8";
             ctx.Response.ContentLength64 = body.Length;
             ctx.Response.OutputStream.Write(body, 0, body.Length);
         }
@@ -72,6 +78,19 @@ public static class Http
         catch (Exception)
         {
         }
+    }
+
+    // The avatars (GameConfig.URL_WECHAT_HEAD, /qlws/images/1/<uid>.jpg): a blank picture for each account.
+    static byte[] Avatar(string path)
+    {
+        const string dir = "/qlws/images/1/";
+        int uid;
+        if (!path.StartsWith(dir) || !path.EndsWith(".jpg") || !int.TryParse(path.Substring(dir.Length, path.Length - dir.Length - 4), out uid)
+            || Store.Find(uid) == null)
+        {
+            return null;
+        }
+        return new UnityEngine.Texture2D(64, 64).EncodeToJPG();
     }
 
     static void ParseForm(string text, Dictionary<string, string> f)
@@ -174,8 +193,8 @@ public static class Http
 
     static JsonData VersionConfig()
     {
-        JsonData data = Obj("version", Store.ReleasedVersion, "dversion", Store.ReleasedVersion, "force", "0",
-            "push", "1", "download", Store.DownloadUrl);
+        JsonData data = Obj("version", Store.ReleasedVersion, "dversion", Store.ReleasedVersion, "force", Store.ForceUpdate,
+            "push", Store.PushUpdate, "download", Store.DownloadUrl);
         return Obj("result", 200, "data", data);
     }
 
@@ -216,7 +235,7 @@ public static class Http
 
     static JsonData Configs()
     {
-        JsonData rec = Obj("type", 6, "args1", "1#2#3", "args2", Store.RoundChoices, "args3", "1#2", "args4", "0#1#2#3",
+        JsonData rec = Obj("type", 6, "args1", "1#2#3", "args2", Store.RoundChoices, "args3", Store.RoundCosts, "args4", "0#1#2#3",
             "args5", "0#1", "args6", "#1#10#1#0#0#0");
         return Obj("result", 200, "record", Arr(rec));
     }
@@ -225,7 +244,7 @@ public static class Http
     {
         Account a = User(f);
         string args = Get(f, "arguments");
-        if (a == null || args.Split('#').Length < 8)
+        if (a == null || args.Split('#').Length < 8 || !Store.RoundChoices.Split('#').Contains(args.Split('#')[4]))
         {
             return Obj("result", 400, "record", "");
         }

@@ -1,6 +1,6 @@
 // Stand-in for the game's backend servers (none can be had here): starts the login server, game server and web API on 127.0.0.1.
-// Options (or environment): --released-version X (RELEASED_VERSION), --diamonds N (START_DIAMONDS),
-// --agents 1001,1002 (AGENT_IDS), --rounds 1#10 (ROUND_CHOICES: the two round counts a room may have), --quiet.
+// Options (or environment): --released-version X (RELEASED_VERSION), --force 0|1 (FORCE_UPDATE), --push 0|1 (PUSH_UPDATE),
+// --diamonds N (START_DIAMONDS), --agents 1001,1002 (AGENT_IDS), --rounds 1#10 (ROUND_CHOICES: the two round counts a room may have), --quiet.
 using System;
 using System.Linq;
 using System.Threading;
@@ -21,6 +21,8 @@ public static class Program
             }
             Store.ReleasedVersion = v;
         }
+        Store.ForceUpdate = Option(args, "--force", "FORCE_UPDATE") ?? Store.ForceUpdate;
+        Store.PushUpdate = Option(args, "--push", "PUSH_UPDATE") ?? Store.PushUpdate;
         v = Option(args, "--diamonds", "START_DIAMONDS");
         if (v != null)
         {

@@ -116,9 +116,13 @@ public static class Store
     public static string ScrollMsg = "欢迎来到牛牛！文明游戏，禁止赌博。";
     public static string ReleasedVersion = "0.0.1";
     public static string DownloadUrl = "http://127.0.0.1:8090/download";
+    // The version config's "force" and "push" answers for a client older than the released version.
+    public static string ForceUpdate = "0";
+    public static string PushUpdate = "1";
     public static long StartDiamonds = 20;
-    // The round counts the create panel offers (its diamonds are "1#2", one pair each).
+    // The round counts the create panel offers and the diamonds each costs, one pair each.
     public static string RoundChoices = "10#20";
+    public static string RoundCosts = "1#2";
     public static int NextUid = 10001;
     public static bool Quiet;
     static readonly Random rnd = new Random();

@@ -73,7 +73,8 @@ public class Table
         Rate = Arg(a, 2, 0);
         Difen = Math.Max(1, Arg(a, 3, 1));
         Rounds = Math.Min(255, Math.Max(1, Arg(a, 4, 10)));
-        Diamonds = Math.Max(0, Arg(a, 5, 0));
+        // The cost is the stand-in's own create option for the round count (Http.CreateTable takes only those).
+        Diamonds = Arg(Store.RoundCosts.Split('#'), Array.IndexOf(Store.RoundChoices.Split('#'), Rounds.ToString()), 0);
         PayType = Arg(a, 6, 1);
         IpLimit = Arg(a, 7, 0);
     }
@@ -422,7 +423,8 @@ public class Table
         W w = new W().U8(desk).U8(PlayType).U8(0).Str(Key, 6).U8(Round).U8(Rounds).I32(Difen).U8(Rate);
         w.U8(TimeLeft(now)).U8(banker >= 0 && desk >= DBankerOk ? banker : 255);
         w.U8(2).I64(Difen).I64(Difen * 2);
-        w.U8(voteBy >= 0 ? voteBy : 255).U8(voteMask).I32(Owner.Uid).Str(Fit(Owner.Nick, 36), 36);
+        // A watcher has no vote, so an open vote is not his to see.
+        w.U8(voteBy >= 0 && me != null ? voteBy : 255).U8(voteMask).I32(Owner.Uid).Str(Fit(Owner.Nick, 36), 36);
         List<Seat> list = (hand ? Hand : Seated).ToList();
         w.U8(list.Count);
         foreach (Seat x in list)
@@ -505,7 +507,8 @@ public class Table
 
     void Start(Session s)
     {
-        int code = s.Account.Uid != Owner.Uid ? 62 : Round > 0 || desk != DIdle ? 64 : ReadyCount() < 2 ? 63 : 0;
+        int code = s.Account.Uid != Owner.Uid ? 62 : Round > 0 || desk != DIdle ? 64 : ReadyCount() < 2 ? 63
+            : PayType == 1 && Owner.Diamonds < Diamonds ? 139 : 0;
         s.Send(4, 9, new W().U8(code).ToArray());
         if (code == 63)
         {
@@ -528,7 +531,7 @@ public class Table
         {
             if (PayType == 1)
             {
-                Owner.Diamonds = Math.Max(0, Owner.Diamonds - Diamonds);
+                Owner.Diamonds -= Diamonds;
             }
             record = new RoomRecord
             {
