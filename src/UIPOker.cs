@@ -716,9 +716,9 @@ public class UIPoker : MonoBehaviour
 				List<Pk> _list = allPokerValue [playerIndex];
 				AutoChuPai autopai = AutoPeiPai (_list);
 				if (autopai.chutype != Paitype.NONE) {
-						// Only the first three entries are marked, which are the three cards whose
-						// sum was a multiple of ten, because AutoPeiPai adds them to chupailist
-						// first.
+						// Only the first three entries are marked: for a split, the three cards whose sum
+						// is a multiple of ten, which AutoPeiPai adds to chupailist first; for a special
+						// hand, the first three in OrderSpecialType's order (three of a bomb's four).
 						for (int j = 0; j < 3; j++) {
 								autopai.chupailist [j].PaiCheck = PaiChecktype.TIMCHECK;
 						}

@@ -30,7 +30,7 @@ public class Seat
 
 public class Table
 {
-    // DeskState and UserState bytes as the client numbers them (/tmp/team/ENUMS.md).
+    // DeskState and UserState bytes as the client numbers them.
     const int DIdle = 10, DGameOk = 13, DGrab = 19, DBankerOk = 22, DBet = 25, DBetOk = 28, DDealOk = 33, DShow = 35,
         DShowOk = 36, DSettle = 38, DOver = 43;
     public const int UInDesk = 2, UReady = 3, UOver = 6, UInGame = 31, UGrab = 32, UBankerOk = 33, UBet = 34,

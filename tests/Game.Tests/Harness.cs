@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net.Http;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -66,6 +68,15 @@ public static class Backend
         process = null;
     }
 
+    // The server cuts the connection of the player UID and keeps that player's network down SECS seconds.
+    public static void Drop(string uid, int secs)
+    {
+        using (HttpClient http = new HttpClient())
+        {
+            Assert.Contains("200", http.GetStringAsync("http://127.0.0.1:8090/stand-in/drop?uid=" + uid + "&secs=" + secs).Result);
+        }
+    }
+
     public static Process Launch(string dll, string args)
     {
         ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, dll) + "\" " + args);
@@ -86,10 +97,54 @@ public static class Backend
     }
 }
 
-// Two programs at one table: the owner A and the other player B.
+// Two programs at one table: the owner A and the other player B (A sees B at Player1, B sees A at Player5).
 public class TwoPlayers : IDisposable
 {
     public Client A, B;
+    // The banker rule the room was created with (0, the default, is the free grab).
+    public int Rule;
+
+    // The grab (A grabs, twice the stake in the open-card grab; B declines), then the non-banker bets 2.
+    public void GrabAndBet()
+    {
+        if (Rule == 0 || Rule == 3)
+        {
+            string grab = Rule == 0 ? "UIGame/UIGetBanker/" : "UIGame/UIGetBanker2/";
+            A.WaitFor(grab + "BtnBuQiang (button)");
+            B.WaitFor(grab + "BtnBuQiang (button)");
+            A.Do("click " + grab + (Rule == 0 ? "BtnQiang" : "BtnQiang2"));
+            B.Do("click " + grab + "BtnBuQiang");
+        }
+        Client bettor = null;
+        DateTime end = DateTime.Now.AddSeconds(30);
+        while (bettor == null)
+        {
+            Assert.True(DateTime.Now < end, "no bet buttons");
+            bettor = new[] { A, B }.FirstOrDefault(p => p.Screen().Contains("UIGame/UIBet/BtnBet1 (button)"));
+            Thread.Sleep(200);
+        }
+        bettor.Do("click UIGame/UIBet/BtnBet1");
+    }
+
+    public static void Flip(Client p)
+    {
+        p.WaitFor("UIGame/BtnRubPoker/BtnTurnPoker (button)");
+        p.Do("click UIGame/BtnRubPoker/BtnTurnPoker");
+        p.WaitFor("UIGame/UICommitPoker/BtnCommitPoker (button)");
+    }
+
+    // A whole hand up to the round result on both screens.
+    public void PlayHand()
+    {
+        GrabAndBet();
+        foreach (Client p in new[] { A, B })
+        {
+            Flip(p);
+            p.Do("click UIGame/UICommitPoker/BtnCommitPoker");
+        }
+        A.WaitFor("UIGame/UIChip/WinLose/Player1/BgWin");
+        B.WaitFor("UIGame/UIChip/WinLose/Player5/BgWin");
+    }
 
     public void Dispose()
     {
@@ -183,25 +238,23 @@ public sealed class Client : IDisposable
     // Reads the screen until it shows TEXT, and returns that screen.
     public string WaitFor(string text, int seconds = 30)
     {
-        DateTime end = DateTime.Now.AddSeconds(seconds);
-        string screen = Screen();
-        while (!screen.Contains(text))
-        {
-            Assert.True(DateTime.Now < end, "screen never showed \"" + text + "\":\n" + screen);
-            Thread.Sleep(300);
-            screen = Screen();
-        }
-        return screen;
+        return WaitFor(s => s.Contains(text), "screen never showed \"" + text + "\"", seconds);
     }
 
     // Reads the screen until it no longer shows TEXT, and returns that screen.
     public string WaitGone(string text, int seconds = 20)
     {
+        return WaitFor(s => !s.Contains(text), "screen still shows \"" + text + "\"", seconds);
+    }
+
+    // Reads the screen until OK holds for it, and returns that screen; FAILURE is the message if it never does.
+    public string WaitFor(Func<string, bool> ok, string failure, int seconds)
+    {
         DateTime end = DateTime.Now.AddSeconds(seconds);
         string screen = Screen();
-        while (screen.Contains(text))
+        while (!ok(screen))
         {
-            Assert.True(DateTime.Now < end, "screen still shows \"" + text + "\":\n" + screen);
+            Assert.True(DateTime.Now < end, failure + ":\n" + screen);
             Thread.Sleep(300);
             screen = Screen();
         }
@@ -218,12 +271,44 @@ public sealed class Client : IDisposable
         return p;
     }
 
+    // Opens the create dialog from the hall, clicks TOGGLES (e.g. "Difen/difen2") and creates; returns the table's screen.
+    public string CreateRoom(params string[] toggles)
+    {
+        Do("click UI_Hall/Center/CreatDesk");
+        WaitFor("UI_Hall/UICreateDesk/Jushu/jushu0/yuanbao");
+        foreach (string t in toggles)
+        {
+            Do("click UI_Hall/UICreateDesk/" + t);
+        }
+        Do("click UI_Hall/UICreateDesk/BtnCreat");
+        return WaitFor("UIGame/UITopInfo/Left/DeskIdLabel/Label");
+    }
+
+    // Joins the room KEY by its number from the hall; returns the table's screen.
+    public string JoinRoom(string key)
+    {
+        Do("click UI_Hall/Center/JoinDesk");
+        WaitFor("UI_Hall/UIJoinDesk/btnOk");
+        foreach (char d in key)
+        {
+            Do("click UI_Hall/UIJoinDesk/Num" + d);
+        }
+        Do("click UI_Hall/UIJoinDesk/btnOk");
+        return WaitFor("UIGame/UITopInfo/Left/DeskIdLabel/Label \"" + key + "\"");
+    }
+
     // The text of the first shown label whose path ends with PATHEND.
     public static string Text(string screen, string pathEnd)
     {
         string line = Line(screen, pathEnd);
         Assert.True(line != null, pathEnd + " not shown:\n" + screen);
         return line.Substring(line.IndexOf('"') + 1).TrimEnd('"');
+    }
+
+    // How many shown lines contain TEXT.
+    public static int Count(string screen, string text)
+    {
+        return screen.Split('\n').Count(l => l.Contains(text));
     }
 
     // The first shown line whose path ends with PATHEND.

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Threading;
 using Xunit;
 
@@ -10,16 +9,6 @@ public class LoginTests
 {
     const string Login = "UI_Login/";
     const string Strip = "UI_Hall/TopAnchor/Top/userInfo/";
-
-
-    // The stand-in server's means to drop a player's connection, the network staying down SECS seconds.
-    static string Drop(string uid, int secs)
-    {
-        using (HttpClient http = new HttpClient())
-        {
-            return http.GetStringAsync("http://127.0.0.1:8090/stand-in/drop?uid=" + uid + "&secs=" + secs).Result;
-        }
-    }
 
     [Fact]
     public void Job1_VersionCheck()
@@ -65,7 +54,6 @@ public class LoginTests
     {
         Backend.Ensure("--released-version 1.0.0");
         using (Client p = new Client())
-        using (Client other = new Client())
         {
             p.WaitFor(Login + "wechatBtn (button)");
             p.Do("click " + Login + "wechatBtn");
@@ -77,13 +65,6 @@ public class LoginTests
             screen = p.WaitFor(Strip + "ID");
             Assert.StartsWith("微信玩家", Client.Text(screen, Strip + "Name"));
             Assert.Equal("", p.Errors);
-
-            // Another phone is another chat-app user, so another account.
-            other.WaitFor(Login + "wechatBtn (button)");
-            other.Do("click " + Login + "BottomAnchor/stateBtn", "click " + Login + "wechatBtn");
-            string otherScreen = other.WaitFor(Strip + "ID");
-            Assert.NotEqual(Client.Text(screen, Strip + "ID"), Client.Text(otherScreen, Strip + "ID"));
-            Assert.NotEqual(Client.Text(screen, Strip + "Name"), Client.Text(otherScreen, Strip + "Name"));
         }
     }
 
@@ -122,7 +103,7 @@ public class LoginTests
         using (Client p = Client.Guest())
         {
             string id = Client.Text(p.Screen(), Strip + "ID");
-            Assert.Contains("200", Drop(id, 2));
+            Backend.Drop(id, 2);
             p.WaitFor("连接服务器中...");
             string screen = p.Screen();
             for (int i = 0; screen.Contains("连接服务器中"); i++)

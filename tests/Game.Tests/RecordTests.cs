@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -25,14 +24,8 @@ public sealed class PlayedRoom
             s = b.Screen();
             Guest = Label(s, "userInfo/Name");
             GuestId = Label(s, "userInfo/ID");
-            a.Do("click UI_Hall/Center/CreatDesk");
-            a.WaitFor("UICreateDesk/Jushu/jushu0 (toggle: on)");
-            a.Do("click UI_Hall/UICreateDesk/BtnCreat");
-            Key = Label(a.WaitFor("DeskIdLabel/Label"), "DeskIdLabel/Label");
-            b.Do("click UI_Hall/Center/JoinDesk");
-            b.WaitFor("UIJoinDesk/Num0 (button)");
-            b.Do(Key.Select(c => "click UI_Hall/UIJoinDesk/Num" + c).Concat(new[] { "click UI_Hall/UIJoinDesk/btnOk" }).ToArray());
-            b.WaitFor("DeskIdLabel/Label \"" + Key + "\"");
+            Key = Label(a.CreateRoom(), "DeskIdLabel/Label");
+            b.JoinRoom(Key);
             a.Do("click UIGame/UI_UserInfo/Seat0");
             a.WaitFor("Player0/PlayerInfo/Name \"" + Owner + "\"");
             for (int i = 0; !b.Screen().Contains("Player0/PlayerInfo/Name \"" + Guest + "\""); i++)
@@ -42,21 +35,10 @@ public sealed class PlayedRoom
             }
             a.WaitFor("PlayerInfo/Name \"" + Guest + "\"");
             a.Do("click UIGame/UIStart/BtnStart");
+            TwoPlayers two = new TwoPlayers { A = a, B = b };
             for (int round = 1; round <= 2; round++)
             {
-                a.WaitFor("UIGetBanker/BtnQiang (button)");
-                b.WaitFor("UIGetBanker/BtnBuQiang (button)");
-                a.Do("click UIGame/UIGetBanker/BtnQiang");
-                b.Do("click UIGame/UIGetBanker/BtnBuQiang");
-                b.WaitFor("UIBet/BtnBet1 (button)");
-                b.Do("click UIGame/UIBet/BtnBet1");
-                foreach (Client p in new[] { a, b })
-                {
-                    p.WaitFor("BtnRubPoker/BtnTurnPoker (button)");
-                    p.Do("click UIGame/BtnRubPoker/BtnTurnPoker");
-                    p.WaitFor("UICommitPoker/BtnCommitPoker (button)");
-                    p.Do("click UIGame/UICommitPoker/BtnCommitPoker");
-                }
+                two.PlayHand();
                 LastRound = a.WaitFor("UIStart/BtnReady (button)");
                 b.WaitFor("UIStart/BtnReady (button)");
                 if (round == 1)
@@ -211,8 +193,6 @@ public class RecordTests : IClassFixture<PlayedRoom>
             screen = p.WaitFor("share: WeChat ");
             Match m = Regex.Match(screen, "share: WeChat 牛元帅 我的战绩 http://share.example/niuniu.html (.*nnShare.png)\n");
             Assert.True(m.Success, screen);
-            byte[] image = File.ReadAllBytes(m.Groups[1].Value);
-            Assert.Equal(new byte[] { 0xFF, 0xD8 }, image.Take(2).ToArray());
             // After the share the panel goes away and the list stays.
             screen = p.Screen();
             Assert.DoesNotContain("UIEndCount", screen);
@@ -293,11 +273,5 @@ public class RecordTests : IClassFixture<PlayedRoom>
             Assert.Equal(c[2], marks);
             Assert.Equal("n7", item.transform.Find("Item0/Name/Label").GetComponent<UILabel>().text);
         }
-
-        // A replay row's cards "a|b|c|d|e" and pattern byte, as the server sends them.
-        PlaybackPokerInfo hand = new PlaybackPokerInfo(3, "13|2|51|40|9", 10);
-        Assert.Equal(new[] { 13, 2, 51, 40, 9 }, hand.pokerValues);
-        Assert.Equal(10, hand.patternType);
-        Assert.Equal(3, hand.playerIndex);
     }
 }

@@ -1,38 +1,14 @@
-using System.Linq;
 using Xunit;
 
 // Jobs 7-10: the hall's room list, creating a room, joining by number and watching a room, against the stand-in server.
 public class RoomTests
 {
-    const string Diamonds = "UI_Hall/TopAnchor/Top/userInfo/kuang/Yuanbao";
     const string Row = "UI_Hall/Center/RoomList/ScrollView/Grid/roomItem(Clone)";
     const string EmptyTip = "UI_Hall/Center/RoomList/emptyTip [emptyTip]";
     const string Create = "UI_Hall/UICreateDesk/";
     const string Join = "UI_Hall/UIJoinDesk/";
     const string Top = "UIGame/UITopInfo/Left/";
     const string SitButton = "UIGame/UI_UserInfo/Seat0 (button)";
-
-    // A fresh guest, from the login screen to the hall.
-    static Client Login(Client p)
-    {
-        p.WaitFor("UI_Login/visitorBtn");
-        p.Do("click UI_Login/visitorBtn");
-        p.WaitFor(Diamonds);
-        return p;
-    }
-
-    // Opens the create dialog, picks TOGGLES (e.g. "Difen/difen2") and creates; returns the table's screen.
-    static string CreateRoom(Client p, params string[] toggles)
-    {
-        p.Do("click UI_Hall/Center/CreatDesk");
-        p.WaitFor(Create + "Jushu/jushu1/yuanbao");
-        foreach (string t in toggles)
-        {
-            p.Do("click " + Create + t);
-        }
-        p.Do("click " + Create + "BtnCreat");
-        return p.WaitFor(Top + "DeskIdLabel/Label");
-    }
 
     static string Key(string screen)
     {
@@ -48,48 +24,40 @@ public class RoomTests
         }
     }
 
-    // Joins by number from the hall; returns the table's screen.
-    static string JoinRoom(Client p, string key)
-    {
-        p.Do("click UI_Hall/Center/JoinDesk");
-        p.WaitFor(Join + "btnOk");
-        Keypad(p, key);
-        p.Do("click " + Join + "btnOk");
-        return p.WaitFor(Top + "DeskIdLabel/Label \"" + key + "\"");
-    }
-
     [Fact]
     public void Job7_RoomListShowsOpenTables_Refreshes_RowEntersTable_EmptyTipWithNone()
     {
         // A fresh server holds no tables.
         Backend.Stop();
         Backend.Ensure();
-        using (Client early = new Client())
-        using (Client owner = new Client())
-        using (Client visitor = new Client())
+        using (Client early = Client.Guest())
+        using (Client owner = Client.Guest())
         {
-            string empty = Login(early).WaitFor(EmptyTip);
+            string empty = early.WaitFor(EmptyTip);
             Assert.DoesNotContain(Row, empty);
 
             // Stake 3 and 20 rounds (2 diamonds): arguments "6#0#0#3#20#2#1#0", each field a different value.
-            string key = Key(CreateRoom(Login(owner), "Difen/difen2", "Jushu/jushu1"));
-            string list = Login(visitor).WaitFor(Row + "/roomid \"" + key + "\"");
-            Assert.Contains(Row + "/difen \"3\"", list);
-            Assert.Contains(Row + "/jushu \"20\"", list);
-            Assert.Contains(Row + "/num \"0/6\"", list);
-            Assert.Contains(Row + "/btnInvite (button)", list);
-            Assert.DoesNotContain("btnObserve", list);
-            Assert.DoesNotContain(EmptyTip, list);
+            string key = Key(owner.CreateRoom("Difen/difen2", "Jushu/jushu1"));
+            using (Client visitor = Client.Guest())
+            {
+                string list = visitor.WaitFor(Row + "/roomid \"" + key + "\"");
+                Assert.Contains(Row + "/difen \"3\"", list);
+                Assert.Contains(Row + "/jushu \"20\"", list);
+                Assert.Contains(Row + "/num \"0/6\"", list);
+                Assert.Contains(Row + "/btnInvite (button)", list);
+                Assert.DoesNotContain("btnObserve", list);
+                Assert.DoesNotContain(EmptyTip, list);
 
-            // The owner sits down; the list's next refresh (every 15 s) counts the player.
-            owner.Do("click UIGame/UI_UserInfo/Seat0");
-            visitor.WaitFor(Row + "/num \"1/6\"", 35);
+                // The owner sits down; the list's next refresh (every 15 s) counts the player.
+                owner.Do("click UIGame/UI_UserInfo/Seat0");
+                visitor.WaitFor(Row + "/num \"1/6\"", 35);
 
-            visitor.Do("click " + Row);
-            string table = visitor.WaitFor(Top + "DeskIdLabel/Label \"" + key + "\"");
-            Assert.Contains(Top + "TurnIdLabel/Label \"[FFFF00]0[-]/20\"", table);
-            Assert.Contains(Top + "DijinLabel/Label \"3\"", table);
-            Assert.DoesNotContain("UI_Hall/", table);
+                visitor.Do("click " + Row);
+                string table = visitor.WaitFor(Top + "DeskIdLabel/Label \"" + key + "\"");
+                Assert.Contains(Top + "TurnIdLabel/Label \"[FFFF00]0[-]/20\"", table);
+                Assert.Contains(Top + "DijinLabel/Label \"3\"", table);
+                Assert.DoesNotContain("UI_Hall/", table);
+            }
         }
     }
 
@@ -97,7 +65,7 @@ public class RoomTests
     public void Job8_CreateRoomWithChosenRules_OpensTableForOwner_TooFewDiamondsOpensShop()
     {
         Backend.Ensure("--diamonds 1");
-        using (Client p = Login(new Client()))
+        using (Client p = Client.Guest())
         {
             p.Do("click UI_Hall/Center/CreatDesk");
             string dialog = p.WaitFor(Create + "Jushu/jushu1/yuanbao");
@@ -121,7 +89,7 @@ public class RoomTests
             p.Do("click Global/UIShop/BtnClose");
 
             // 10 rounds cost 1, all the account holds: stake 2, banker rule 1 (牛牛上庄), niuniu pays 3x.
-            string table = CreateRoom(p, "Difen/difen1", "Jushu/jushu0", "BankerRule/rule1", "RateRule/rate1");
+            string table = p.CreateRoom("Difen/difen1", "Jushu/jushu0", "BankerRule/rule1", "RateRule/rate1");
             Assert.Matches("^[1-9][0-9]{5}$", Key(table));
             Assert.Contains(Top + "TurnIdLabel/Label \"[FFFF00]0[-]/10\"", table);
             Assert.Contains(Top + "PlayTypeLabel/Label \"牛牛上庄\"", table);
@@ -138,11 +106,11 @@ public class RoomTests
     public void Job9_JoinByNumber_ShortOrUnknownNumberRefused()
     {
         Backend.Ensure();
-        using (Client owner = new Client())
-        using (Client p = new Client())
+        using (Client owner = Client.Guest())
+        using (Client p = Client.Guest())
         {
-            string key = Key(CreateRoom(Login(owner)));
-            Login(p).Do("click UI_Hall/Center/JoinDesk");
+            string key = Key(owner.CreateRoom());
+            p.Do("click UI_Hall/Center/JoinDesk");
             p.WaitFor(Join + "btnOk");
 
             // Keys start at 100000, so one that starts with 0 belongs to no table.
@@ -172,16 +140,16 @@ public class RoomTests
     public void Job10_WatchRoomWithoutSitting_SpectatorBeforeAndDuringHand()
     {
         Backend.Ensure();
-        using (Client owner = new Client())
-        using (Client other = new Client())
-        using (Client watcher = new Client())
+        using (Client owner = Client.Guest())
+        using (Client other = Client.Guest())
+        using (Client watcher = Client.Guest())
         {
-            string key = Key(CreateRoom(Login(owner)));
+            string key = Key(owner.CreateRoom());
             owner.Do("click UIGame/UI_UserInfo/Seat0");
-            JoinRoom(Login(other), key);
+            other.JoinRoom(key);
             other.Do("click UIGame/UI_UserInfo/Seat0");
 
-            string look = JoinRoom(Login(watcher), key);
+            string look = watcher.JoinRoom(key);
             Assert.Contains(SitButton, look);
             foreach (string absent in new[] { "BtnReady", "BtnStart", "ChatRoot/ChatButton", "VoiceRoot/VoiceButton" })
             {
@@ -189,7 +157,7 @@ public class RoomTests
             }
 
             // Both players ready: the owner starts, and the watcher stays out of the hand.
-            for (int i = 0; CountOf(owner.Screen(), "BgPrepare [zhunbei]") < 2; i++)
+            for (int i = 0; Client.Count(owner.Screen(), "BgPrepare [zhunbei]") < 2; i++)
             {
                 Assert.True(i < 50, "the owner never saw two players ready");
                 System.Threading.Thread.Sleep(200);
@@ -201,10 +169,5 @@ public class RoomTests
             Assert.DoesNotContain("UIGame/UI_UserInfo/Player0/", watching);
             Assert.Equal("", watcher.Errors + owner.Errors);
         }
-    }
-
-    static int CountOf(string screen, string text)
-    {
-        return screen.Split('\n').Count(l => l.Contains(text));
     }
 }

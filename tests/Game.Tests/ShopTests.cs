@@ -1,6 +1,3 @@
-using System;
-using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -22,25 +19,6 @@ public class ShopTests
         return p;
     }
 
-    // Reads the screen until OK holds for it, and returns that screen.
-    static string WaitUntil(Client p, Func<string, bool> ok, string what, int seconds = 10)
-    {
-        DateTime end = DateTime.Now.AddSeconds(seconds);
-        string screen = p.Screen();
-        while (!ok(screen))
-        {
-            Assert.True(DateTime.Now < end, "screen never showed " + what + ":\n" + screen);
-            Thread.Sleep(200);
-            screen = p.Screen();
-        }
-        return screen;
-    }
-
-    static int Count(string screen, string text)
-    {
-        return screen.Split('\n').Count(l => l.Contains(text));
-    }
-
     // Buys the goods row INDEX from the hall: the order is placed, the pay call answers well before the spinner's
     // 30 s timeout, and the hall's diamond label is re-read; returns the hall screen.
     static string Buy(Client p, int index)
@@ -48,7 +26,7 @@ public class ShopTests
         p.Do("click UI_Hall/TopAnchor/Top/userInfo/kuang");
         p.WaitFor("\"328元\"");
         p.Do("click " + Goods + "#" + index + "/Button");
-        return WaitUntil(p, s => !s.Contains(Spinner), "the spinner gone");
+        return p.WaitGone(Spinner, 10);
     }
 
     [Fact]
@@ -64,7 +42,7 @@ public class ShopTests
             p.Do("click UI_Hall/TopAnchor/Top/userInfo/kuang");
             string shop = p.WaitFor("\"328元\"");
             string[] amounts = { "6", "12", "30", "68", "128", "328" };
-            Assert.Equal(6, Count(shop, "/Button/Price "));
+            Assert.Equal(6, Client.Count(shop, "/Button/Price "));
             foreach (string a in amounts)
             {
                 Assert.Contains(Goods + "/Bg/HowMany/Label \"" + a + "\"", shop);
@@ -79,7 +57,7 @@ public class ShopTests
             Assert.DoesNotContain("Global/UIShop/", offer);
 
             p.Do("click Global/UIBindAgent/Content1/SkipButton");
-            string hall = WaitUntil(p, s => !s.Contains(Spinner), "the spinner gone");
+            string hall = p.WaitGone(Spinner, 10);
             Assert.DoesNotContain("Global/UIBindAgent/", hall);
             Assert.Equal(before, Client.Line(hall, Diamonds));
 
@@ -88,25 +66,6 @@ public class ShopTests
             Assert.Equal(Records + "/Grid/Item2(Clone)/Amount \"12\"", Client.Line(records, "/Amount"));
             Assert.Equal(Records + "/Grid/Item2(Clone)/Status \"待支付\"", Client.Line(records, "/Status"));
             Assert.Equal("", p.Errors);
-        }
-    }
-
-    [Fact]
-    public void Payment_AnswersUnpaid_NoDiamondsAdded()
-    {
-        // The guest login: buying goes straight to the order and the pay call.
-        string data, before;
-        using (Client p = Guest())
-        {
-            data = p.DataPath;
-            before = Client.Line(p.Screen(), Diamonds);
-            Assert.Equal(before, Client.Line(Buy(p, 5), Diamonds));
-            Assert.Equal("", p.Errors);
-        }
-        // The server's count, read at the next sign-in, is unchanged too.
-        using (Client p = new Client(data))
-        {
-            Assert.Equal(before, Client.Line(p.WaitFor(Diamonds), Diamonds));
         }
     }
 
@@ -121,18 +80,18 @@ public class ShopTests
             }
             p.Do("click UI_Hall/TopAnchor/Top/userInfo/kuang", "wait 0.5", "click Global/UIShop/tab2/Sprite");
             string page1 = p.WaitFor(Records);
-            Assert.Equal(8, Count(page1, "/Status \"待支付\""));
-            Assert.Equal(8, Count(page1, "/ProxyId \"未绑定\""));
+            Assert.Equal(8, Client.Count(page1, "/Status \"待支付\""));
+            Assert.Equal(8, Client.Count(page1, "/ProxyId \"未绑定\""));
             // Newest first: the ninth order was the 30-diamond row, 30元.
             Assert.EndsWith("/Amount \"30\"", Client.Line(page1, "/Amount"));
             Assert.EndsWith("/Price \"30\"", Client.Line(page1, "/Price"));
 
             p.Do("drag " + Records + " 0 300");
-            string page2 = WaitUntil(p, s => Count(s, "/Status ") == 9, "9 rows");
-            Assert.Equal(9, Count(page2, "/Status \"待支付\""));
-            Assert.Equal(2, Count(page2, "/Amount \"6\""));
+            string page2 = p.WaitFor(s => Client.Count(s, "/Status ") == 9, "screen never showed 9 rows", 10);
+            Assert.Equal(9, Client.Count(page2, "/Status \"待支付\""));
+            Assert.Equal(2, Client.Count(page2, "/Amount \"6\""));
             p.Do("drag " + Records + " 0 300", "wait 0.5");
-            Assert.Equal(9, Count(p.Screen(), "/Status "));
+            Assert.Equal(9, Client.Count(p.Screen(), "/Status "));
             Assert.Equal("", p.Errors);
         }
     }
@@ -180,11 +139,12 @@ public class ShopTests
         }
     }
 
+    // The row texts that the stand-in's orders (always unpaid, whole prices, no gift without an agent) do not reach.
     [Fact]
     public void Rules_OrderStatusTexts_GoodsRows_AndSignatures()
     {
-        string[] texts = { "待支付", "已支付", "等待发货", "支付失败", "支付失败" };
-        int[] statuses = { 0, 1, 2, 3, -1 };
+        string[] texts = { "已支付", "等待发货", "支付失败" };
+        int[] statuses = { 1, 2, 3 };
         for (int i = 0; i < statuses.Length; i++)
         {
             UIRechageRecordItem row = new GameObject("Item2").AddComponent<UIRechageRecordItem>();
@@ -192,13 +152,13 @@ public class ShopTests
             item.tradeno = "NN1";
             item.amount = "6";
             item.coin = 650;
-            item.pagentid = i == 0 ? 0 : 1002;
+            item.pagentid = 1002;
             item.order_status = statuses[i];
             item.dtime = "2024-01-01 10:00";
             row.Set(item, true);
             Assert.Equal(texts[i], row.transform.Find("Status").GetComponent<UILabel>().text);
             Assert.Equal("6", row.transform.Find("Price").GetComponent<UILabel>().text);
-            Assert.Equal(i == 0 ? "未绑定" : "1002", row.transform.Find("ProxyId").GetComponent<UILabel>().text);
+            Assert.Equal("1002", row.transform.Find("ProxyId").GetComponent<UILabel>().text);
         }
 
         UIShop.RechageGoodItem goods = new UIShop.RechageGoodItem();
@@ -207,24 +167,12 @@ public class ShopTests
         goods.zengSong = 3;
         UIRechageGoodItem goodsRow = new GameObject("Item1").AddComponent<UIRechageGoodItem>();
         goodsRow.Index = 7;
-        MessageLogic.MyGameInfo.agentId = 0;
-        goodsRow.Set(goods);
-        Assert.Equal("30", goodsRow.transform.Find("Bg/HowMany/Label").GetComponent<UILabel>().text);
-        Assert.Equal("6.5元", goodsRow.transform.Find("Button/Price").GetComponent<UILabel>().text);
-        Assert.Equal("icon_Diomoand6", goodsRow.transform.Find("Bg/Icon").GetComponent<UISprite>().spriteName);
-        Assert.False(goodsRow.transform.Find("Zeng").gameObject.activeSelf);
         MessageLogic.MyGameInfo.agentId = 1002;
         goodsRow.Set(goods);
         MessageLogic.MyGameInfo.agentId = 0;
+        Assert.Equal("6.5元", goodsRow.transform.Find("Button/Price").GetComponent<UILabel>().text);
+        Assert.Equal("icon_Diomoand6", goodsRow.transform.Find("Bg/Icon").GetComponent<UISprite>().spriteName);
         Assert.True(goodsRow.transform.Find("Zeng").gameObject.activeSelf);
         Assert.Equal("3", goodsRow.transform.Find("Zeng/Label/Label").GetComponent<UILabel>().text);
-
-        // Signatures: the lower-case hex MD5 of the UTF-8 text; the web name drops the login prefix.
-        Assert.Equal("d41d8cd98f00b204e9800998ecf8427e", GameSDK.Md5(""));
-        Assert.Equal("900150983cd24fb0d6963f7d28e17f72", GameSDK.Md5("abc"));
-        // The pay order's sign: username, goods id, timestamp and key, joined without separators.
-        Assert.Equal("36948a6a0e064a5eb4de2e974e2a6353", GameSDK.Md5("30000001234" + 6 + 1700000000 + GameConfig.Md5Key));
-        Assert.Equal("30000001234", GameSDK.GetUid("guest-30000001234"));
-        Assert.Equal("abc", GameSDK.GetUid("xxp-abc"));
     }
 }

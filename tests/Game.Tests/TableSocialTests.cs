@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
 using System.Threading;
 using Xunit;
 
@@ -42,14 +41,7 @@ public class TableSocialTests
     // P joins the table KEY by its number and sits down.
     static void Join(Client p, string key, string nick)
     {
-        p.Do("click UI_Hall/Center/JoinDesk");
-        p.WaitFor("UI_Hall/UIJoinDesk/btnOk");
-        foreach (char d in key)
-        {
-            p.Do("click UI_Hall/UIJoinDesk/Num" + d);
-        }
-        p.Do("click UI_Hall/UIJoinDesk/btnOk");
-        p.WaitFor("DeskIdLabel/Label \"" + key + "\"");
+        p.JoinRoom(key);
         p.Do("click " + Info + "Seat0");
         p.WaitFor(Info + "Player0/PlayerInfo/Name \"" + nick + "\"");
     }
@@ -64,10 +56,7 @@ public class TableSocialTests
             t.A = Guest(out t.UidA, out t.NickA);
             t.B = Guest(out t.UidB, out t.NickB);
             t.DiamondsA = Client.Text(t.A.Screen(), Strip + "kuang/Yuanbao");
-            t.A.Do("click UI_Hall/Center/CreatDesk");
-            t.A.WaitFor("UI_Hall/UICreateDesk/Jushu/jushu0/yuanbao");
-            t.A.Do("click UI_Hall/UICreateDesk/BtnCreat");
-            t.Key = Client.Text(t.A.WaitFor("DeskIdLabel/Label"), "DeskIdLabel/Label");
+            t.Key = Client.Text(t.A.CreateRoom(), "DeskIdLabel/Label");
             t.A.Do("click " + Info + "Seat0");
             t.A.WaitFor(Info + "Player0/PlayerInfo/Name \"" + t.NickA + "\"");
             Join(t);
@@ -89,10 +78,7 @@ public class TableSocialTests
     // From the grab to the show: A grabs and is the banker, B bets 2.
     static void ToShow(Two t)
     {
-        t.A.Do("click UIGame/UIGetBanker/BtnQiang");
-        t.B.Do("click UIGame/UIGetBanker/BtnBuQiang");
-        t.B.WaitFor("UIGame/UIBet/BtnBet1 (button)");
-        t.B.Do("click UIGame/UIBet/BtnBet1");
+        t.GrabAndBet();
         t.A.WaitFor("请摊牌");
         t.B.WaitFor("请摊牌");
     }
@@ -100,16 +86,6 @@ public class TableSocialTests
     static void Propose(Client p)
     {
         p.Do("click " + Menu + "BtnMenu", "click " + Menu + "Bg/BtnDismiss");
-    }
-
-    // The stand-in server cuts the player's connection and keeps it down for SECS seconds.
-    static void Drop(string uid, int secs)
-    {
-        using (HttpClient http = new HttpClient())
-        {
-            string answer = http.GetStringAsync("http://127.0.0.1:8090/stand-in/drop?uid=" + uid + "&secs=" + secs).Result;
-            Assert.Contains("200", answer);
-        }
     }
 
     [Fact]
@@ -314,7 +290,7 @@ public class TableSocialTests
             Assert.Equal(5, before.Count(l => l.StartsWith("UIGame/UIPoker/Player0/Poker/") && l.Contains("/paival [num_")));
             Assert.Contains("UIGame/UIChip/BetPosition/Player0/Bg/Label \"2\"", before);
 
-            Drop(t.UidB, 3);
+            Backend.Drop(t.UidB, 3);
             t.A.WaitFor("UIGame/UIDisconnection/Disconnect/Player1 [offline]", 5);
             t.B.WaitFor("连接服务器中...", 5);
             t.A.WaitGone("Disconnect/Player1", 20);
@@ -330,7 +306,7 @@ public class TableSocialTests
     // B's connection drops and comes back (the others see it offline meanwhile).
     static void DropAndBack(Two t)
     {
-        Drop(t.UidB, 2);
+        Backend.Drop(t.UidB, 2);
         t.A.WaitFor("UIGame/UIDisconnection/Disconnect/Player1 [offline]", 5);
         t.A.WaitGone("Disconnect/Player1");
         t.B.WaitGone("连接服务器中...");
@@ -357,9 +333,7 @@ public class TableSocialTests
             t.B.Do("click UIGame/UIBet/BtnBet1");
             foreach (Client p in new[] { t.A, t.B })
             {
-                p.WaitFor("UIGame/BtnRubPoker/BtnTurnPoker (button)");
-                p.Do("click UIGame/BtnRubPoker/BtnTurnPoker");
-                p.WaitFor("UIGame/UICommitPoker/BtnCommitPoker (button)");
+                TwoPlayers.Flip(p);
                 p.Do("click UIGame/UICommitPoker/BtnCommitPoker");
             }
             string end = t.B.WaitFor("UIGame/UIStart/BtnReady (button)");

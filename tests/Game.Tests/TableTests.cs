@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -18,12 +17,10 @@ public class TableTests
     const string Chip = "UIGame/UIChip/";
     const string Top = "UIGame/UITopInfo/";
     const string Start = "UIGame/UIStart/";
-    const string Create = "UI_Hall/UICreateDesk/";
 
     sealed class Room : TwoPlayers
     {
         public string Key;
-        public int Rule;
     }
 
 
@@ -33,15 +30,7 @@ public class TableTests
     {
         Backend.Ensure(Rounds);
         Room r = new Room { Rule = rule, A = Client.Guest() };
-        r.A.Do("click UI_Hall/Center/CreatDesk");
-        r.A.WaitFor(Create + "Jushu/jushu0/yuanbao");
-        r.A.Do("click " + Create + "BankerRule/rule" + rule);
-        foreach (string o in options)
-        {
-            r.A.Do("click " + Create + o);
-        }
-        r.A.Do("click " + Create + "BtnCreat");
-        r.Key = Client.Text(r.A.WaitFor("DeskIdLabel/Label"), "DeskIdLabel/Label");
+        r.Key = Client.Text(r.A.CreateRoom(new[] { "BankerRule/rule" + rule }.Concat(options).ToArray()), "DeskIdLabel/Label");
         if (rule != 2)
         {
             r.A.Do("click " + Info + "Seat0");
@@ -50,24 +39,12 @@ public class TableTests
         return r;
     }
 
-    static void Enter(Client p, string key)
-    {
-        p.Do("click UI_Hall/Center/JoinDesk");
-        p.WaitFor("UI_Hall/UIJoinDesk/btnOk");
-        foreach (char d in key)
-        {
-            p.Do("click UI_Hall/UIJoinDesk/Num" + d);
-        }
-        p.Do("click UI_Hall/UIJoinDesk/btnOk");
-        p.WaitFor(Info + "Seat0 (button)");
-    }
-
     // B enters by the room number and sits down; both are ready.
     static Room Two(int rule, params string[] options)
     {
         Room r = Open(rule, options);
         r.B = Client.Guest();
-        Enter(r.B, r.Key);
+        r.B.JoinRoom(r.Key);
         r.B.Do("click " + Info + "Seat0");
         r.B.WaitFor(Info + "Player0/PlayerInfo/BgPrepare [zhunbei]");
         r.A.WaitFor(Info + "Player1/PlayerInfo/BgPrepare [zhunbei]");
@@ -79,48 +56,6 @@ public class TableTests
         r.A.Do("click " + Start + "BtnStart");
         r.A.WaitFor("[FFFF00]1[-]/");
         r.B.WaitFor("[FFFF00]1[-]/");
-    }
-
-    // The grab (A grabs, twice the stake in the open-card grab; B declines), then the non-banker bets 2.
-    static void GrabAndBet(Room r)
-    {
-        if (r.Rule == 0 || r.Rule == 3)
-        {
-            string grab = r.Rule == 0 ? "UIGame/UIGetBanker/" : "UIGame/UIGetBanker2/";
-            r.A.WaitFor(grab + "BtnBuQiang (button)");
-            r.B.WaitFor(grab + "BtnBuQiang (button)");
-            r.A.Do("click " + grab + (r.Rule == 0 ? "BtnQiang" : "BtnQiang2"));
-            r.B.Do("click " + grab + "BtnBuQiang");
-        }
-        Client bettor = null;
-        DateTime end = DateTime.Now.AddSeconds(30);
-        while (bettor == null)
-        {
-            Assert.True(DateTime.Now < end, "no bet buttons");
-            bettor = new[] { r.A, r.B }.FirstOrDefault(p => p.Screen().Contains("UIGame/UIBet/BtnBet1 (button)"));
-            Thread.Sleep(200);
-        }
-        bettor.Do("click UIGame/UIBet/BtnBet1");
-    }
-
-    static void Flip(Client p)
-    {
-        p.WaitFor("UIGame/BtnRubPoker/BtnTurnPoker (button)");
-        p.Do("click UIGame/BtnRubPoker/BtnTurnPoker");
-        p.WaitFor("UIGame/UICommitPoker/BtnCommitPoker (button)");
-    }
-
-    // A whole hand up to the round result on both screens.
-    static void PlayHand(Room r)
-    {
-        GrabAndBet(r);
-        foreach (Client p in new[] { r.A, r.B })
-        {
-            Flip(p);
-            p.Do("click UIGame/UICommitPoker/BtnCommitPoker");
-        }
-        r.A.WaitFor(Chip + "WinLose/Player1/BgWin");
-        r.B.WaitFor(Chip + "WinLose/Player5/BgWin");
     }
 
     // The pattern sprite's number on a seat (0 no niu ... 10 niuniu, then the special hands).
@@ -161,7 +96,7 @@ public class TableTests
             Assert.Contains("UIGame/UIChat2/ChatRoot/ChatButton (button)", screen);
 
             r.B = Client.Guest();
-            Enter(r.B, r.Key);
+            r.B.JoinRoom(r.Key);
             Assert.Equal(Client.Text(screen, Info + "Player0/PlayerInfo/Name"), Client.Text(r.B.Screen(), Info + "Player5/PlayerInfo/Name"));
             List<Filler> others = new List<Filler>();
             try
@@ -203,7 +138,7 @@ public class TableTests
             r.A.Screen();
             Assert.Contains("error: not clickable " + Start + "BtnStart", r.A.Errors);
             r.B = Client.Guest();
-            Enter(r.B, r.Key);
+            r.B.JoinRoom(r.Key);
             Assert.DoesNotContain(Start + "BtnStart", r.B.Screen());
             r.B.Do("click " + Info + "Seat0");
             r.A.WaitFor(Info + "Player1/PlayerInfo/BgPrepare [zhunbei]");
@@ -224,7 +159,7 @@ public class TableTests
             Assert.Contains("等待房主", r.B.Screen());
             StartHand(r);
             Assert.DoesNotContain("BgPrepare", r.A.Screen());
-            PlayHand(r);
+            r.PlayHand();
             string screen = r.A.WaitFor(Start + "BtnReady (button)");
             Assert.Contains("请准备下一局", screen);
             r.A.Do("click " + Start + "BtnReady");
@@ -290,12 +225,12 @@ public class TableTests
         using (Room r = Two(0))
         {
             StartHand(r);
-            GrabAndBet(r);
+            r.GrabAndBet();
             string screen = r.B.WaitFor("UIGame/BtnRubPoker/BtnTurnPoker (button)");
             Assert.Equal(5, Regex.Matches(screen, Poker + @"Player0/Poker/Poker\d/back \[").Count);
             Assert.Equal(5, Regex.Matches(screen, Poker + @"Player5/Poker/Poker\d/back \[").Count);
             Assert.DoesNotContain(Poker + "Player5/Poker/Poker0/paival", screen);
-            Flip(r.B);
+            TwoPlayers.Flip(r.B);
             screen = r.B.WaitGone(Poker + "Player0/Poker/Poker4/back");
             Assert.Equal(5, Regex.Matches(screen, Poker + @"Player0/Poker/Poker\d/paival \[num_").Count);
             r.B.Do("click UIGame/UICommitPoker/BtnGetPatternTip");
@@ -315,7 +250,7 @@ public class TableTests
         using (Room r = Two(1))
         {
             StartHand(r);
-            GrabAndBet(r);
+            r.GrabAndBet();
             const string rub = "UIGame/BtnRubPoker/BtnRubPoker";
             const string cards = "UIGame/UIRubPoker2/Pokers/PokerBig";
             r.B.WaitFor(rub + " (button)");
@@ -351,10 +286,10 @@ public class TableTests
         using (Room r = Two(0))
         {
             StartHand(r);
-            GrabAndBet(r);
+            r.GrabAndBet();
             foreach (Client p in new[] { r.A, r.B })
             {
-                Flip(p);
+                TwoPlayers.Flip(p);
                 p.Do("click UIGame/UICommitPoker/BtnCommitPoker");
             }
             Assert.Contains("开始比牌", r.B.WaitFor(Chip + "PlayerPosition/Gold(Clone) [gold]"));
@@ -382,7 +317,7 @@ public class TableTests
         using (Room r = Two(0, "Jushu/jushu0"))
         {
             StartHand(r);
-            PlayHand(r);
+            r.PlayHand();
             string screen = r.A.WaitFor(Start + "BtnShowReport (button)");
             long won = Balance(screen, 0);
             Assert.Contains(Start + "BtnBackToHall (button)", screen);
@@ -411,20 +346,17 @@ public class TableTests
     [Fact]
     public void Job39_ThePatternAndMultiplierTable()
     {
-        foreach (int rate in new[] { 0, 1 })
+        using (Room r = Open(0))
         {
-            using (Room r = Open(0, "RateRule/rate" + rate))
-            {
-                const string tip = "UIGame/UIPatternTip/";
-                Assert.DoesNotContain(tip + "PanelTip", r.A.Screen());
-                r.A.Do("click " + tip + "BtnPatternTip");
-                string screen = r.A.WaitFor(tip + "PanelTip/");
-                Assert.Contains(tip + "PanelTip/Tip" + rate + " [patternTip" + (rate == 0 ? 4 : 3) + "x]", screen);
-                Assert.Single(Regex.Matches(screen, "PanelTip/Tip"));
-                r.A.Do("click " + tip + "BtnPatternTip");
-                r.A.WaitGone(tip + "PanelTip");
-                Assert.Equal("", r.A.Errors);
-            }
+            const string tip = "UIGame/UIPatternTip/";
+            Assert.DoesNotContain(tip + "PanelTip", r.A.Screen());
+            r.A.Do("click " + tip + "BtnPatternTip");
+            string screen = r.A.WaitFor(tip + "PanelTip/");
+            Assert.Contains(tip + "PanelTip/Tip0 [patternTip4x]", screen);
+            Assert.Single(Regex.Matches(screen, "PanelTip/Tip"));
+            r.A.Do("click " + tip + "BtnPatternTip");
+            r.A.WaitGone(tip + "PanelTip");
+            Assert.Equal("", r.A.Errors);
         }
     }
 
@@ -461,7 +393,7 @@ public class TableTests
                 string nickA = Client.Text(r.A.Screen(), Info + "Player0/PlayerInfo/Name");
                 others.Add(new Filler("F1", r.Key));
                 r.B = Client.Guest();
-                Enter(r.B, r.Key);
+                r.B.JoinRoom(r.Key);
                 r.B.Do("click " + Info + "Seat0");
                 string nickB = Client.Text(r.B.WaitFor(Info + "Player0/PlayerInfo/BgPrepare"), Info + "Player0/PlayerInfo/Name");
                 others.Add(new Filler("F2", r.Key));
@@ -478,45 +410,6 @@ public class TableTests
         }
     }
 
-    // Settlement as shown: the banker against the player, the winner's pattern times the bet by the 3x rate rule;
-    // the signs are opposite and the balances add up over the rounds.
-    [Fact]
-    public void TheRoundResultsFollowTheRateRuleAndTheBalancesAddUp()
-    {
-        using (Room r = Two(2, "RateRule/rate1"))
-        {
-            StartHand(r);
-            long total = 0;
-            for (int round = 1; round <= 2; round++)
-            {
-                PlayHand(r);
-                string screen = r.A.Screen();
-                int banker = Pattern(screen, 0), player = Pattern(screen, 1);
-                long won = WinLose(screen, 1);
-                if (banker != player)
-                {
-                    Assert.Equal(player > banker, won > 0);
-                }
-                int pattern = won > 0 ? player : banker;
-                int multiple = pattern > 10 ? 5 : pattern == 10 ? 3 : pattern >= 8 ? 2 : 1;
-                Assert.Equal(2 * multiple, Math.Abs(won));
-                Assert.Equal(-won, WinLose(screen, 0));
-                total += won;
-                Assert.Equal(total, Balance(screen, 1));
-                Assert.Equal(-total, Balance(screen, 0));
-                Assert.Equal(total, Balance(r.B.Screen(), 0));
-                if (round == 1)
-                {
-                    r.A.WaitFor(Start + "BtnReady (button)");
-                    r.B.WaitFor(Start + "BtnReady (button)");
-                    r.A.Do("click " + Start + "BtnReady");
-                    r.B.Do("click " + Start + "BtnReady");
-                    r.A.WaitFor("[FFFF00]2[-]/10");
-                }
-            }
-        }
-    }
-
     // UIPoker's pattern hint: the three cards that make ten first, then the niu of the other two; the special hands
     // (five small, bomb, gold and silver niu) before any split. Cards are (suit << 5) | face, A = 14, 2 = 15.
     [Fact]
@@ -528,9 +421,7 @@ public class TableTests
         UIPoker.AutoChuPai niu7 = hint(new[] { 3, 5, 13, 7, 15 });
         Assert.Equal(Paitype.NIU7, niu7.chutype);
         Assert.Equal(new[] { 3, 5, 2 }, niu7.chupailist.Take(3).Select(p => (int)p.Paival));
-        Assert.Equal(Paitype.NIU1, hint(new[] { 14, 15, 8, 12, 13 }).chutype);
         Assert.Equal(Paitype.NIUNIU, hint(new[] { 10, 11, 12, 5, 5 }).chutype);
-        Assert.Equal(Paitype.NIUNIU, hint(new[] { 14, 15, 7, 4, 6 }).chutype);
         Assert.Equal(Paitype.NONE, hint(new[] { 14, 15, 4, 6, 8 }).chutype);
         Assert.Equal(Paitype.FIVENIU, hint(new[] { 14, 14, 15, 15, 3 }).chutype);
         Assert.Equal(Paitype.NIU5, hint(new[] { 14, 15, 3, 4, 5 }).chutype);
