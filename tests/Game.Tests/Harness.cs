@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -346,5 +347,84 @@ public sealed class Client : IDisposable
                 process.Kill(true);
             }
         }
+    }
+}
+
+// A player on a bare connection (no program): signs in as a new guest named NICK, enters the room and sits down.
+public sealed class Filler : IDisposable
+{
+    readonly TcpClient game = new TcpClient();
+
+    public Filler(string nick, string key)
+    {
+        byte[] login = new byte[115];
+        Put(login, 0, "filler-" + Guid.NewGuid().ToString("N").Substring(0, 16));
+        Put(login, 32, "pw");
+        Put(login, 66, nick);
+        byte[] reply;
+        using (TcpClient server = new TcpClient("127.0.0.1", 4000))
+        {
+            Send(server, 1, 1, 0, 0, login);
+            reply = Expect(server, 1, 1);
+        }
+        int token = BitConverter.ToInt32(reply, 5), uid = BitConverter.ToInt32(reply, 41);
+        byte[] enter = new byte[77];
+        Array.Copy(login, 0, enter, 8, 64);
+        game.Connect("127.0.0.1", 4001);
+        Send(game, 2, 1, token, uid, enter);
+        Assert.Equal(1, Expect(game, 2, 1)[0]);
+        Send(game, 2, 106, token, uid, Encoding.ASCII.GetBytes(key));
+        Assert.Equal(0, Expect(game, 2, 106)[0]);
+        Send(game, 2, 107, token, uid, new byte[4]);
+        Assert.Equal(0, Expect(game, 2, 107)[0]);
+    }
+
+    static void Put(byte[] body, int at, string text)
+    {
+        Encoding.ASCII.GetBytes(text).CopyTo(body, at);
+    }
+
+    // Frames: u16 body length, u16 cmd, u16 scmd, i32 token, i32 uid, body.
+    static void Send(TcpClient c, int cmd, int scmd, int token, int uid, byte[] body)
+    {
+        byte[] frame = new byte[14 + body.Length];
+        BitConverter.GetBytes((ushort)body.Length).CopyTo(frame, 0);
+        BitConverter.GetBytes((ushort)cmd).CopyTo(frame, 2);
+        BitConverter.GetBytes((ushort)scmd).CopyTo(frame, 4);
+        BitConverter.GetBytes(token).CopyTo(frame, 6);
+        BitConverter.GetBytes(uid).CopyTo(frame, 10);
+        body.CopyTo(frame, 14);
+        c.GetStream().Write(frame, 0, frame.Length);
+    }
+
+    static byte[] Expect(TcpClient c, int cmd, int scmd)
+    {
+        c.ReceiveTimeout = 10000;
+        while (true)
+        {
+            byte[] head = Read(c, 14);
+            byte[] body = Read(c, BitConverter.ToUInt16(head, 0));
+            if (BitConverter.ToUInt16(head, 2) == cmd && BitConverter.ToUInt16(head, 4) == scmd)
+            {
+                return body;
+            }
+        }
+    }
+
+    static byte[] Read(TcpClient c, int n)
+    {
+        byte[] buf = new byte[n];
+        for (int got = 0; got < n; )
+        {
+            int k = c.GetStream().Read(buf, got, n - got);
+            Assert.True(k > 0, "connection closed");
+            got += k;
+        }
+        return buf;
+    }
+
+    public void Dispose()
+    {
+        game.Close();
     }
 }

@@ -237,7 +237,7 @@ public class RecordTests : IClassFixture<PlayedRoom>
     }
 
     [Fact]
-    public void Rules_BiggestWinnerAndLoserMarks_AndReplayCards()
+    public void Rules_BiggestWinnerAndLoserMarks()
     {
         new GameObject("UIEndCount").AddComponent<UIEndCount>();
         new GameObject("ImageFactory").AddComponent<ImageFactory>();

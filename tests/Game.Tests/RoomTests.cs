@@ -143,6 +143,7 @@ public class RoomTests
         using (Client owner = Client.Guest())
         using (Client other = Client.Guest())
         using (Client watcher = Client.Guest())
+        using (Client latecomer = Client.Guest())
         {
             string key = Key(owner.CreateRoom());
             owner.Do("click UIGame/UI_UserInfo/Seat0");
@@ -167,7 +168,13 @@ public class RoomTests
             Assert.Contains(Top + "TurnIdLabel/Label \"[FFFF00]1[-]/10\"", watching);
             Assert.DoesNotContain("BtnReady", watching);
             Assert.DoesNotContain("UIGame/UI_UserInfo/Player0/", watching);
-            Assert.Equal("", watcher.Errors + owner.Errors);
+
+            // A watcher has no vote: one who comes in while a vote is open is not shown it.
+            other.Do("click UIGame/UIMenu/PanelBtns/BtnMenu", "click UIGame/UIMenu/PanelBtns/Bg/BtnDismiss");
+            owner.WaitFor("UIGame/UIDismiss/BtnAgree (button)");
+            latecomer.JoinRoom(key);
+            Assert.DoesNotContain("UIGame/UIDismiss/", latecomer.WaitFor("UIGame/UIGameTips/NotInGameTips [icon_g_nzzpg]"));
+            Assert.Equal("", watcher.Errors + owner.Errors + latecomer.Errors);
         }
     }
 }

@@ -141,7 +141,7 @@ public class ShopTests
 
     // The row texts that the stand-in's orders (always unpaid, whole prices, no gift without an agent) do not reach.
     [Fact]
-    public void Rules_OrderStatusTexts_GoodsRows_AndSignatures()
+    public void Rules_OrderStatusTexts_AndGoodsRows()
     {
         string[] texts = { "已支付", "等待发货", "支付失败" };
         int[] statuses = { 1, 2, 3 };

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Xunit;
@@ -146,24 +147,38 @@ public class TableSocialTests
     [Fact]
     public void Job35_DismissRefusedTheGameGoesOnAndASecondProposalIsTooSoon()
     {
-        using (Two t = AtTable(true))
+        using (Two t = AtTable(false))
         {
-            Propose(t.A);
-            t.B.WaitFor(Vote + "BtnDisagree (button)");
-            t.B.Do("click " + Vote + "BtnDisagree");
-            string refused = "[7D2F00FF]玩家[-] [3B5CAEFF]" + t.NickB + "[-] [7D2F00FF]拒绝解散，游戏继续[-]";
-            string screen = t.A.WaitFor(refused);
-            Assert.DoesNotContain(Vote, screen);
-            Assert.Contains("请抢庄", screen);
-            Assert.Contains("UIGame/UIGetBanker/BtnQiang (button)", screen);
-            Assert.DoesNotContain(Vote, t.B.WaitFor(refused));
+            // Six at the table (four on bare connections, seated but not ready): every row of the vote is on the screen.
+            List<Filler> others = Enumerable.Range(1, 4).Select(i => new Filler("F" + i, t.Key)).ToList();
+            try
+            {
+                t.A.WaitFor(Info + "Player5/PlayerInfo/Name \"F4\"");
+                t.A.Do("click UIGame/UIStart/BtnStart");
+                t.B.WaitFor("请抢庄");
+                Propose(t.A);
+                string votes = t.B.WaitFor(Vote + "BtnDisagree (button)");
+                Assert.Contains(Vote + "Center/Player/Player5/OptAgree [dismiss_agree]", votes);
+                Assert.Equal(5, Client.Count(votes, "/OptWaiting [dismiss_waiting]"));
+                t.B.Do("click " + Vote + "BtnDisagree");
+                string refused = "[7D2F00FF]玩家[-] [3B5CAEFF]" + t.NickB + "[-] [7D2F00FF]拒绝解散，游戏继续[-]";
+                string screen = t.A.WaitFor(refused);
+                Assert.DoesNotContain(Vote, screen);
+                Assert.Contains("请抢庄", screen);
+                Assert.Contains("UIGame/UIGetBanker/BtnQiang (button)", screen);
+                Assert.DoesNotContain(Vote, t.B.WaitFor(refused));
 
-            t.A.Do("click Global/UIMsgBox/BtnCenterConfirm");
-            Propose(t.A);
-            Assert.Contains("解散申请太频繁,请稍后再试", t.A.WaitFor("UIMsgBox/Label"));
-            Thread.Sleep(1000);
-            Assert.DoesNotContain(Vote, t.B.Screen());
-            Assert.Equal("", t.A.Errors + t.B.Errors);
+                t.A.Do("click Global/UIMsgBox/BtnCenterConfirm");
+                Propose(t.A);
+                Assert.Contains("解散申请太频繁,请稍后再试", t.A.WaitFor("UIMsgBox/Label"));
+                Thread.Sleep(1000);
+                Assert.DoesNotContain(Vote, t.B.Screen());
+                Assert.Equal("", t.A.Errors + t.B.Errors);
+            }
+            finally
+            {
+                others.ForEach(f => f.Dispose());
+            }
         }
     }
 
@@ -195,6 +210,16 @@ public class TableSocialTests
     {
         using (Two t = AtTable(false))
         {
+            // The other phrase list (UIChat): all ten rows on the screen, the phrase in the sender's bubble for 3 s.
+            const string rows = "UIGame/UIChat/PanelTip/ScrollView/Grid/ChatItem(Clone)";
+            t.A.Do("click UIGame/UIChat/BtnChat");
+            Assert.Equal(10, Client.Count(t.A.WaitFor(rows + "/Label"), rows + "/Label \""));
+            t.A.Do("click " + rows + "#9");
+            const string bubble = "/Bubble/Label \"下次再玩吧，我要走了。\"";
+            t.A.WaitFor(Info + "Player0" + bubble);
+            Assert.DoesNotContain(Chat + "QuickText", t.B.WaitFor(Info + "Player5" + bubble));
+            t.B.WaitGone(Info + "Player5/Bubble", 6);
+
             t.A.Do("click " + Chat + "ChatRoot/ChatButton");
             t.A.WaitFor(Chat + "Window/QuickText/DragContent/2/Text \"快点吧，我等得花儿都谢了！\"");
             t.A.Do("click " + Chat + "Window/QuickText/DragContent/2");
@@ -257,9 +282,9 @@ public class TableSocialTests
             Assert.Equal("0", Client.Text(screen, Details + "Jushu/Label"));
             Assert.Equal("127.0.0.1", Client.Text(screen, Details + "Ip/Label"));
 
-            t.A.Do("click " + Details + "ScrollView/Grid/Item2");
-            t.A.WaitFor(Info + "RoomItem2(Clone) [item2]");
-            t.B.WaitFor(Info + "RoomItem2(Clone) [item2]");
+            t.A.Do("click " + Details + "ScrollView/Grid/Item6");
+            t.A.WaitFor(Info + "RoomItem6(Clone) [item6]");
+            t.B.WaitFor(Info + "RoomItem6(Clone) [item6]");
 
             t.A.Do("click " + Info + "Player1/PlayerInfo");
             t.A.WaitFor(Details + "BgPreVoice/BtnPreVoice (button)");

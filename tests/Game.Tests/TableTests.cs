@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -132,8 +130,15 @@ public class TableTests
     [Fact]
     public void Job26_TheOwnerStartsOnceTwoPlayersAreReady()
     {
-        using (Room r = Open(2))
+        // The owner's 2 diamonds pay for a room of 10 rounds (2) or one of 1 round (1), not for both.
+        Backend.Ensure(Rounds + " --diamonds 2");
+        using (Room r = new Room { Rule = 2, A = Client.Guest() })
         {
+            string first = Client.Text(r.A.CreateRoom("Jushu/jushu1"), "DeskIdLabel/Label");
+            r.A.Do("click UIGame/UIMenu/PanelBtns/BtnMenu", "click UIGame/UIMenu/PanelBtns/Bg/BtnLeave");
+            r.A.WaitFor("UI_Hall/Center/CreatDesk (button)");
+            r.Key = Client.Text(r.A.CreateRoom("BankerRule/rule2", "Jushu/jushu0"), "DeskIdLabel/Label");
+            r.A.WaitFor(Info + "Player0/PlayerInfo/BgPrepare [zhunbei]");
             r.A.Do("click " + Start + "BtnStart");
             r.A.Screen();
             Assert.Contains("error: not clickable " + Start + "BtnStart", r.A.Errors);
@@ -144,9 +149,28 @@ public class TableTests
             r.A.WaitFor(Info + "Player1/PlayerInfo/BgPrepare [zhunbei]");
             r.A.Do("click " + Start + "BtnStart");
             string screen = r.A.WaitFor(Top + "Right/Juhao");
-            Assert.Equal("[FFFF00]1[-]/10", Client.Text(screen, Top + "Left/TurnIdLabel/Label"));
+            Assert.Equal("[FFFF00]1[-]/1", Client.Text(screen, Top + "Left/TurnIdLabel/Label"));
             Assert.DoesNotContain(Start, screen);
             Assert.Equal(Client.Text(screen, Top + "Right/Juhao"), Client.Text(r.B.WaitFor(Top + "Right/Juhao"), Top + "Right/Juhao"));
+
+            // That hand took 1 diamond: back at the first room, the owner can no longer pay for it.
+            r.PlayHand();
+            foreach (Client p in new[] { r.A, r.B })
+            {
+                p.WaitFor(Start + "BtnBackToHall (button)");
+                p.Do("click " + Start + "BtnBackToHall");
+                p.WaitFor("UI_Hall/Center/CreatDesk (button)");
+                p.JoinRoom(first);
+                p.Do("click " + Info + "Seat0");
+            }
+            r.A.WaitFor(Info + "Player1/PlayerInfo/BgPrepare [zhunbei]");
+            r.A.Do("click " + Start + "BtnStart");
+            r.A.WaitFor("[7D2F00FF]您的钻石不足，请前往充值。[-]");
+            r.A.Do("click Global/UIMsgBox/BtnCenterConfirm");
+            screen = r.A.WaitGone("UIMsgBox");
+            Assert.Contains(Start + "BtnStart (button)", screen);
+            Assert.Equal("[FFFF00]0[-]/10", Client.Text(screen, Top + "Left/TurnIdLabel/Label"));
+            Assert.Equal("error: not clickable " + Start + "BtnStart", r.A.Errors.Trim() + r.B.Errors);
         }
     }
 
@@ -231,6 +255,11 @@ public class TableTests
             Assert.Equal(5, Regex.Matches(screen, Poker + @"Player5/Poker/Poker\d/back \[").Count);
             Assert.DoesNotContain(Poker + "Player5/Poker/Poker0/paival", screen);
             TwoPlayers.Flip(r.B);
+            // The banker shows first: the others see his "finished" mark, not his hand.
+            TwoPlayers.Flip(r.A);
+            r.A.Do("click UIGame/UICommitPoker/BtnCommitPoker");
+            screen = r.B.WaitFor(Info + "Player5/PlayerInfo/BgFinish [finish]");
+            Assert.DoesNotContain(Poker + "Player5/PatternType/pattern", screen);
             screen = r.B.WaitGone(Poker + "Player0/Poker/Poker4/back");
             Assert.Equal(5, Regex.Matches(screen, Poker + @"Player0/Poker/Poker\d/paival \[num_").Count);
             r.B.Do("click UIGame/UICommitPoker/BtnGetPatternTip");
@@ -442,84 +471,5 @@ public class TableTests
         pk.tmp_xhua = go.transform.Find("xhua").GetComponent<UISprite>();
         pk.RealVal = value;
         return pk;
-    }
-
-    // A player on a bare connection (no program): signs in as a new guest named NICK, enters the room and sits down.
-    sealed class Filler : IDisposable
-    {
-        readonly TcpClient game = new TcpClient();
-
-        public Filler(string nick, string key)
-        {
-            byte[] login = new byte[115];
-            Put(login, 0, "filler-" + Guid.NewGuid().ToString("N").Substring(0, 16));
-            Put(login, 32, "pw");
-            Put(login, 66, nick);
-            byte[] reply;
-            using (TcpClient server = new TcpClient("127.0.0.1", 4000))
-            {
-                Send(server, 1, 1, 0, 0, login);
-                reply = Expect(server, 1, 1);
-            }
-            int token = BitConverter.ToInt32(reply, 5), uid = BitConverter.ToInt32(reply, 41);
-            byte[] enter = new byte[77];
-            Array.Copy(login, 0, enter, 8, 64);
-            game.Connect("127.0.0.1", 4001);
-            Send(game, 2, 1, token, uid, enter);
-            Assert.Equal(1, Expect(game, 2, 1)[0]);
-            Send(game, 2, 106, token, uid, Encoding.ASCII.GetBytes(key));
-            Assert.Equal(0, Expect(game, 2, 106)[0]);
-            Send(game, 2, 107, token, uid, new byte[4]);
-            Assert.Equal(0, Expect(game, 2, 107)[0]);
-        }
-
-        static void Put(byte[] body, int at, string text)
-        {
-            Encoding.ASCII.GetBytes(text).CopyTo(body, at);
-        }
-
-        // Frames: u16 body length, u16 cmd, u16 scmd, i32 token, i32 uid, body.
-        static void Send(TcpClient c, int cmd, int scmd, int token, int uid, byte[] body)
-        {
-            byte[] frame = new byte[14 + body.Length];
-            BitConverter.GetBytes((ushort)body.Length).CopyTo(frame, 0);
-            BitConverter.GetBytes((ushort)cmd).CopyTo(frame, 2);
-            BitConverter.GetBytes((ushort)scmd).CopyTo(frame, 4);
-            BitConverter.GetBytes(token).CopyTo(frame, 6);
-            BitConverter.GetBytes(uid).CopyTo(frame, 10);
-            body.CopyTo(frame, 14);
-            c.GetStream().Write(frame, 0, frame.Length);
-        }
-
-        static byte[] Expect(TcpClient c, int cmd, int scmd)
-        {
-            c.ReceiveTimeout = 10000;
-            while (true)
-            {
-                byte[] head = Read(c, 14);
-                byte[] body = Read(c, BitConverter.ToUInt16(head, 0));
-                if (BitConverter.ToUInt16(head, 2) == cmd && BitConverter.ToUInt16(head, 4) == scmd)
-                {
-                    return body;
-                }
-            }
-        }
-
-        static byte[] Read(TcpClient c, int n)
-        {
-            byte[] buf = new byte[n];
-            for (int got = 0; got < n; )
-            {
-                int k = c.GetStream().Read(buf, got, n - got);
-                Assert.True(k > 0, "connection closed");
-                got += k;
-            }
-            return buf;
-        }
-
-        public void Dispose()
-        {
-            game.Close();
-        }
     }
 }
