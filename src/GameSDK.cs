@@ -90,7 +90,7 @@ public static class GameSDK
 
     public static void OpenNewURL(string url)
     {
-        Debug.Log("OpenNewURL:" + url);
+        Application.OpenURL(url);
     }
     #endregion
 

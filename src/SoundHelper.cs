@@ -1,21 +1,22 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Scene singleton that plays the game's sounds. There is no audio device here, so playing music
-/// records it as CurrentMusic, the music that would be heard; effects leave nothing behind.
-/// Switches and volumes come from the settings panel (BackSoundEnable/OtherSoundEnable and
-/// MessageLogic.event_SetSound: type 1 effects, type 2 music) and start from the stored prefs.
+/// Scene singleton that plays the game's sounds: an AudioSource for each SoundType channel, the clip
+/// loaded from Resources by its name. The music channel plays at the music switch and volume, the
+/// others at the effects switch and volume. Switches come from the settings panel
+/// (BackSoundEnable/OtherSoundEnable), volumes from MessageLogic.event_SetSound (type 1 effects,
+/// type 2 music); both start from the stored prefs.
 /// </summary>
 public class SoundHelper : MonoBehaviour
 {
     public static SoundHelper Self;
 
+    AudioSource[] sources;
     bool backSoundEnable = true;
     bool otherSoundEnable = true;
     float backVolume = 0.25f;
     float otherVolume = 0.25f;
-
-    string backSoundName = string.Empty;
 
     private SoundHelper()
     {
@@ -36,6 +37,12 @@ public class SoundHelper : MonoBehaviour
         backVolume = PlayerPrefs.GetInt("IsBackSoundOpen") == 1 ? PlayerPrefs.GetFloat("NIUNIU_BGMUSIC", 0.25f) : 0f;
         otherVolume = PlayerPrefs.GetInt("IsOptSoundOpen") == 1 ? PlayerPrefs.GetFloat("NIUNIU_SOUNDEFFECT", 0.25f) : 0f;
 
+        sources = new AudioSource[System.Enum.GetValues(typeof(SoundType)).Length];
+        for (int i = 0; i < sources.Length; i++)
+        {
+            sources[i] = gameObject.AddComponent<AudioSource>();
+        }
+        SetSources();
         MessageLogic.event_SetSound += OnSetSound;
     }
 
@@ -54,6 +61,17 @@ public class SoundHelper : MonoBehaviour
         {
             backVolume = On_Off ? value : 0f;
         }
+        SetSources();
+    }
+
+    void SetSources()
+    {
+        for (int i = 0; i < sources.Length; i++)
+        {
+            bool music = i == (int)SoundType.backSound;
+            sources[i].mute = !(music ? backSoundEnable : otherSoundEnable);
+            sources[i].volume = music ? backVolume : otherVolume;
+        }
     }
 
     #region State
@@ -66,6 +84,7 @@ public class SoundHelper : MonoBehaviour
         set
         {
             backSoundEnable = value;
+            SetSources();
         }
     }
 
@@ -78,64 +97,48 @@ public class SoundHelper : MonoBehaviour
         set
         {
             otherSoundEnable = value;
-        }
-    }
-
-    public float BackVolume
-    {
-        get
-        {
-            return backVolume;
-        }
-    }
-
-    public float OtherVolume
-    {
-        get
-        {
-            return otherVolume;
-        }
-    }
-
-    /// <summary>
-    /// The music being heard, or empty when music is off, muted or stopped.
-    /// </summary>
-    public string CurrentMusic
-    {
-        get
-        {
-            return backSoundEnable && backVolume > 0 ? backSoundName : string.Empty;
+            SetSources();
         }
     }
     #endregion
 
     #region Play
     /// <summary>
-    /// Fire-and-forget effect, heard after delay seconds; with no audio device nothing is kept.
+    /// Plays the clip once on the channel of type, after delay seconds.
     /// </summary>
     public void PlayOneShot(string clipName, SoundType type, float delay = 0f)
     {
+        StartCoroutine(PlayOneShotLater(clipName, type, delay));
+    }
+
+    IEnumerator PlayOneShotLater(string clipName, SoundType type, float delay)
+    {
+        if (delay > 0)
+        {
+            yield return new WaitForSeconds(delay);
+        }
+        sources[(int)type].PlayOneShot(Resources.Load<AudioClip>(GameConfig.SoundResPath + clipName));
     }
 
     /// <summary>
-    /// Plays on the channel of type. The music clip is kept and heard whenever the music switch
-    /// stored in the prefs is on; other channels are effects.
+    /// Plays the clip on the channel of type; music loops, and follows the music switch stored in
+    /// the prefs again (the login screen turns it off).
     /// </summary>
     public void PlaySound(string clipName, SoundType type)
     {
         if (type == SoundType.backSound)
         {
-            backSoundName = clipName;
-            backSoundEnable = PlayerPrefs.GetInt("IsBackSoundOpen") == 1;
+            BackSoundEnable = PlayerPrefs.GetInt("IsBackSoundOpen") == 1;
         }
+        AudioSource source = sources[(int)type];
+        source.clip = Resources.Load<AudioClip>(GameConfig.SoundResPath + clipName);
+        source.loop = type == SoundType.backSound;
+        source.Play();
     }
 
     public void StopSound(SoundType type)
     {
-        if (type == SoundType.backSound)
-        {
-            backSoundName = string.Empty;
-        }
+        sources[(int)type].Stop();
     }
     #endregion
 }

@@ -62,8 +62,8 @@ public class UITopInfo : MonoBehaviour
     void OnEnable()
     {
         // The clock refreshes every 60 s starting now, so the label can lag by up to a minute.
-        // Nothing here starts SetBattery repeating.
         InvokeRepeating("SetTime", 0f, 60f);
+        InvokeRepeating("SetBattery", 0f, 60f);
     }
 
     public void SetDeskId(string deskId)
@@ -143,7 +143,7 @@ public class UITopInfo : MonoBehaviour
 
         GameRun.Self.curJushu = 0;
 
-        // Clear stops the repeating updates; re-enabling the object restarts only SetTime.
+        // Clear stops the repeating updates; re-enabling the object restarts them.
         CancelInvoke("SetTime");
         CancelInvoke("SetBattery");
     }

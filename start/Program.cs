@@ -12,6 +12,7 @@ public static class Program
     static float resumeAt;
     static GameObject dragging;
     static Vector2 dragTo;
+    static bool holding;
 
     public static int Main(string[] args)
     {
@@ -55,10 +56,13 @@ public static class Program
 
     static void ApplyCommands()
     {
-        // A drag lasts a frame: the finger moved in the last one (so Update saw it) and lifts now.
+        // A drag lasts a frame: the finger moved in the last one (so Update saw it) and lifts now, unless a press holds it.
         if (dragging != null)
         {
-            EngineHost.Touch(dragTo, TouchPhase.Ended);
+            if (!holding)
+            {
+                EngineHost.Touch(dragTo, TouchPhase.Ended);
+            }
             UICamera.Notify(dragging, "OnDragEnd", null);
             dragging = null;
         }
@@ -96,6 +100,12 @@ public static class Program
             case "quit":
                 Application.Quit();
                 break;
+            case "switch":
+                // To another app for SECONDS and back; meanwhile the program stands still, as a phone pauses it.
+                EngineHost.Focus(false);
+                Thread.Sleep(TimeSpan.FromSeconds(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)));
+                EngineHost.Focus(true);
+                break;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
                 break;
@@ -126,8 +136,12 @@ public static class Program
                     {
                         Vector2 delta = new Vector2(float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture),
                             float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture));
-                        Vector2 from = go.transform.position;
-                        EngineHost.Touch(from, TouchPhase.Began);
+                        // During a press its finger slides; otherwise a finger goes down at the object.
+                        Vector2 from = holding ? Input.GetTouch(0).position : OnScreen(go);
+                        if (!holding)
+                        {
+                            EngineHost.Touch(from, TouchPhase.Began);
+                        }
                         UICamera.Notify(go, "OnDragStart", null);
                         dragTo = from + delta;
                         EngineHost.Touch(dragTo, TouchPhase.Moved);
@@ -154,8 +168,20 @@ public static class Program
                 // The press of the mouse button, which the panels' Update sees in the next frame.
                 EngineHost.PressKey(KeyCode.Mouse0);
             }
+            if (message == "OnPress")
+            {
+                // A press puts the finger down at the object; the release lifts it where it is.
+                holding = true.Equals(arg);
+                EngineHost.Touch(holding ? OnScreen(go) : Input.GetTouch(0).position, holding ? TouchPhase.Began : TouchPhase.Ended);
+            }
             UICamera.Notify(go, message, arg);
         }
+    }
+
+    // Where the object is on the screen (pixels from the bottom left corner): the interface is centred on it.
+    static Vector2 OnScreen(GameObject go)
+    {
+        return new Vector2(Screen.width / 2, Screen.height / 2) + (Vector2)go.transform.position;
     }
 
     static void Type(GameObject go, string text)

@@ -68,7 +68,8 @@ public static class Scene
         Panel<BtnRubPoker>(game);
         GameObject dismiss = Panel<UIDismiss>(game);
         GameObject offline = Panel<UIDisconnection>(game);
-        Panel<UITopInfo>(game);
+        // The status bar's battery gauge.
+        Panel<UITopInfo>(game).transform.Find("Right/BatteryBg").gameObject.AddComponent<UISprite>().spriteName = "battery";
         Tag(Panel<UIMenu>(game), "Menu", "PanelBtns/BtnMenu", "PanelBtns/Bg/BtnLeave", "PanelBtns/Bg/BtnDismiss",
             "PanelBtns/Bg/BtnSet");
         GameObject patternTip = Panel<UIPatternTip>(game);

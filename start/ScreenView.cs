@@ -76,12 +76,9 @@ public static class ScreenView
         {
             return "(slider: " + ((UIProgressBar)c).value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ")";
         }
-        if (c is SoundHelper)
+        if (c is AudioSource && c == c.GetComponent<AudioSource>())
         {
-            // The speakers' part: what would be heard, and at what level.
-            SoundHelper s = (SoundHelper)c;
-            return "(sound: music " + Level(s.BackSoundEnable, s.BackVolume) + (s.CurrentMusic.Length > 0 ? " " + s.CurrentMusic : "")
-                + ", effects " + Level(s.OtherSoundEnable, s.OtherVolume) + ")";
+            return Sounds(c.gameObject.GetComponents<AudioSource>());
         }
         if (c is YunvaIM.YunVaImSDK && ((YunvaIM.YunVaImSDK)c).PlayingPath != null)
         {
@@ -91,9 +88,24 @@ public static class ScreenView
         return null;
     }
 
-    static string Level(bool on, float volume)
+    // The speakers' part, from the object's audio sources: the music (the looping one) and its volume, then the last
+    // clip each other source played and its volume; a muted source is not heard.
+    static string Sounds(AudioSource[] sources)
     {
-        return on ? volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) : "off";
+        System.Collections.Generic.List<string> heard = new System.Collections.Generic.List<string>();
+        foreach (AudioSource s in sources)
+        {
+            string volume = s.volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+            if (s.loop)
+            {
+                heard.Insert(0, "music " + (s.mute ? "off" : volume + (s.Playing != null ? " " + s.Playing.name : "")));
+            }
+            else if (s.Playing != null && !s.mute)
+            {
+                heard.Add(s.Playing.name + " " + volume);
+            }
+        }
+        return heard.Count > 0 ? "(sound: " + string.Join(", ", heard) + ")" : null;
     }
 
     public static string PathOf(Transform t)

@@ -110,6 +110,7 @@ public sealed class Client : IDisposable
     readonly List<string> screens = new List<string>();
     readonly StringBuilder current = new StringBuilder();
     readonly StringBuilder errors = new StringBuilder();
+    bool ended;
     public readonly string DataPath;
     static int guests = 999;
 
@@ -146,6 +147,13 @@ public sealed class Client : IDisposable
                 }
             }
         }
+        lock (screens)
+        {
+            // Once the program has ended, what it printed after its last screen is its last screen.
+            screens.Add(current.ToString());
+            ended = true;
+            Monitor.PulseAll(screens);
+        }
     }
 
     public Client Do(params string[] commands)
@@ -169,7 +177,17 @@ public sealed class Client : IDisposable
         lock (screens)
         {
             int have = screens.Count;
-            Do("show");
+            if (ended)
+            {
+                return screens[have - 1];
+            }
+            try
+            {
+                Do("show");
+            }
+            catch (IOException)
+            {
+            }
             DateTime end = DateTime.Now.AddSeconds(20);
             while (screens.Count == have)
             {

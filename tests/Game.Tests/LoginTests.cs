@@ -36,6 +36,14 @@ public class LoginTests
             Assert.DoesNotContain("UIMsgBox", screen);
             Assert.Equal("", p.Errors);
         }
+        // The download choice opens the download link, then the program ends.
+        using (Client p = new Client())
+        {
+            p.WaitFor("检测到有新版本，请更新！");
+            p.Do("click Global/UIMsgBox/BtnConfirm");
+            Assert.Contains("open: http://127.0.0.1:8090/download", p.Screen());
+            Assert.True(p.Exited(10));
+        }
         Backend.Ensure();
         using (Client p = new Client())
         {

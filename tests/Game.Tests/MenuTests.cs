@@ -108,24 +108,24 @@ public class MenuTests
         using (Client p = Client.Guest())
         {
             data = p.DataPath;
-            AssertSound(Settings(p), "music 0.25 menuBGMMono, effects 0.25", "icon_voice2", "0.25", "icon_voice2", "0.25");
+            AssertSound(Settings(p), "music 0.25 menuBGMMono, btnclick 0.25", "icon_voice2", "0.25", "icon_voice2", "0.25");
             p.Do("click " + Set + "SoundEffect/Icon", "click " + Set + "BackgroundSound/Icon");
-            AssertSound(p.Screen(), "music off, effects off", "icon_voice1", "0", "icon_voice1", "0");
+            AssertSound(p.Screen(), "music off", "icon_voice1", "0", "icon_voice1", "0");
             p.Do("click " + Set + "SoundEffect/Icon", "click " + Set + "BackgroundSound/Icon");
-            AssertSound(p.Screen(), "music 0.25 menuBGMMono, effects 0.25", "icon_voice2", "0.25", "icon_voice2", "0.25");
+            AssertSound(p.Screen(), "music 0.25 menuBGMMono, btnclick 0.25", "icon_voice2", "0.25", "icon_voice2", "0.25");
             p.Do("type " + Set + "SoundEffect/Slider 0.6", "type " + Set + "BackgroundSound/Slider 0.8");
-            AssertSound(p.Screen(), "music 0.8 menuBGMMono, effects 0.6", "icon_voice2", "0.6", "icon_voice2", "0.8");
+            AssertSound(p.Screen(), "music 0.8 menuBGMMono, btnclick 0.6", "icon_voice2", "0.6", "icon_voice2", "0.8");
             p.Do("type " + Set + "SoundEffect/Slider 0");
-            AssertSound(p.Screen(), "music 0.8 menuBGMMono, effects 0", "icon_voice1", "0", "icon_voice2", "0.8");
+            AssertSound(p.Screen(), "music 0.8 menuBGMMono, btnclick 0", "icon_voice1", "0", "icon_voice2", "0.8");
             p.Do("type " + Set + "SoundEffect/Slider 0.6", "click " + Set + "BackgroundSound/Icon", "click " + Set + "BtnClose");
             Assert.DoesNotContain("UIGameSet", p.Screen());
             Assert.Equal("", p.Errors);
         }
         using (Client p = Relaunch(data))
         {
-            AssertSound(Settings(p), "music off, effects 0.6", "icon_voice2", "0.6", "icon_voice1", "0");
+            AssertSound(Settings(p), "music off, btnclick 0.6", "icon_voice2", "0.6", "icon_voice1", "0");
             p.Do("click " + Set + "BackgroundSound/Icon");
-            AssertSound(p.Screen(), "music 0.8 menuBGMMono, effects 0.6", "icon_voice2", "0.6", "icon_voice2", "0.8");
+            AssertSound(p.Screen(), "music 0.8 menuBGMMono, btnclick 0.6", "icon_voice2", "0.6", "icon_voice2", "0.8");
             Assert.Equal("", p.Errors);
         }
     }

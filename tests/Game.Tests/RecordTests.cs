@@ -211,6 +211,7 @@ public class RecordTests : IClassFixture<PlayedRoom>
             screen = p.WaitFor("share: WeChat ");
             Match m = Regex.Match(screen, "share: WeChat 牛元帅 我的战绩 http://share.example/niuniu.html (.*nnShare.png)\n");
             Assert.True(m.Success, screen);
+            Assert.Equal(Path.Combine(p.DataPath, "nnShare.png"), m.Groups[1].Value);
             byte[] image = File.ReadAllBytes(m.Groups[1].Value);
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, image.Take(2).ToArray());
             // After the share the panel goes away and the list stays.

@@ -224,7 +224,7 @@ public class TableSocialTests
             t.A.Do("click " + Chat + "Window/QuickText/DragContent/2");
             const string phrase = "/bg/Text \"快点吧，我等得花儿都谢了！\"";
             Assert.DoesNotContain(Chat + "Window", t.A.WaitFor(Chat + "QuickText0" + phrase));
-            t.B.WaitFor(Chat + "QuickText5" + phrase);
+            Assert.Matches("system_word_2_(boy|girl) 0.25", Client.Line(t.B.WaitFor(Chat + "QuickText5" + phrase), "Global"));
 
             t.B.Do("click " + Chat + "ChatRoot/ChatButton", "click " + Chat + "Window/BtnExpress");
             t.B.WaitFor(Chat + "Window/Expressions/3 [expression3]");
@@ -253,6 +253,17 @@ public class TableSocialTests
             t.B.WaitGone("voice: playing");
 
             t.A.Do("press " + Voice + "VoiceRoot/VoiceButton", "wait 0.5", "release " + Voice + "VoiceRoot/VoiceButton");
+            for (int i = 0; i < 8; i++)
+            {
+                Thread.Sleep(300);
+                Assert.DoesNotContain("voice", t.B.Screen());
+            }
+            Assert.DoesNotContain(Voice + "Voice0", t.A.Screen());
+
+            // Sliding the held finger away cancels the clip.
+            t.A.Do("press " + Voice + "VoiceRoot/VoiceButton", "wait 1.5", "drag " + Voice + "VoiceRoot/VoiceButton 0 300");
+            t.A.WaitFor("TipsContainer/Label \"松开手指    取消发送\"");
+            t.A.Do("release " + Voice + "VoiceRoot/VoiceButton");
             for (int i = 0; i < 8; i++)
             {
                 Thread.Sleep(300);
@@ -323,6 +334,18 @@ public class TableSocialTests
             Assert.Contains("请摊牌", screen);
             Assert.Contains("UIGame/BtnRubPoker/BtnTurnPoker (button)", screen);
             Assert.Contains(Vote + "BtnAgree (button)", t.A.Screen());
+
+            // Away in another app while the connection drops, back within 10 s: it reconnects without the spinner.
+            t.B.Do("switch 3");
+            Drop(t.UidB, 5);
+            t.A.WaitFor("UIGame/UIDisconnection/Disconnect/Player1 [offline]", 5);
+            for (int i = 0; Client.Line(t.A.Screen(), "Disconnect/Player1") != null; i++)
+            {
+                Assert.True(i < 60, "B did not come back");
+                Assert.DoesNotContain("连接服务器中", t.B.Screen());
+                Thread.Sleep(300);
+            }
+            Assert.Equal(before, Table(t.B.Screen()));
             Assert.Equal("", t.A.Errors + t.B.Errors);
         }
     }

@@ -372,6 +372,7 @@ public class TableTests
             Assert.Equal(won, Balance(a, 0));
             Assert.Equal(-won, Balance(b, 0));
             Assert.Contains("请准备下一局", b);
+            Assert.Matches("niu_\\d+_(boy|girl) 0.25, " + (won > 0 ? "gameWin" : "gameLose"), Client.Line(a, "Global"));
             Assert.Equal("", r.A.Errors + r.B.Errors);
         }
     }
@@ -441,6 +442,8 @@ public class TableTests
             string clock = Client.Text(screen, Top + "Right/Time");
             Assert.Contains(clock, new[] { DateTime.Now, DateTime.Now.AddMinutes(-1) }.Select(t => t.ToShortTimeString()));
             Assert.Null(Client.Line(screen, Top + "Right/Juhao"));
+            // This machine has no battery, so the gauge hides.
+            Assert.Null(Client.Line(screen, Top + "Right/BatteryBg"));
             StartHand(r);
             screen = r.B.WaitFor(Top + "Right/Juhao");
             Assert.Equal("[FFFF00]1[-]/10", Client.Text(screen, Top + "Left/TurnIdLabel/Label"));

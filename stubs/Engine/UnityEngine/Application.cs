@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application (the engine cannot be had here): the client runs as the Android build.
+// Stand-in for UnityEngine.Application (the engine cannot be had here): the client runs as the Android build on a phone; an opened link is shown.
 using System;
 using System.IO;
 
@@ -48,7 +48,7 @@ namespace UnityEngine
 
         public static bool isMobilePlatform
         {
-            get { return false; }
+            get { return true; }
         }
 
         public static bool isPlaying
@@ -59,6 +59,12 @@ namespace UnityEngine
         public static void Quit()
         {
             EngineHost.QuitRequested = true;
+        }
+
+        // On standard output, where the screen goes, as the browser would show it.
+        public static void OpenURL(string url)
+        {
+            Console.WriteLine("open: " + url);
         }
 
         public static void RegisterLogCallback(LogCallback handler)

@@ -71,6 +71,19 @@ namespace UnityEngine
             Input.SetTouch(position, phase);
         }
 
+        // The player lost or regained the focus (the user switched apps): OnApplicationFocus to the active scripts.
+        public static void Focus(bool focus)
+        {
+            foreach (MonoBehaviour mb in Behaviours.ToArray())
+            {
+                MethodInfo m = FindMethod(mb.GetType(), "OnApplicationFocus", 1) ?? FindMethod(mb.GetType(), "OnApplicationFocus", 0);
+                if (m != null && mb.m_Enabled && !mb.m_Destroyed && mb.gameObject.activeInHierarchy)
+                {
+                    Call(mb, m, m.GetParameters().Length == 1 ? new object[] { focus } : new object[0]);
+                }
+            }
+        }
+
         public static void Frame()
         {
             s_MainThread = s_MainThread ?? Thread.CurrentThread;

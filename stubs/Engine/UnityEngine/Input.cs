@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input (the engine cannot be had here): keys come from EngineHost.PressKey; one touch (the
-// mouse follows it) comes from EngineHost.Touch while the host drags; the mouse button (KeyCode.Mouse0) is pressed through EngineHost.PressKey.
+// mouse follows it) comes from EngineHost.Touch while the host presses or drags; the mouse button (KeyCode.Mouse0) is pressed through EngineHost.PressKey.
 using System.Collections.Generic;
 
 namespace UnityEngine

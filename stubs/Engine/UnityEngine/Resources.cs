@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources and TextAsset (the engine cannot be had here): text files from Resources/ beside the program.
+// Stand-in for UnityEngine.Resources and TextAsset (the engine cannot be had here): text files from Resources/ beside the program, blank textures and sounds.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,6 +51,10 @@ namespace UnityEngine
             if (type == typeof(Texture2D))
             {
                 o = new Texture2D(8, 8);
+            }
+            else if (type == typeof(AudioClip))
+            {
+                o = new AudioClip();
             }
             else if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
             {
