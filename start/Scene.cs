@@ -73,7 +73,8 @@ public static class Scene
         phraseGrid.maxPerLine = 1;
         phraseGrid.cellHeight = 60;
         GameObject offline = Panel<UIDisconnection>(game);
-        Panel<UITopInfo>(game);
+        // The status bar's battery gauge.
+        Panel<UITopInfo>(game).transform.Find("Right/BatteryBg").gameObject.AddComponent<UISprite>().spriteName = "battery";
         Tag(Panel<UIMenu>(game), "Menu", "PanelBtns/BtnMenu", "PanelBtns/Bg/BtnLeave", "PanelBtns/Bg/BtnDismiss",
             "PanelBtns/Bg/BtnSet");
         GameObject patternTip = Panel<UIPatternTip>(game);

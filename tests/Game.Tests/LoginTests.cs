@@ -25,6 +25,29 @@ public class LoginTests
             Assert.DoesNotContain("UIMsgBox", screen);
             Assert.Equal("", p.Errors);
         }
+        // The download choice opens the download link, then the program ends.
+        using (Client p = new Client())
+        {
+            p.WaitFor("检测到有新版本，请更新！");
+            p.Do("click Global/UIMsgBox/BtnConfirm");
+            Assert.Contains("open: http://127.0.0.1:8090/download", p.Screen());
+            Assert.True(p.Exited(10));
+        }
+        // A forced update leaves no way on: the other choice ends the program too, without the link.
+        Backend.Ensure("--released-version 9.9.9 --force 1");
+        using (Client p = new Client())
+        {
+            p.WaitFor("检测到有新版本，请更新！");
+            p.Do("click Global/UIMsgBox/BtnCancel");
+            Assert.True(p.Exited(10));
+            Assert.DoesNotContain("open:", p.Screen());
+        }
+        // With no prompt pushed, an older client goes on to sign in.
+        Backend.Ensure("--released-version 9.9.9 --push 0");
+        using (Client p = new Client())
+        {
+            Assert.DoesNotContain("UIMsgBox", p.WaitFor(Login + "wechatBtn (button)"));
+        }
         Backend.Ensure();
         using (Client p = new Client())
         {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -193,6 +194,7 @@ public class RecordTests : IClassFixture<PlayedRoom>
             screen = p.WaitFor("share: WeChat ");
             Match m = Regex.Match(screen, "share: WeChat 牛元帅 我的战绩 http://share.example/niuniu.html (.*nnShare.png)\n");
             Assert.True(m.Success, screen);
+            Assert.Equal(Path.Combine(p.DataPath, "nnShare.png"), m.Groups[1].Value);
             // After the share the panel goes away and the list stays.
             screen = p.Screen();
             Assert.DoesNotContain("UIEndCount", screen);
