@@ -237,6 +237,17 @@ public class TableSocialTests
         }
     }
 
+    // A's clip was not sent: for over two seconds B hears nothing and A's seat shows no voice mark.
+    static void NotSent(Two t)
+    {
+        for (int i = 0; i < 8; i++)
+        {
+            Thread.Sleep(300);
+            Assert.DoesNotContain("voice", t.B.Screen());
+        }
+        Assert.DoesNotContain(Voice + "Voice0", t.A.Screen());
+    }
+
     [Fact]
     public void Job37_VoiceOverASecondIsHeardAtTheSendersSeatAShorterOneIsNotSent()
     {
@@ -254,23 +265,13 @@ public class TableSocialTests
             t.B.WaitGone("voice: playing");
 
             t.A.Do("press " + Voice + "VoiceRoot/VoiceButton", "wait 0.5", "release " + Voice + "VoiceRoot/VoiceButton");
-            for (int i = 0; i < 8; i++)
-            {
-                Thread.Sleep(300);
-                Assert.DoesNotContain("voice", t.B.Screen());
-            }
-            Assert.DoesNotContain(Voice + "Voice0", t.A.Screen());
+            NotSent(t);
 
             // Sliding the held finger away cancels the clip.
             t.A.Do("press " + Voice + "VoiceRoot/VoiceButton", "wait 1.5", "drag " + Voice + "VoiceRoot/VoiceButton 0 300");
             t.A.WaitFor("TipsContainer/Label \"松开手指    取消发送\"");
             t.A.Do("release " + Voice + "VoiceRoot/VoiceButton");
-            for (int i = 0; i < 8; i++)
-            {
-                Thread.Sleep(300);
-                Assert.DoesNotContain("voice", t.B.Screen());
-            }
-            Assert.DoesNotContain(Voice + "Voice0", t.A.Screen());
+            NotSent(t);
             Assert.Equal("", t.A.Errors + t.B.Errors);
         }
     }
