@@ -799,9 +799,10 @@ public class GameRun : MonoBehaviour
             }
 
             SoundHelper.Self.StopSound(SoundType.deskSound);
-            // The win or lose sound is chosen from the first entry of datas, so the list must not
-            // be empty when this runs.
-            if (datas[0].wincoin >= 0)
+            // The win or lose sound follows this program's own entry of datas; a watcher, who has
+            // none, takes the first entry, so the list must not be empty when this runs.
+            CountData own = datas.Find(d => d.playerindex == Desk.Me.PlayerIndex) ?? datas[0];
+            if (own.wincoin >= 0)
             {
                 SoundHelper.Self.PlaySound("gameWin", SoundType.effectSound);
             }

@@ -337,6 +337,7 @@ public class TableTests
             Assert.Equal(-won, Balance(b, 0));
             Assert.Contains("请准备下一局", b);
             Assert.Matches("niu_\\d+_(boy|girl) 0.25, " + (won > 0 ? "gameWin" : "gameLose"), Client.Line(a, "Global"));
+            Assert.Matches("niu_\\d+_(boy|girl) 0.25, " + (won < 0 ? "gameWin" : "gameLose"), Client.Line(b, "Global"));
             Assert.Equal("", r.A.Errors + r.B.Errors);
         }
     }
