@@ -81,6 +81,8 @@ public class UICombatItem : MonoBehaviour {
 			nickLabels[i].text=string.Empty;
 			scoreLabels[i].text=string.Empty;
 			uidLabels[i].text=string.Empty;
+			objItems[i].SetActive(false);
+			spAchievement[i].gameObject.SetActive(false);
 		}
 		UIEndCount.Self.Hide();
 		Visible=false;
@@ -95,14 +97,17 @@ public class UICombatItem : MonoBehaviour {
 		ownerLabel.text = string.Format("{0}创建的房间(房号:{1})",_itemData.ownerName,_itemData.tableKey);
 		offlineKey = _itemData.offlinekey;
 
-		bool isSelfShow=false;//第一个位置是否需要显示自己的位置
+		bool hasSelf = System.Array.IndexOf(_itemData.uids, Desk.Me.Uid.ToString()) >= 0;
+		// True once slot 0 is no longer held for the local player, from the start when the record
+		// does not hold them.
+		bool isSelfShow=!hasSelf;//第一个位置是否需要显示自己的位置
 		// max and min start at 0, so the biggest winner needs a score above 0 and the biggest
 		// loser one below 0. If every score is negative, max stays 0 and no winner matches.
 		long max = 0;
 		long min = 0;
 
-		// Fewer than 4 players uses the short background (253); 4 or more uses the tall one (442).
-		if(data.playerNum < 4)
+		// Up to 4 players uses the short background (253); 5 or 6 use the tall one (442).
+		if(data.playerNum <= 4)
 		{
 			spBigBg.height = halfHeightBg;
 		}else
@@ -111,8 +116,7 @@ public class UICombatItem : MonoBehaviour {
 		}
 
 		// Slot 0 is kept for the local player. Until the local player is seen, others go to i+1;
-		// after that they go to i. With 6 seats and no local player, the last one would index 7
-		// and overflow.
+		// after that they go to i. A record without the local player keeps no slot, so all go to i.
 		for(int i=0;i<nickLabels.Length;i++)
 		{
 			if (_itemData.scores[i] == null) {
@@ -144,8 +148,8 @@ public class UICombatItem : MonoBehaviour {
 					texHead[index].mainTexture= ImageFactory.Self.GetCacheImage(int.Parse(_itemData.uids[i]));
 					objItems[index].SetActive(true);
 				}
-				// This hides the badge by source index i, but badges are later shown by display
-				// index, so stale badges can stay on rows that are reused.
+				// Clear has already hidden every row's badge; the badges below are shown by display
+				// index.
 				spAchievement[i].gameObject.SetActive(false);
 				long score = long.Parse(_itemData.scores[i]);
 				if(score > max) //大赢家
@@ -165,7 +169,7 @@ public class UICombatItem : MonoBehaviour {
 		// above.
 		if(max!=min)
 		{
-			isSelfShow=false;
+			isSelfShow=!hasSelf;
 			for(int i=0;i<nickLabels.Length;i++)
 			{
 				int index = isSelfShow?i:i+1;
@@ -205,7 +209,8 @@ public class UICombatItem : MonoBehaviour {
 		// This builds a detail copy from the labels, not from _itemData, so scores carry the "+"
 		// prefix. The local player is matched by nick, not by uid.
 		CombateItemData mine  =new CombateItemData();
-		bool isMine = false;
+		// Without a row of the local player no column is kept for them, so rows are copied in place.
+		bool isMine = System.Array.FindIndex(nickLabels, l => l.text.Equals(Desk.Me.Nick)) < 0;
 		for(int i=0;i<scoreLabels.Length;i++)
 		{
 			int index = isMine?i:i+1;

@@ -163,7 +163,12 @@ public class UIDetails : MonoBehaviour {
                             string date = (string)recordData["dtime"];  //时间
 
                             JsonData playerData = recordData["players"];
-                            bool isSettedMe = false;
+                            // A round without "me" keeps no column for them.
+                            bool isSettedMe = true;
+                            for (int n = 0; n < playerData.Count; n++)
+                            {
+                                isSettedMe = isSettedMe && !Desk.Me.Nick.Equals((string)playerData[n]["nick"]);
+                            }
                             for (int n = 0; n < playerData.Count; n++)
                             {
                                 string name = (string)playerData[n]["nick"];
@@ -171,8 +176,8 @@ public class UIDetails : MonoBehaviour {
 
                                 // Until the local player has been seen, others shift one column
                                 // right so column 0 stays free for "me". Example: players [A, Me,
-                                // B] end up as [Me, A, B]. If "me" is never found, column 0 stays
-                                // empty and the sixth player would overflow the six-slot arrays.
+                                // B] end up as [Me, A, B]. If "me" is not in the round, nobody
+                                // shifts.
                                 int index = isSettedMe ? n : (n + 1); //为了让自己始终在第一位,把自己的数据插入到index=0的位置
                                 if (name.Equals(Desk.Me.Nick))
                                 {
@@ -299,6 +304,7 @@ public class UIDetails : MonoBehaviour {
         for (int i = 0; i < nameLabel.Length; i++)
         {
             nameLabel[i].text = string.Empty;
+            lbTotalScore[i].text = string.Empty;
         }
 
         for (int i = 0; i < DetailsItems.Count; i++)

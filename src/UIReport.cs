@@ -114,8 +114,8 @@ public class UIReport : MonoBehaviour
         if (offset.y <= 50f && !IsLoading)
         {
             IsLoading = true;
-            // The page number advances before the request; on failure it is not rolled back, so
-            // the next drag asks for the following page.
+            // The page number advances before the request; CombatIE takes it back unless the page
+            // comes back filled, so the next drag asks for the same page again.
             currPageNo++;
             LoadCombatList(false);
         }
@@ -225,6 +225,11 @@ public class UIReport : MonoBehaviour
             }
 
         }
+        // Only a filled page (which ends above) keeps the page number that the drag advanced.
+        if (!reload)
+        {
+            currPageNo--;
+        }
     }
 
     private void SetData(List<CombateItemData> data, bool resetScroll)
@@ -250,9 +255,9 @@ public class UIReport : MonoBehaviour
             cpd.onClickItem = OnClickItem;
             CombateItemData d = data[i];
             print("d.playerNum:" + d.playerNum);
-            // The name is how GetItemCurPositionY tells row height: fewer than 4 players is a
+            // The name is how GetItemCurPositionY tells row height: up to 4 players is a
             // 260-unit "Half" row, else a 450-unit "Full" row.
-            item.name = d.playerNum < 4 ? "Half" : "Full";
+            item.name = d.playerNum <= 4 ? "Half" : "Full";
             cpd.SetCombatItemData(d);
         }
         if (resetScroll)

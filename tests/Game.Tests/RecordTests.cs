@@ -248,10 +248,13 @@ public class RecordTests : IClassFixture<PlayedRoom>
         item.Init();
         string[][] cases =
         {
-            // uids, scores -> the marks of display rows 0..n (me first)
-            new[] { "5,7,9", "3,-1,-2", ",icon_dayinjia,icon_tuhao" },
-            new[] { "5,7,9,11", "-4,4,0,0", "icon_dayinjia,icon_tuhao,," },
-            new[] { "5,7", "0,0", "," },
+            // uids, scores -> the marks of display rows 0..5 (me first; "-" a hidden row), the first row's name
+            new[] { "5,7,9", "3,-1,-2", ",icon_dayinjia,icon_tuhao,-,-,-", "n7" },
+            // A record of six others (reused after a smaller one) keeps no row for me.
+            new[] { "20,21,22,23,24,25", "1,0,0,0,0,-1", "icon_dayinjia,,,,,icon_tuhao", "n20" },
+            new[] { "5,7,9,11", "-4,4,0,0", "icon_dayinjia,icon_tuhao,,,-,-", "n7" },
+            // A smaller record after a bigger one hides the rows and marks it does not fill.
+            new[] { "5,7", "0,0", ",,-,-,-,-", "n7" },
         };
         foreach (string[] c in cases)
         {
@@ -267,13 +270,13 @@ public class RecordTests : IClassFixture<PlayedRoom>
             d.playerNum = uids.Length;
             item.Init();
             item.SetCombatItemData(d);
-            string marks = string.Join(",", Enumerable.Range(0, uids.Length).Select(i =>
+            string marks = string.Join(",", Enumerable.Range(0, 6).Select(i =>
             {
                 Transform nick = item.transform.Find("Item" + i + "/Nick");
-                return nick.gameObject.activeSelf ? nick.GetComponent<UISprite>().spriteName : "";
+                return !nick.parent.gameObject.activeSelf ? "-" : nick.gameObject.activeSelf ? nick.GetComponent<UISprite>().spriteName : "";
             }));
             Assert.Equal(c[2], marks);
-            Assert.Equal("n7", item.transform.Find("Item0/Name/Label").GetComponent<UILabel>().text);
+            Assert.Equal(c[3], item.transform.Find("Item0/Name/Label").GetComponent<UILabel>().text);
         }
     }
 }
