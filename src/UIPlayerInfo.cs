@@ -116,11 +116,11 @@ public class UIPlayerInfo : MonoBehaviour
         
         int ip = Desk.Me.Ip;
         string ipstr = "未知";
-        // Zero means no known address and keeps "未知"; otherwise the int's decimal text is parsed
-        // as an address number, so byte order follows how IPAddress reads that value.
+        // Zero means no known address and keeps "未知"; otherwise the int's unsigned decimal text is
+        // parsed as an address number, so byte order follows how IPAddress reads that value.
         if (ip != 0)
         {
-            ipstr = IPAddress.Parse(ip.ToString()).ToString();
+            ipstr = IPAddress.Parse(((uint)ip).ToString()).ToString();
         }
         int uid = Desk.Me.Uid;
         string name = Desk.Me.Nick;
@@ -186,7 +186,7 @@ public class UIPlayerInfo : MonoBehaviour
         string ipstr = "未知";
         if (ip != 0)
         {
-            ipstr = IPAddress.Parse(ip.ToString()).ToString();
+            ipstr = IPAddress.Parse(((uint)ip).ToString()).ToString();
         }
         int uid = Desk.Players[index].Uid;
         string name = Desk.Players[index].Nick;
@@ -196,7 +196,7 @@ public class UIPlayerInfo : MonoBehaviour
         long num = Desk.Players[index].GameLoseNum + Desk.Players[index].GameWinNum;
         string city = Desk.Players[index].LoginCity;
         bool isbad = Desk.Players[index].chatLevel < 0;
-        char[] cl = city.ToCharArray();
+        char[] cl = (city ?? string.Empty).ToCharArray();
         foreach (char cc in cl)
         {
             print(cc);

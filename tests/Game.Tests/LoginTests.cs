@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using UnityEngine;
 using Xunit;
 
 // Jobs 1-6: from launch to the hall (version check, user agreement, chat-app and guest sign-in, reconnect, profile).
@@ -161,5 +162,21 @@ public class LoginTests
             Assert.DoesNotContain("UIPlayerInfo", p.Screen());
             Assert.Equal("", p.Errors);
         }
+    }
+
+    // The profile's address when its first octet is 128 or more (the int is negative), in the hall and at the table.
+    [Fact]
+    public void Rules_ProfileAddressWithAHighFirstOctet()
+    {
+        new GameObject("ImageFactory").AddComponent<ImageFactory>();
+        GameRun.Self = new GameObject("GameRun").AddComponent<GameRun>();
+        UIPlayerInfo info = new GameObject("UIPlayerInfo").AddComponent<UIPlayerInfo>();
+        info.Start();
+        Desk.Me.Ip = unchecked((int)0xC0A80102);
+        info.Show();
+        Assert.Equal("192.168.1.2", info.transform.Find("Hall/Ip/Label").GetComponent<UILabel>().text);
+        Desk.Players[1].Ip = unchecked((int)0xC0A80103);
+        info.ShowGameInfo(1);
+        Assert.Equal("192.168.1.3", info.transform.Find("Game/Ip/Label").GetComponent<UILabel>().text);
     }
 }
