@@ -34,17 +34,20 @@ public class UITip : MonoBehaviour
         spLoading.gameObject.SetActive(false);
         lbText.width = normalLength;
         lbText.text = desc;
-        // Hides after 3 seconds; earlier Invoke calls are not cancelled, so an older tip's timer
-        // can hide a newer tip early.
+        // Hides after 3 seconds; an older tip's pending hide is cancelled first, so it cannot hide
+        // this tip early.
+        this.CancelInvoke("Hide");
         this.Invoke("Hide", 3);
     }
 
     /// <summary>
-    /// No automatic hide here; the tip stays until Hide is called or it is clicked.
+    /// No automatic hide here, and an earlier tip's pending hide is cancelled; the tip stays until
+    /// Hide is called or it is clicked.
     /// </summary>
     public void ShowConnectSever(string desc,bool isMask = false)
     {
         print("ShowConnectSever " + desc);
+        this.CancelInvoke("Hide");
         objMask.SetActive(isMask);
         gameObject.SetActive(true);
         spLoading.gameObject.SetActive(true);

@@ -114,6 +114,11 @@ public class UIWrapper : MonoBehaviour
         // 100x60.
         for (int i = 0; i < Widgets.Count; i++)
         {
+            // An empty slot or a destroyed widget adds nothing.
+            if (!Widgets[i])
+            {
+                continue;
+            }
             Bounds bounds = NGUIMath.CalculateRelativeWidgetBounds(transform, Widgets[i].transform);
             width += (int)bounds.size.x;
             height += (int)bounds.size.y;

@@ -1,3 +1,6 @@
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
 using Xunit;
 
 // Jobs 17-23: the hall's menus (mail, share, rules, customer service, settings, log off, exit).
@@ -176,5 +179,48 @@ public class MenuTests
             Assert.True(p.Exited(10));
             Assert.Equal("", p.Errors);
         }
+    }
+
+    // The shared tip keeps its own three seconds: an older tip's pending hide hides neither a newer tip nor the
+    // connecting tip, which stays until it is hidden.
+    [Fact]
+    public void Rules_ATipIsNotHiddenByAnOlderTipsTimer()
+    {
+        GameObject go = new GameObject("UITip");
+        go.AddComponent<UIPanel>();
+        UITip tip = go.AddComponent<UITip>();
+        EngineHost.Frame();
+        tip.ShowTip("一");
+        Frames(2);
+        tip.ShowTip("二");
+        Frames(1.5);
+        Assert.True(go.activeSelf);
+        tip.ShowConnectSever("三");
+        Frames(2);
+        Assert.True(go.activeSelf);
+    }
+
+    // The engine's frame loop for SECONDS.
+    static void Frames(double seconds)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < seconds)
+        {
+            EngineHost.Frame();
+            Thread.Sleep(30);
+        }
+    }
+
+    // A wrapper whose widget list holds an empty slot sizes itself from the rest.
+    [Fact]
+    public void Rules_AWrapperSkipsAnEmptyWidgetSlot()
+    {
+        GameObject go = new GameObject("Wrapper");
+        go.SetActive(false);
+        UIWrapper wrapper = go.AddComponent<UIWrapper>();
+        wrapper.Wrapper = go.AddComponent<UIWidget>();
+        wrapper.Widgets.Add(null);
+        wrapper.OnSizeChanged();
+        Assert.Equal(wrapper.MinWidth + wrapper.PaddingHorizontal - 20, wrapper.Wrapper.width);
     }
 }
