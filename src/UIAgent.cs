@@ -214,6 +214,8 @@ public class UIAgent : MonoBehaviour
 
 	public void Show()
 	{
+		// A panel that was never active has not run Start yet; it sets itself up first.
+		Start();
 		this.gameObject.SetActive(true);
 		// Opening always lands on the bind tab, which also refreshes the bound state from the
 		// player data.

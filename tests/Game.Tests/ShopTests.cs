@@ -139,6 +139,19 @@ public class ShopTests
         }
     }
 
+    // The agent panel opened before it was ever active (so before its Start) sets itself up and stays open.
+    [Fact]
+    public void Rules_TheAgentPanelOpensBeforeItsFirstFrame()
+    {
+        GameObject go = new GameObject("UIAgent");
+        go.SetActive(false);
+        go.AddComponent<UIAgent>();
+        UIAgent.Self.Show();
+        EngineHost.Frame();
+        Assert.True(go.activeSelf);
+        Assert.True(go.transform.Find("bindContent").gameObject.activeSelf);
+    }
+
     // The row texts that the stand-in's orders (always unpaid, whole prices, no gift without an agent) do not reach.
     [Fact]
     public void Rules_OrderStatusTexts_AndGoodsRows()
