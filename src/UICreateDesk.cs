@@ -155,11 +155,11 @@ public class UICreateDesk : MonoBehaviour
 					{
 						JsonData jsd = jsdList[i];
 						string playType = jsd["type"].ToString();
-						GameSDK.playType = playType;
-						// Only type 6 is stored. Each record overwrites GameSDK.playType, so the
-						// last record's type is what gets sent when creating.
+						// Only type 6 is stored, with its type, which is what gets sent when
+						// creating.
 						if(int.Parse(playType) ==6)
 						{
+							GameSDK.playType = playType;
 							GameSDK.lsDifen = jsd["args1"].ToString();
 							GameSDK.lsJushu = jsd["args2"].ToString();
 							GameSDK.lsYuanbao = jsd["args3"].ToString();								
@@ -173,6 +173,11 @@ public class UICreateDesk : MonoBehaviour
 					}
 					SetDefaultDeskConfig();
 				}
+			}
+			else
+			{
+				Hide();
+				UIMsgBox.ShowMsgBox("[7D2F00FF]读取房间配置失败[-]");
 			}
 		}
 		else
@@ -344,8 +349,10 @@ public class UICreateDesk : MonoBehaviour
 		// too low, the dialog closes and the shop opens.
 		if ( Desk.Me.FangCard >= int.Parse(lsYuanbao[jushuIndex]))
 		{
+			// A timeout also stops waiting for the reply, so a late reply joins no room.
 			_UILoadWait.ShowWaitingMsg(string.Empty, 15, () =>
 			                           {
+				StopAllCoroutines();
 				UIMsgBox.ShowMsgBox("[7D2F00FF]网络连接异常，无法创建房间。请检查网络连接[-]");
 				_UILoadWait.HideUI();
 			});

@@ -100,22 +100,22 @@ public class UIMsgBox : MonoBehaviour
     }
 
     /// <summary>
-    /// The callback runs before the box is hidden, so a callback that opens a new box here sees it
-    /// closed right away.
+    /// The box is hidden before the callback runs, so a callback that opens a new box keeps it
+    /// shown.
     /// </summary>
     void OnClickQuery(GameObject obj)
     {
         SoundHelper.Self.PlayOneShot("btnclick", SoundType.uiSound);
+        SetActive(false);
         if (actConfirm != null)
             actConfirm();
-        SetActive(false);
     }
     void OnClickCancel(GameObject obj)
     {
         SoundHelper.Self.PlayOneShot("btnclick", SoundType.uiSound);
+        SetActive(false);
         if (actCancel != null)
             actCancel();
-        SetActive(false);
     }
 
     public static void Hide()

@@ -245,7 +245,8 @@ public class UIShop : MonoBehaviour
             spTabBg1.depth = -1;
             content1Go.gameObject.SetActive(false);
             content2Go.gameObject.SetActive(true);
-            if (!isLoadedRecords)
+            // A first page still on its way is not asked for again.
+            if (!isLoadedRecords && !IsLoading)
             {
                 Request();
             }
@@ -268,7 +269,9 @@ public class UIShop : MonoBehaviour
         }
         else
         {
-            // reload = true resets the history scroll to the top after the first page.
+            // reload = true resets the history scroll to the top after the first page. A drag
+            // meanwhile asks for no later page.
+            IsLoading = true;
             StartCoroutine(RequestRecords(true));
         }
     }
