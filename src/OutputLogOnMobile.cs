@@ -30,6 +30,10 @@ public class OutputLogOnMobile : MonoBehaviour
             Instance = this;
         }
     }
+    void OnDestroy ()
+    {
+        Application.logMessageReceived -= HandleLog;
+    }
     void Update ()
     {
         if (Input.GetKey(KeyCode.LeftShift) && Input.GetKey(KeyCode.LeftControl))

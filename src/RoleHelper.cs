@@ -44,8 +44,10 @@ public class RoleHelper : MonoBehaviour {
             }
 		}
 		
-		// Throws if the load failed, since the key is then absent.
-		target.mainTexture = AllroleRes [key];
+		// A failed load leaves the texture as it was.
+		if (AllroleRes.ContainsKey (key)) {
+			target.mainTexture = AllroleRes [key];
+		}
 		yield return 0;
 	}
 	

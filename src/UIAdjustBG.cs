@@ -4,8 +4,8 @@ public class UIAdjustBG : MonoBehaviour
 {
     GameObject bg;
     float standardRatio=1.7777778f;
-    float width=Screen.width;
-    float height = Screen.height;
+    float width;
+    float height;
 
     void Awake()
     {
@@ -14,6 +14,8 @@ public class UIAdjustBG : MonoBehaviour
     {
 
         bg = gameObject;
+        width = Screen.width;
+        height = Screen.height;
         print("监测到屏幕大小width:"+width+" height:"+height);
 
         // Swap so width is always the longer side, so the ratio is the same in portrait.
