@@ -150,7 +150,7 @@ public class UIVoice : MonoBehaviour
         }
         catch (Exception e)
         {
-            Debug.Log("Exception");
+            Debug.LogError("UIVoice.Enter:" + e);
 
         }
     }
@@ -284,10 +284,10 @@ public class UIVoice : MonoBehaviour
         }
 
         // Always true once the loop exits; reaching the limit stops recording as if the button
-        // were released, sending only if the finger stayed within 200 pixels.
+        // were released, sending only if the finger stayed on the button within 150 pixels.
         if (passTime >= totalTime)
         {
-            willSendVoice = Vector3.Distance(startPos, this.curPos) < 200;
+            willSendVoice = UICamera.selectedObject == recordGo && Vector3.Distance(startPos, this.curPos) < 150;
             StopRecordSpeak();
             if (voiceAnimation != null)
             {
@@ -413,9 +413,8 @@ public class UIVoice : MonoBehaviour
                 curPos = Input.GetTouch(0).position;
             }
 
-            // Cancel tips show once the finger leaves the button or moves 150 pixels, but sending
-            // uses a 200 pixel limit, so between 150 and 200 the UI says cancel yet the clip is
-            // still sent.
+            // Cancel tips show once the finger leaves the button or moves 150 pixels; a release
+            // then cancels the clip.
             if (UICamera.selectedObject == recordGo && Vector3.Distance(startPos, curPos) < 150)
             {
                 ShowMoveTips();
@@ -634,6 +633,12 @@ public class UIVoice : MonoBehaviour
                     {
                         MonoSingleton<YunVaImSDK>.instance.DownLoadFileRequest(notify.messageBody, filePath, fileName, dResp =>
                         {
+                            // A clip put back by StopPlayRecord while it was downloading plays when it
+                            // comes round again, not here.
+                            if (message != notify)
+                            {
+                                return;
+                            }
                             if (dResp.result == 0)
                             {
                                 //声音播放正常
@@ -752,9 +757,9 @@ public class UIVoice : MonoBehaviour
     public void StopRecordSpeak()
     {
         {
-            // The send decision is made here, before the SDK's stop callback, using the finger
-            // distance at release.
-            willSendVoice = Vector3.Distance(startPos, this.curPos) < 200;
+            // The send decision is made here, before the SDK's stop callback, by the rule of the
+            // cancel tips: the finger still on the button and within 150 pixels.
+            willSendVoice = UICamera.selectedObject == recordGo && Vector3.Distance(startPos, this.curPos) < 150;
             isStartVoice = false;
 
             Debug.Log(">>>>>>>>>>>>>>>>>>>OnGameSoundSet = " + PlayerPrefs.GetFloat("NIUNIU_BGMUSIC"));

@@ -211,8 +211,17 @@ public class Voice : MonoBehaviour
     #region 自动处理消息队列
     void Update()
     {
-        // One queued message is taken per frame. The SDK callbacks do not check isProcessing, so
-        // later messages can start before earlier playback finishes.
+        // While recording, the held time is counted and incoming messages wait in the queue. One
+        // queued message is taken at a time, once the previous one has finished.
+        if (isStartVoice)
+        {
+            recordTime += Time.deltaTime;
+            return;
+        }
+        if (isProcessing)
+        {
+            return;
+        }
         if (messageQueue.Count > 0)
         {
             YunvaIM.ImChannelMessageNotify message = messageQueue.Dequeue();
@@ -305,7 +314,10 @@ public class Voice : MonoBehaviour
         else
         {
             isWaitLoginYunva = true;
-            string p = string.Format("{{\"nickname\": \"{0}\",\"uid\": \"{1}\"}}", nick, uid);
+            YYUser user = new YYUser();
+            user.nickname = nick;
+            user.uid = uid;
+            string p = LitJson.JsonMapper.ToJson(user);
             YunvaIM.MonoSingleton<YunvaIM.YunVaImSDK>.instance.YunVaOnLogin(p, "1", new string[] { "0x002" }, 0, OnLoginResult, OnChannelResult);
         }
     }
@@ -517,8 +529,7 @@ public class Voice : MonoBehaviour
         MessageLogic.OnGameSoundSet(2, true, PlayerPrefs.GetInt("IsBackSoundOpen") == 1 ? PlayerPrefs.GetFloat("NIUNIU_BGMUSIC") : 0);
         MessageLogic.OnGameSoundSet(1, true, PlayerPrefs.GetInt("IsOptSoundOpen") == 1 ? PlayerPrefs.GetFloat("NIUNIU_SOUNDEFFECT") : 0);
         CancelInvoke("RevertSending");
-        // recordTime is reset here and in StartRecordSpeak and is never increased, so this branch
-        // is never taken.
+        // recordTime counts the held time in Update; it is reset here and in StartRecordSpeak.
         if (recordTime > 1)//大于1秒的录音才能发送出去
         {
             isStopRecord = true;

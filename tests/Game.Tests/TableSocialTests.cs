@@ -272,6 +272,11 @@ public class TableSocialTests
             t.A.WaitFor("TipsContainer/Label \"松开手指    取消发送\"");
             t.A.Do("release " + Voice + "VoiceRoot/VoiceButton");
             NotSent(t);
+            // So does a shorter slide, once the tip says that a release cancels.
+            t.A.Do("press " + Voice + "VoiceRoot/VoiceButton", "wait 1.5", "drag " + Voice + "VoiceRoot/VoiceButton 0 170");
+            t.A.WaitFor("TipsContainer/Label \"松开手指    取消发送\"");
+            t.A.Do("release " + Voice + "VoiceRoot/VoiceButton");
+            NotSent(t);
             Assert.Equal("", t.A.Errors + t.B.Errors);
         }
     }
