@@ -43,6 +43,11 @@ public class GameMsg : MonoBehaviour
         MessageLogic.event_MessageArrivaled += DealGameMsg;
     }
 
+    void OnDestroy()
+    {
+        MessageLogic.event_MessageArrivaled -= DealGameMsg;
+    }
+
     /// <summary>
     /// Messages with any other command are left to other listeners. Sub-commands without a case
     /// here are ignored.
@@ -387,9 +392,9 @@ public class GameMsg : MonoBehaviour
         }
 
         int ownerUid = msg.ReadInt32();
-        // The owner nickname is a fixed 36-byte field. Unlike the table key, its NUL padding is
-        // not trimmed.
-        string ownerNick = msg.ReadUTf8String(36);
+        // The owner nickname is a fixed 36-byte field; like the table key, its NUL padding is
+        // trimmed.
+        string ownerNick = msg.ReadUTf8String(36).TrimEnd('\0');
 
         GameModel.Self.ownerUid = ownerUid;
         GameModel.Self.ownerName = ownerNick;

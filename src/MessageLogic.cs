@@ -328,12 +328,13 @@ public class MessageLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// Clear resets the connection state to idle (state 0), drops the connecters, closes the socket
-    /// and stops the second timer. The heartbeat stops on its own the next time SendKeepLive finds
-    /// no connection.
+    /// Clear resets the connection state to idle (state 0), stops any login, reconnect or delayed
+    /// relogin, drops the connecters, closes the socket and stops the second timer. The heartbeat
+    /// stops on its own the next time SendKeepLive finds no connection.
     /// </summary>
     public void Clear()
     {
+        StopAllCoroutines();
         m_LoginState = 0;
         Time_Server = 0;
         KeepLiveCount = 0;
@@ -761,9 +762,8 @@ public class MessageLogic : MonoBehaviour
     {
         MessageDate Msg = new MessageDate();
 
-        // Names longer than 32 characters are rejected because each field has 32 bytes. The check
-        // counts characters, though, while the copy counts UTF-8 bytes.
-        if (uname.Length > 32)
+        // Names longer than 32 UTF-8 bytes are rejected because each field has 32 bytes.
+        if (Encoding.UTF8.GetByteCount(uname) > 32)
         {
             return -1;
         }
@@ -863,7 +863,7 @@ public class MessageLogic : MonoBehaviour
         string pwdmd5;
         int count = 0;
         int ticket = 0;
-        if (uname.Length > 32)
+        if (Encoding.UTF8.GetByteCount(uname) > 32)
         {
             return -1;
         }
@@ -1647,9 +1647,12 @@ public class MessageLogic : MonoBehaviour
         int count = 2;
 
         int waitTime = Msg.MessageValue[count];
-        // The socket is closed before the delayed relogin is scheduled. Login_server_sp refuses to
-        // run unless m_LoginState is 0 or 100, so that state is what lets the delayed call go
-        // ahead.
+        // This answers the 1-1 and ends ConnectLogin's wait without going on to the game server.
+        // The socket is closed before the delayed relogin is scheduled, and state 100 lets the
+        // delayed Login_server_sp go ahead.
+        isReceive_1_1 = true;
+        ret_1_1 = 0;
+        m_LoginState = 100;
         CloseSocket();
         Start_SendReLogin(waitTime);
         Debug.Log(" rev 1-2 cmd waitTime=" + waitTime + "  ==" + Time.time);
@@ -1854,7 +1857,7 @@ public class MessageLogic : MonoBehaviour
             byte canSitDown = Msg.ReadByte();
             byte rateType = Msg.ReadByte(); // 底注类型
             int ownerUid = Msg.ReadInt32();
-            string ownerName = Msg.ReadUTf8String(36);
+            string ownerName = Msg.ReadUTf8String(36).TrimEnd('\0');
             GameModel.Self.ownerUid = ownerUid;
             GameModel.Self.ownerName = ownerName;
             //创建者是否是自己
@@ -2168,11 +2171,15 @@ public class MessageLogic : MonoBehaviour
         }
         byte siteId = 255;
         byte playerIndex = 255;
-        // For text chat the sender's seat is looked up by uid. The result of GetPlayerByUid is
-        // used without a null check here.
+        // For text chat the sender's seat is looked up by uid. Chat from a uid that is not at the
+        // table (a watcher, a player who has left) has no seat to show on and is dropped.
         if (type1 == 3) //文字
         {
             Player player = Desk.GetPlayerByUid(fromID);
+            if (player == null)
+            {
+                return;
+            }
             siteId = player.Siteid;
             playerIndex = Desk.GetPlayerIndexBySiteId(siteId);
         }

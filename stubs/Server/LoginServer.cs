@@ -1,9 +1,12 @@
-// Stand-in for the game's login server (none can be had here): answers 1-1 with the account, a token and the game server address.
+// Stand-in for the game's login server (none can be had here): answers 1-1 with the account, a token and the game server address,
+// or, while busy (--login-wait), with 1-2: log in again after a wait.
 using System;
+using System.Collections.Generic;
 
 public static class LoginServer
 {
     public const int Port = 4000;
+    static readonly HashSet<string> waited = new HashSet<string>();
 
     public static void Start()
     {
@@ -30,6 +33,12 @@ public static class LoginServer
         if (userId.Length == 0)
         {
             s.Send(1, 1, new W().U8(6).ToArray());
+            return;
+        }
+        // 1-2: the wait in seconds is body byte 2.
+        if (Store.LoginWait > 0 && waited.Add(userId))
+        {
+            s.Send(1, 2, new W().U8(0).U8(0).U8(Store.LoginWait).ToArray());
             return;
         }
         Account a = Store.FindByUserId(userId);

@@ -1,6 +1,7 @@
 // Stand-in for the game's backend servers (none can be had here): starts the login server, game server and web API on 127.0.0.1.
 // Options (or environment): --released-version X (RELEASED_VERSION), --force 0|1 (FORCE_UPDATE), --push 0|1 (PUSH_UPDATE),
-// --diamonds N (START_DIAMONDS), --agents 1001,1002 (AGENT_IDS), --rounds 1#10 (ROUND_CHOICES: the two round counts a room may have), --quiet.
+// --diamonds N (START_DIAMONDS), --agents 1001,1002 (AGENT_IDS), --rounds 1#10 (ROUND_CHOICES: the two round counts a room may have),
+// --login-wait N (LOGIN_WAIT: each account's first login is asked to come back after N seconds), --quiet.
 using System;
 using System.Linq;
 using System.Threading;
@@ -27,6 +28,11 @@ public static class Program
         if (v != null)
         {
             Store.StartDiamonds = long.Parse(v);
+        }
+        v = Option(args, "--login-wait", "LOGIN_WAIT");
+        if (v != null)
+        {
+            Store.LoginWait = int.Parse(v);
         }
         v = Option(args, "--rounds", "ROUND_CHOICES");
         if (v != null)

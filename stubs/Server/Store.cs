@@ -120,6 +120,8 @@ public static class Store
     public static string ForceUpdate = "0";
     public static string PushUpdate = "1";
     public static long StartDiamonds = 20;
+    // Seconds that a busy login server asks each account's first login to wait (1-2); 0 answers at once.
+    public static int LoginWait;
     // The round counts the create panel offers and the diamonds each costs, one pair each.
     public static string RoundChoices = "10#20";
     public static string RoundCosts = "1#2";

@@ -117,6 +117,9 @@ public class LoginTests
             Assert.Contains(Login + "visitorBtn (button)", screen);
             Assert.Null(Client.Line(screen, Strip + "ID"));
         }
+        // A busy login server asks the program to come back in two seconds; it signs in then by itself.
+        Backend.Ensure("--login-wait 2");
+        Client.Guest().Dispose();
     }
 
     [Fact]
