@@ -28,8 +28,15 @@ public class VersionCtrl : MonoBehaviour
         }
         else
         {
-            // A short delay gives listeners time to set onFinishCheck in their own Start.
-            MessageLogic.ActionLater(0.1f, ()=> { onFinishCheck(); });
+            // A short delay gives listeners time to set onFinishCheck in their own Start; with none
+            // set, or this object destroyed meanwhile, nothing is called.
+            MessageLogic.ActionLater(0.1f, ()=>
+            {
+                if (onFinishCheck != null)
+                {
+                    onFinishCheck();
+                }
+            });
         }
     }
 
@@ -107,7 +114,7 @@ public class VersionCtrl : MonoBehaviour
                         string currVersion = data["version"].ToString();
                         // When "dversion" is absent the minimum version falls back to the released
                         // one.
-                        string minVersion = data["dversion"] == null ? currVersion : data["dversion"].ToString();
+                        string minVersion = !GameSDK.Has(data, "dversion") || data["dversion"] == null ? currVersion : data["dversion"].ToString();
                         string force = data["force"].ToString();
                         string isPush = data["push"].ToString();
                         string downloadURL = data["download"].ToString();

@@ -193,7 +193,8 @@ public static class Http
 
     static JsonData VersionConfig()
     {
-        JsonData data = Obj("version", Store.ReleasedVersion, "dversion", Store.ReleasedVersion, "force", Store.ForceUpdate,
+        // No minimum version ("dversion"): the client takes the released one.
+        JsonData data = Obj("version", Store.ReleasedVersion, "force", Store.ForceUpdate,
             "push", Store.PushUpdate, "download", Store.DownloadUrl);
         return Obj("result", 200, "data", data);
     }
