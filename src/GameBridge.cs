@@ -88,7 +88,7 @@ public class GameBridge : MonoBehaviour
 
 	/// <summary>
 	/// Hides the overlay on any focus change, gaining or losing, while a third-party step is
-	/// pending.
+	/// pending; the step's result (or its timer) ends it.
 	/// </summary>
 	void OnApplicationFocus(){
 		if (IsLoadThirdCode){
@@ -99,6 +99,7 @@ public class GameBridge : MonoBehaviour
 	void OnShareResult (int reqid, ResponseState state, PlatformType type, Hashtable result)
 	{	
 		Debug.LogError ("GameBridge 分享完毕:"+reqid);
+		IsLoadThirdCode = false;
 		if (state == ResponseState.Success)
 		{
 			Debug.LogError ("GameBridge share successfully - share result :");
@@ -247,17 +248,20 @@ public class GameBridge : MonoBehaviour
 		print("Login nick:"+info.nickname);
 		form.AddField("nick", info.nickname); 
 		form.AddField("photoUrl", info.headimgurl);
-		// The float range is far wider than float precision, so nearby values collapse to the same
-		// integer.
-		form.AddField("uuid", (int)UnityEngine.Random.Range(0f,1e14f));
+		// The value goes up to 1e14, past a 32-bit int, so it is sent as a long. The float range is
+		// far wider than float precision, so nearby values collapse to the same integer.
+		form.AddField("uuid", ((long)UnityEngine.Random.Range(0f,1e14f)).ToString());
 		form.AddField("version", GameConfig.VersionId);
 		form.AddField ("loginType",1);
 		Debug.Log ("sex="+info.sex.ToString());
 		
 		WWW www = new WWW(GameConfig.URL_WECHAT_LOGIN, form);  
 		yield return www;   
+		IsLoadThirdCode = false;
 		if(www.error != null)	{
 			Debug.LogError("sharesdk 登录失败:"+www.error);
+			UILoading.Hide();
+			UIMsgBox.ShowMsgBox ("[7D2F00FF]登录失败[-]");
 		}else{
 			Debug.LogError("sharesdk 登陆成功");
 			try
@@ -451,10 +455,8 @@ public class GameBridge : MonoBehaviour
     /// 获取定位  安卓
     /// </summary>
     public void GetMyLocation() {
-        // Creates a new activity object rather than using currentActivity; the result arrives
-        // later through SetMyLocation.
-        AndroidJavaObject jo = new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity");
-        jo.Call("InitLocation");
+        // Asks the current activity; the result arrives later through SetMyLocation.
+        CallAndroidMethod("InitLocation");
     }
     /// <summary>
     /// 设置定位
