@@ -82,9 +82,8 @@ public static class Utility
         // Always 12 characters, each drawn from the alphabet through the cryptographic generator.
         for (int i = 0; i < 12; ++i)
         {
-            // The bound is Length - 1 and SecureRandomIndex excludes max, so index 0 to 34 can
-            // come out and the last alphabet character 'Z' never does.
-            seed += s1[SecureRandomIndex(s1.Length - 1)];
+            // SecureRandomIndex excludes max, so the bound Length lets every index 0 to 35 come out.
+            seed += s1[SecureRandomIndex(s1.Length)];
         }
         return seed;
     }
@@ -112,9 +111,9 @@ public static class Utility
         string s1 = "1234567890ABCDEFGHIJKLMNOPQRSTUVWXYZ";
         for (int i = 0; i < length; ++i)
         {
-            // UnityEngine.Random.Range(int, int) excludes the upper bound, so the last alphabet
-            // character is never picked here either.
-            random += s1[UnityEngine.Random.Range(0, s1.Length - 1)];
+            // UnityEngine.Random.Range(int, int) excludes the upper bound, so the bound Length lets
+            // the last alphabet character be picked too.
+            random += s1[UnityEngine.Random.Range(0, s1.Length)];
         }
         return random;
     }
@@ -440,9 +439,9 @@ public static class Utility
 
     public static string ToThousands(this long num)
     {
-        // The "##.###" custom format prints the integer with no thousands separators. Zero is
-        // handled separately because "##" prints nothing for 0.
-        return num == 0 ? "0" : num.ToString("##.###");
+        // The "#,#" custom format prints the integer with thousands separators, e.g. 1,000,000.
+        // Zero is handled separately because "#,#" prints nothing for 0.
+        return num == 0 ? "0" : num.ToString("#,#");
     }
     public static string ToDecimal(this long num)
     {
