@@ -62,9 +62,8 @@ public class GameRun : MonoBehaviour
                 }
             default:
                 {
-                    // Here ShowUserInfo is called directly, while enterDesk runs the same call as
-                    // a coroutine.
-                    UIUserInfo.Self.ShowUserInfo(p.PlayerIndex);
+                    // ShowUserInfo is a coroutine, started here as in enterDesk.
+                    StartCoroutine(UIUserInfo.Self.ShowUserInfo(p.PlayerIndex));
                     break;
                 }
         }
@@ -290,7 +289,7 @@ public class GameRun : MonoBehaviour
                     {
                         isMeGetBanker = true;
                     }
-                    print(var.Nick + "玩家抢了 " + data[i].getBanker + "倍");
+                    print((var != null ? var.Nick : "") + "玩家抢了 " + data[i].getBanker + "倍");
                     UIGameTips.Self.ShowPlayerTips(data[i].playerIndex, data[i].getBanker);
                 }
             }
@@ -360,8 +359,8 @@ public class GameRun : MonoBehaviour
                         UIGameTips.Self.ShowCenterTip(17);
                     }
                     // The bet buttons come back only when the server sent a choice list with a
-                    // positive first entry and the local player has not bet.
-                    if (betChose.Count > 0 && betChose[0] > 0 && !isMeBet)
+                    // positive first entry and the local player has not bet and is not the banker.
+                    if (betChose.Count > 0 && betChose[0] > 0 && !isMeBet && bankerIndex != Desk.Me.PlayerIndex)
                     {
                         UIBet.Self.SetBtn(betChose);
                     }
@@ -442,10 +441,10 @@ public class GameRun : MonoBehaviour
         for (int i = 0; i < temp.Count; i++)
         {
             print("players[" + i + "].PlayerIndex:" + temp[i].PlayerIndex + " playState:" + temp[i].playState.playState);
-            // Replays the ready tip for players already marked ready, using opt 1.
+            // Replays the ready tip for players already marked ready, using opt 20.
             if (temp[i].playState.playState == UserState.U_STATE_READY)
             {
-                G_Ready(temp[i].PlayerIndex, 1);
+                G_Ready(temp[i].PlayerIndex, 20);
             }
         }
     }
@@ -463,8 +462,7 @@ public class GameRun : MonoBehaviour
 
     public void G_Ready(byte playerIndex, byte opt)
     {
-        // Only opt 20 updates the display, so the replay in G_WaitStart, which passes 1, shows no
-        // tips.
+        // Only opt 20 updates the display; the replay in G_WaitStart passes it too.
         if (opt == 20)
         {
             if (playerIndex == Desk.Me.PlayerIndex)

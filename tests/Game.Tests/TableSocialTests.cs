@@ -361,7 +361,8 @@ public class TableSocialTests
         t.B.WaitGone("连接服务器中...");
     }
 
-    // The 4-2 snapshot after a reconnect brings back each stage of a hand: the grab, the bets, the round's end.
+    // The 4-2 snapshot after a reconnect brings back each stage of a hand: the grab, the bets (the banker's without
+    // bet buttons), the round's end.
     [Fact]
     public void Reconnect_RestoresTheGrabTheBetAndTheRoundsEnd()
     {
@@ -391,6 +392,20 @@ public class TableSocialTests
             screen = t.B.WaitFor("UIGame/UIStart/BtnReady (button)");
             Assert.Equal(score, Client.Text(screen, Info + "Player0/PlayerInfo/CoinIcon/Label"));
             Assert.Equal("[FFFF00]1[-]/10", Client.Text(screen, "TurnIdLabel/Label"));
+
+            // In the next hand the banker comes back to the bets without bet buttons.
+            t.A.Do("click UIGame/UIStart/BtnReady");
+            t.B.Do("click UIGame/UIStart/BtnReady");
+            t.A.WaitFor("UIGame/UIGetBanker/BtnQiang (button)");
+            t.A.Do("click UIGame/UIGetBanker/BtnQiang");
+            t.B.WaitFor("UIGame/UIGetBanker/BtnBuQiang (button)");
+            t.B.Do("click UIGame/UIGetBanker/BtnBuQiang");
+            t.A.WaitFor("等待闲家下注...");
+            Backend.Drop(t.UidA, 2);
+            t.B.WaitFor("UIGame/UIDisconnection/Disconnect/Player5 [offline]", 5);
+            t.B.WaitGone("Disconnect/Player5");
+            t.A.WaitFor("等待闲家下注...");
+            Assert.DoesNotContain("UIGame/UIBet/", t.A.Screen());
             Assert.Equal("", t.A.Errors + t.B.Errors);
         }
     }
