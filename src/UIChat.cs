@@ -21,6 +21,8 @@ public class UIChat : MonoBehaviour
 	/// </summary>
 	private int autoHideTime = 3;//聊天气泡自动隐藏时间
 
+	private IEnumerator[] hideBubble = new IEnumerator[6];
+
 	BetterList<string> lsChat = new BetterList<string>();
 	BetterList<GameObject> lsBtn = new BetterList<GameObject>();
 	XmlDocument xml = new XmlDocument();
@@ -137,10 +139,13 @@ public class UIChat : MonoBehaviour
 			
 			ShowBubble(playerIndex);
 			
-			// Stopping by name stops every running AutoHideBubble, not just this seat's. The timer
-			// then restarts for this seat only.
-			StopCoroutine("AutoHideBubble");
-			StartCoroutine("AutoHideBubble",playerIndex);
+			// Only this seat's timer restarts; the other seats' bubbles keep their own.
+			if(hideBubble[playerIndex] != null)
+			{
+				StopCoroutine(hideBubble[playerIndex]);
+			}
+			hideBubble[playerIndex] = AutoHideBubble(playerIndex);
+			StartCoroutine(hideBubble[playerIndex]);
 		}
 
 	}
@@ -174,6 +179,7 @@ public class UIChat : MonoBehaviour
 	public void ShowChatPanel()
 	{
 		isShow = true;
+		CancelInvoke("HidePanel");
 
 		// The chat button slides out of view while the panel is open and back in when it closes.
 		iTween.moveTo(btnQuickChat,0.2f,0,hideBtnPosition);
@@ -211,5 +217,10 @@ public class UIChat : MonoBehaviour
 	void ShowPanel()
 	{
 		tpChatPanel.gameObject.SetActive(true);
+	}
+
+	void OnDestroy()
+	{
+		MessageLogic.event_Chat -= DeskChat;
 	}
 }

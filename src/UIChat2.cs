@@ -29,7 +29,7 @@ public class UIChat2 : MonoBehaviour
     private UILabel                     expressLabel;
     private UILabel                     quickLabel;
 	
-	private IEnumerator					hideQuickTextEnumerator;
+	private IEnumerator[]				hideQuickTextEnumerator	= new IEnumerator[6];
 	private byte						lastPlayQuickTextIndex;
 
     private IEnumerator					toolEnumerator;
@@ -145,14 +145,13 @@ public class UIChat2 : MonoBehaviour
     /// </summary>
     public void HideDuanyu()
     {
-        if (hideQuickTextEnumerator != null)
-        {
-            StopCoroutine(hideQuickTextEnumerator);
-            hideQuickTextEnumerator = null;
-        }
-
         for (int i = 0; i < 6; i++)
         {
+            if (hideQuickTextEnumerator[i] != null)
+            {
+                StopCoroutine(hideQuickTextEnumerator[i]);
+                hideQuickTextEnumerator[i] = null;
+            }
             playersQuickTextGo[i].SetActive(false);
         }
     }
@@ -316,13 +315,13 @@ public class UIChat2 : MonoBehaviour
 	{
 		byte index = Desk.GetPlayerIndexBySiteId(siteId);
 		byte b = index;
-		// A new phrase on the same seat cancels that seat's pending hide and clears its bubble
-		// first. A different seat's earlier timer keeps running and still hides its own bubble.
-		if(lastPlayQuickTextIndex == b && hideQuickTextEnumerator != null)
+		// A new phrase on a seat cancels that seat's pending hide and clears its bubble first.
+		// Every other seat's timer keeps running and still hides its own bubble.
+		if(b < 6 && hideQuickTextEnumerator[b] != null)
 		{
-			StopCoroutine(hideQuickTextEnumerator);
-			playersQuickTextGo[lastPlayQuickTextIndex].SetActive(false);
-			hideQuickTextEnumerator = null;
+			StopCoroutine(hideQuickTextEnumerator[b]);
+			playersQuickTextGo[b].SetActive(false);
+			hideQuickTextEnumerator[b] = null;
 		}
 
 		if(b < 6)
@@ -341,8 +340,8 @@ public class UIChat2 : MonoBehaviour
 
 			lastPlayQuickTextIndex = b;
 
-			hideQuickTextEnumerator = HideQuickText(b);
-			StartCoroutine(hideQuickTextEnumerator);
+			hideQuickTextEnumerator[b] = HideQuickText(b);
+			StartCoroutine(hideQuickTextEnumerator[b]);
 		}
 	}
 
@@ -372,5 +371,10 @@ public class UIChat2 : MonoBehaviour
 		MessageLogic.SendMsg_3_10((byte)Type_Chat.TYPE_TEXT_DUANYU, Desk.Me.Uid, byte.Parse(go.name));
 		
 		Hide();
+	}
+
+	void OnDestroy()
+	{
+		MessageLogic.event_RollChat -= RollMsg;
 	}
 }

@@ -218,6 +218,11 @@ public class TableSocialTests
             const string bubble = "/Bubble/Label \"下次再玩吧，我要走了。\"";
             t.A.WaitFor(Info + "Player0" + bubble);
             Assert.DoesNotContain(Chat + "QuickText", t.B.WaitFor(Info + "Player5" + bubble));
+            // B answers within the 3 s: A's bubble still goes at its time.
+            t.B.Do("click UIGame/UIChat/BtnChat");
+            t.B.WaitFor(rows + "/Label");
+            t.B.Do("click " + rows + "#0");
+            t.B.WaitFor(Info + "Player0/Bubble/Label");
             t.B.WaitGone(Info + "Player5/Bubble", 6);
 
             t.A.Do("click " + Chat + "ChatRoot/ChatButton");
