@@ -116,8 +116,9 @@ public class Pk : MonoBehaviour {
     {
         byte huase = Huase;
         byte val = Paival;
-        // Keeps the value within 1..13 for sprite names; 14 wraps to 0 and is then forced to 1.
-        val %= 14;
+        // Keeps the value within 1..13 for sprite names; 14 wraps to 0 and is then forced to 1. The
+        // jokers 16 and 17 keep their value and show a face picture.
+        if (val < 16) val %= 14;
         if (val == 0) val = 1;
 
         tmp_xhua.enabled = true;
@@ -474,6 +475,7 @@ public class Pk : MonoBehaviour {
 			// Resets each tint to white, replacing the red or black set for the value sprite.
 			tmp_back.color = new Color32(0xFF, 0xFF, 0xFF, alpha);
 			tmp_dhua.color = new Color32(0xFF, 0xFF, 0xFF, alpha);
+			tmp_dhua2.color = new Color32(0xFF, 0xFF, 0xFF, alpha);
 			tmp_face.color = new Color32(0xFF, 0xFF, 0xFF, alpha);
 			tmp_paival.color = new Color32(0xFF, 0xFF, 0xFF, alpha);
 			tmp_xhua.color = new Color32(0xFF, 0xFF, 0xFF, alpha);

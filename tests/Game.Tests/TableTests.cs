@@ -465,6 +465,15 @@ public class TableTests
         Assert.Equal(Paitype.YINNIU, hint(new[] { 10, 11, 12, 13, 13 }).chutype);
     }
 
+    // A joker (face 16 or 17) shows its own face picture, not the 2 or 3 that its face would wrap to.
+    [Fact]
+    public void AJokerIsNotDrawnAsATwo()
+    {
+        Pk joker = Card((8 << 5) | 16);
+        Assert.NotEqual("num_2", joker.tmp_paival.spriteName);
+        Assert.Equal("min_hei16", joker.tmp_dhua2.spriteName);
+    }
+
     static Pk Card(int value)
     {
         GameObject go = new GameObject("Poker");
