@@ -219,8 +219,8 @@ public partial class UIChip : MonoBehaviour {
     public void FromBetToFace(byte playerIndex, byte chipIndex,long chipsToFly, System.Action callback)
     {
         print("从下注池飞向脸playerIndex:" + playerIndex + " chipIndex:" + chipIndex + " chipsToFly:" + chipsToFly);
-        // Here the seat's bet spot is cleared and its chips are recycled. The Action built here is
-        // not passed on anywhere in this method.
+        // Here the seat's bet spot is cleared and its chips are recycled, then they fly from the
+        // pile to the face; on arrival the callback runs and the winner's label shows.
         if (chipIndex != playerIndex)
         {
             lbWinLose[chipIndex].gameObject.SetActive(true);
@@ -236,6 +236,7 @@ public partial class UIChip : MonoBehaviour {
         lbBet[chipIndex].text = string.Empty;
         tfBetPosition[chipIndex].gameObject.SetActive(false);
         RecycleCoins(chipIndex);
+        StartFlyAnimation(tfBetPosition[chipIndex].localPosition - new Vector3(38.6f, 0), tfPlayerPosition[playerIndex].localPosition, chipsToFly, a, GetBlackCoinNum(chipsToFly), GetCoinNum(chipsToFly, ref allBetCoin[chipIndex]), allBetCoin[chipIndex]);
         if (chipIndex == playerIndex)
         {
             print(allBet[chipIndex]);
@@ -266,6 +267,7 @@ public partial class UIChip : MonoBehaviour {
             }
             lbWinLose[toPlayerIndex].gameObject.SetActive(true);
         };
+        StartCoroutine(FlyGoldByLine(fromPlayerIndex, toPlayerIndex, action));
     }
 
     //抢庄牛牛
@@ -522,6 +524,11 @@ public partial class UIChip : MonoBehaviour {
     IEnumerator IeRecycleFlyCoins(GameObject obj, float time)
     {
         yield return new WaitForSeconds(time);
+        // Init may have recycled the chip already; it goes back to the idle pool only once.
+        if (!chipsFlying.Contains(obj))
+        {
+            yield break;
+        }
         // The chip is parked away from the table and its label is blanked before it goes back to
         // the idle pool.
         obj.transform.localPosition = new Vector3(1000, 0, 0);
@@ -814,6 +821,11 @@ public partial class UIChip : MonoBehaviour {
         sp.transform.localPosition = from;
         iTween.moveTo(sp, _flyTime, 0, to);
         yield return new WaitForSeconds(_flyTime);
+        // Init may have recycled the coin already; it goes back to the idle pool only once.
+        if (!goldsFlying.Contains(sp.GetComponent<UISprite>()))
+        {
+            yield break;
+        }
         goldsForFly.Add(sp.GetComponent<UISprite>());
         goldsFlying.Remove(sp.GetComponent<UISprite>());
         sp.gameObject.SetActive(false);
@@ -894,7 +906,7 @@ public partial class UIChip : MonoBehaviour {
         for (int i = 0; i < (countGolds - 100); i++)
         {
             UISprite sp = goldsForFly.Pop();
-            Destroy(sp);
+            Destroy(sp.gameObject);
         }
 
         for (int i = 0; i < (countChips - 10); i++)
