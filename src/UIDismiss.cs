@@ -54,8 +54,8 @@ public class UIDismiss : MonoBehaviour
 	DismissPlayer[] players = new DismissPlayer[6];
 	private GameObject[] objPlayers = new GameObject[6];
 	/// <summary>
-	/// True means no countdown is running; InitLight clears it to start one, and Update does
-	/// nothing while it is set.
+	/// True means no countdown is running; InitLight clears it to start one, a disagree vote sets
+	/// it, and Update does nothing while it is set.
 	/// </summary>
 	bool isOpted = true;
 	
@@ -141,7 +141,8 @@ public class UIDismiss : MonoBehaviour
 			return;
 		}
 		
-		// When time runs out this client votes agree on its own, once, then stops the countdown.
+		// When time runs out before a disagree vote, this client votes agree on its own, once, then
+		// stops the countdown.
 		if(leftTime<=0f)
 		{
 			OnClick(btnAgree);
@@ -166,6 +167,7 @@ public class UIDismiss : MonoBehaviour
 		{
 			SoundHelper.Self.PlayOneShot("btnclick",SoundType.uiSound,0);
 			MessageLogic.SendMsg_3_73(0);
+			isOpted = true;
 		}
 	}
 

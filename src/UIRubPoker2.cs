@@ -162,9 +162,9 @@ public class UIRubPoker2 : MonoBehaviour
     {
         isDragStart = false;
         // If the next card's corner still touches this card's face, the drag did not move it far
-        // enough and the card stays current. At indexRub 4 this reads index 5 and goes out of
-        // range.
-        if (colliderCorner[indexRub + 1].IsTouching(colliderFace[indexRub]))
+        // enough and the card stays current. The last card has no next card, so its drag ends
+        // the rubbing.
+        if (indexRub < pokerNum - 1 && colliderCorner[indexRub + 1].IsTouching(colliderFace[indexRub]))
         {
         }
         else
