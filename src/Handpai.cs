@@ -219,6 +219,7 @@ public class Handpai : PaiArr
         float upy = 0;
         float leftx = 0;
         int center = count / 2;//获取中间值，可能不是整数
+        OrderPai();
         if (count % 2 == 0)
         {
             for(int i = 0; i < count; i++)
@@ -237,8 +238,5 @@ public class Handpai : PaiArr
         {
             MyHandPai[i].transform.localPosition=PaiPos[i];
         }
-        // Positions are assigned before sorting, so after the swap the cards keep their old places
-        // and only list order changes.
-        OrderPai();
     }
 }

@@ -19,10 +19,9 @@ public class UIGetBanker : MonoBehaviour
 			
 			UIEventListener.Get(btnNo).onClick = this.OnClick;			
 			UIEventListener.Get(btnYes).onClick = this.OnClick;			
-		}
 
-		// Runs even for a duplicate instance, whose buttons are still null.
-		Hide ();
+			Hide ();
+		}
 	}
 	
 	void OnClick(GameObject go)

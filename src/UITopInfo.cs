@@ -126,9 +126,9 @@ public class UITopInfo : MonoBehaviour
     {
         lbDeskId.text = deskId.ToString();
         lbJuhao.text = juhao;
-        // In playback any play type other than 0 or 1 shows as fixed banker, unlike SetPlayType,
-        // which names type 3 separately.
-        lbPlayType.text = playType == 0 ? "抢庄" : playType == 1 ? "上庄" : "固定庄";
+        // In playback type 3 shows the name SetPlayType gives it; any other type above 1 shows as
+        // fixed banker.
+        lbPlayType.text = playType == 0 ? "抢庄" : playType == 1 ? "上庄" : playType == 3 ? PlayTypeName.KanZhuang : "固定庄";
         lbDijin.text = Utility.ToDecimal(dijin);
         UIBg.Self.SetTryMark(coinType == CoinType.Gold);
     }

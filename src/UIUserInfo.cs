@@ -875,7 +875,7 @@ public class UIUserInfo : MonoBehaviour
         {
             item.transform.localPosition += new Vector3(-430, -20);
         }
-        if (from == 2 || from == 1 || from == 2)
+        if (from == 2 || from == 1 || from == 3)
         {
             item.transform.localPosition += new Vector3(-37, 0);
         }
