@@ -287,7 +287,7 @@ public class UIVoice : MonoBehaviour
         // were released, sending only if the finger stayed on the button within 150 pixels.
         if (passTime >= totalTime)
         {
-            willSendVoice = UICamera.selectedObject == recordGo && Vector3.Distance(startPos, this.curPos) < 150;
+            willSendVoice = IsFingerOnButton();
             StopRecordSpeak();
             if (voiceAnimation != null)
             {
@@ -415,7 +415,7 @@ public class UIVoice : MonoBehaviour
 
             // Cancel tips show once the finger leaves the button or moves 150 pixels; a release
             // then cancels the clip.
-            if (UICamera.selectedObject == recordGo && Vector3.Distance(startPos, curPos) < 150)
+            if (IsFingerOnButton())
             {
                 ShowMoveTips();
             }
@@ -752,6 +752,15 @@ public class UIVoice : MonoBehaviour
     }
 
     /// <summary>
+    /// The rule of the cancel tips and of sending alike: the finger still on the button and within
+    /// 150 pixels of where it went down.
+    /// </summary>
+    bool IsFingerOnButton()
+    {
+        return UICamera.selectedObject == recordGo && Vector3.Distance(startPos, curPos) < 150;
+    }
+
+    /// <summary>
     /// 停止录音
     /// </summary>
     public void StopRecordSpeak()
@@ -759,7 +768,7 @@ public class UIVoice : MonoBehaviour
         {
             // The send decision is made here, before the SDK's stop callback, by the rule of the
             // cancel tips: the finger still on the button and within 150 pixels.
-            willSendVoice = UICamera.selectedObject == recordGo && Vector3.Distance(startPos, this.curPos) < 150;
+            willSendVoice = IsFingerOnButton();
             isStartVoice = false;
 
             Debug.Log(">>>>>>>>>>>>>>>>>>>OnGameSoundSet = " + PlayerPrefs.GetFloat("NIUNIU_BGMUSIC"));
