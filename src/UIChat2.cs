@@ -30,7 +30,6 @@ public class UIChat2 : MonoBehaviour
     private UILabel                     quickLabel;
 	
 	private IEnumerator[]				hideQuickTextEnumerator	= new IEnumerator[6];
-	private byte						lastPlayQuickTextIndex;
 
     private IEnumerator					toolEnumerator;
 	private byte						lastReceiveIndex;
@@ -337,8 +336,6 @@ public class UIChat2 : MonoBehaviour
 			// Sex below 2 selects the boy voice. For example, phrase 4 from a seat with Sex 2
 			// plays "system_word_4_girl".
 			SoundHelper.Self.PlayOneShot("system_word_" + (i) +"_"+(Desk.Players[b].Sex < 2 ? "boy" : "girl"), SoundType.chatSound);
-
-			lastPlayQuickTextIndex = b;
 
 			hideQuickTextEnumerator[b] = HideQuickText(b);
 			StartCoroutine(hideQuickTextEnumerator[b]);
