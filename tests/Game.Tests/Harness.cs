@@ -250,7 +250,8 @@ public sealed class Client : IDisposable
                 Assert.True(DateTime.Now < end, "no screen printed");
                 Monitor.Wait(screens, 1000);
             }
-            return screens[screens.Count - 1];
+            // The answer to this show; an end of the program read at once after it adds one more (empty) screen.
+            return screens[have];
         }
     }
 
