@@ -174,8 +174,7 @@ public class GameMsg : MonoBehaviour
         MessageDate msg = new MessageDate();
         MessageManage.InitMessageHead(msg, 4, 14);
 
-        // The seat id is cast down to a byte for the wire format, so it must fit in 0 to 255.
-        byte siteId = (Byte)Desk.GetMySiteID();
+        byte siteId = Desk.GetMySiteID();
         msg.WriteDate(siteId);
         msg.WriteDate(isBank);
 
@@ -198,7 +197,7 @@ public class GameMsg : MonoBehaviour
         MessageDate msg = new MessageDate();
         MessageManage.InitMessageHead(msg, 4, 17);
 
-        byte siteId = (Byte)Desk.GetMySiteID();
+        byte siteId = Desk.GetMySiteID();
         msg.WriteDate(siteId);
         // This writes the bet as a long. The 4_18 broadcast reads bets back as Int64, and the
         // server presumably reads this field the same way.
@@ -233,7 +232,7 @@ public class GameMsg : MonoBehaviour
         MessageDate msg = new MessageDate();
         MessageManage.InitMessageHead(msg, 4, 24);
 
-        byte siteId = (Byte)Desk.GetMySiteID();
+        byte siteId = Desk.GetMySiteID();
         msg.WriteDate(siteId);
 
         MessageManage.SendMessage(msg);
@@ -343,7 +342,7 @@ public class GameMsg : MonoBehaviour
 
         // 255 is the "no banker" value in the server's seat-id field. With the game already
         // running and no banker set, player slot 6 is enabled.
-        if (deskState > 19)
+        if ((DeskState)deskState > DeskState.D_STATE_WAIT_QIANGZHUANG)
         {
             if (playType == 0)
             {
@@ -358,11 +357,11 @@ public class GameMsg : MonoBehaviour
         // The lookup runs first, and then the next two checks overwrite it with 255 (no banker)
         // for desk state 19, and for states of 43 or more when play type is 0.
         GameRun.Self.bankerIndex = Desk.GetPlayerIndexBySiteId(bankerSiteId);
-        if (deskState == 19)
+        if ((DeskState)deskState == DeskState.D_STATE_WAIT_QIANGZHUANG)
         {
             GameRun.Self.bankerIndex = 255;
         }
-        if (deskState >= 43 && playType == 0)
+        if ((DeskState)deskState >= DeskState.D_STATE_GAMEOVER && playType == 0)
         {
             GameRun.Self.bankerIndex = 255;
         }
@@ -439,7 +438,7 @@ public class GameMsg : MonoBehaviour
             long bet = msg.ReadInt64();
             long realWin = msg.ReadInt64();
             byte isBank = msg.ReadByte();
-            byte isDissolve = msg.ReadByte();
+            byte hadShowPoker = msg.ReadByte();
             data.siteId = serverSiteId;
             data.curScore = score;
             data.pokerType = pokerType;
@@ -449,7 +448,7 @@ public class GameMsg : MonoBehaviour
             data.realWin = realWin;
             data.getBanker = isBank;
             // The last byte of each record marks whether that player has already shown their hand.
-            data.hadShowPoker = isDissolve == 1 ? true : false;
+            data.hadShowPoker = hadShowPoker == 1;
             
             if(data.playState == UserState.U_STATE_READY)
             {
@@ -520,7 +519,7 @@ public class GameMsg : MonoBehaviour
 
             // A player state below 30 means the local player is only watching this hand, so
             // leaving the table is allowed.
-            if ((int)Desk.Me.playState.playState < 30 && Desk.DeskState != DeskState.D_STATE_GAMEOVER)
+            if (Desk.Me.playState.playState < UserState.U_STATE_BEGIN && Desk.DeskState != DeskState.D_STATE_GAMEOVER)
             {
                 UIMenu.Self.SetLeaveClickable(true);
                 UIGameTips.Self.ShowNotInGameTips();
@@ -685,7 +684,7 @@ public class GameMsg : MonoBehaviour
             // Player states above 20 are the in-hand states. Only those advance to this stage, so
             // players who are only watching keep their state. The same rule is used in later stage
             // handlers.
-            if((int)playerList[i].playState.playState > 20)
+            if(playerList[i].playState.playState > UserState.U_STATE_LOOKON)
             {
                 playerList[i].playState.playState = UserState.U_STATE_QIANGZHUANG;
             }
@@ -724,7 +723,7 @@ public class GameMsg : MonoBehaviour
         List<Player> playerList = Desk.GetAllInGamePlayer();
         for (int i = 0; i < playerList.Count; i++)
         {
-            if ((int)playerList[i].playState.playState > 20)
+            if (playerList[i].playState.playState > UserState.U_STATE_LOOKON)
             {
                 playerList[i].playState.playState = UserState.U_STATE_WAIT_ZHUANGJIA_OK;
             }
@@ -760,7 +759,7 @@ public class GameMsg : MonoBehaviour
         List<Player> playerList = Desk.GetAllInGamePlayer();
         for (int i = 0; i < playerList.Count; i++)
         {
-            if ((int)playerList[i].playState.playState > 20)
+            if (playerList[i].playState.playState > UserState.U_STATE_LOOKON)
             {
                 playerList[i].playState.playState = UserState.U_STATE_XIAZHU;
             }
@@ -824,7 +823,7 @@ public class GameMsg : MonoBehaviour
         List<Player> playerList = Desk.GetAllInGamePlayer();
         for (int i = 0; i < playerList.Count; i++)
         {
-            if ((int)playerList[i].playState.playState > 20)
+            if (playerList[i].playState.playState > UserState.U_STATE_LOOKON)
             {
                 playerList[i].playState.playState = UserState.U_STATE_WAIT_FAPAI_OK;
             }
@@ -848,7 +847,7 @@ public class GameMsg : MonoBehaviour
         List<Player> playerList = Desk.GetAllInGamePlayer();
         for (int i = 0; i < playerList.Count; i++)
         {
-            if ((int)playerList[i].playState.playState > 20)
+            if (playerList[i].playState.playState > UserState.U_STATE_LOOKON)
             {
                 playerList[i].playState.playState = UserState.U_STATE_LIANGPAI;
             }
@@ -900,8 +899,8 @@ public class GameMsg : MonoBehaviour
             // Confirms the animation to the server. If this is the local player's seat, the
             // rub-cards view is then closed through its timeout path.
             SendMsg_4_25(serverSiteId);
-            byte meIndex = Desk.GetPlayerIndexBySiteId(serverSiteId);
-            if (Desk.Me.PlayerIndex == meIndex && UIRubPoker2.Self.gameObject.activeSelf)
+            byte index = Desk.GetPlayerIndexBySiteId(serverSiteId);
+            if (Desk.Me.PlayerIndex == index && UIRubPoker2.Self.gameObject.activeSelf)
             {
                 UIRubPoker2.Self.OnTimeout();
             }
@@ -1012,7 +1011,7 @@ public class GameMsg : MonoBehaviour
         List<Player> playerList = Desk.GetAllInGamePlayer();
         for (int i = 0; i < playerList.Count; i++)
         {
-            if ((int)playerList[i].playState.playState > 20)
+            if (playerList[i].playState.playState > UserState.U_STATE_LOOKON)
             {
                 playerList[i].playState.playState = UserState.U_STATE_BIPAI;
             }
@@ -1116,29 +1115,29 @@ public class GameMsg : MonoBehaviour
             // and -20 mark 30 as 1 and -20 as 2. If all scores are 0, nothing is marked.
             if(i == realTurnNum - 1)
             {
-                long tempH = 0, tempL = 0;
+                long maxScore = 0, minScore = 0;
                 for (int j = 0; j < playerNum; j++)
                 {
-                    if (endCountData[i][j].score > tempH)
+                    if (endCountData[i][j].score > maxScore)
                     {
-                        tempH = endCountData[i][j].score;
+                        maxScore = endCountData[i][j].score;
                     }
-                    if (endCountData[i][j].score < tempL)
+                    if (endCountData[i][j].score < minScore)
                     {
-                        tempL = endCountData[i][j].score;
+                        minScore = endCountData[i][j].score;
                     }
                 }
-                print("结算 DealMsg_4_50 tempH:" + tempH + " tempL:" + tempL);
+                print("结算 DealMsg_4_50 tempH:" + maxScore + " tempL:" + minScore);
                 // If every score is equal, no one is marked.
-                if(tempH != tempL)
+                if(maxScore != minScore)
                 {
                     for (int j = 0; j < playerNum; j++)
                     {
-                        if (endCountData[i][j].score == tempH)
+                        if (endCountData[i][j].score == maxScore)
                         {
                             endCountData[i][j].isBiggestWinnerOrLoser = 1;
                         }
-                        if (endCountData[i][j].score == tempL)
+                        if (endCountData[i][j].score == minScore)
                         {
                             endCountData[i][j].isBiggestWinnerOrLoser = 2;
                         }
