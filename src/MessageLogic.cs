@@ -46,16 +46,16 @@ public class MessageLogic : MonoBehaviour
     private float focusLostTime = 0f;
     private int ret_1_1 = 0;
 
-    private bool _cd = false;
+    private bool checkDisconnect = false;
     public bool CheckDisconnect
     {
         get
         {
-            return _cd;
+            return checkDisconnect;
         }
         set
         {
-            _cd = value;
+            checkDisconnect = value;
             UnityEngine.Debug.Log("CheckDisconnect=" + value);
         }
     }
@@ -279,7 +279,7 @@ public class MessageLogic : MonoBehaviour
     {
         // The first heartbeat fires immediately, then every 15 seconds. Together with the one sent
         // in OnLoginGame, two are sent right at login.
-        base.InvokeRepeating("SendKeepLive", 0f, 15f);
+        base.InvokeRepeating("SendKeepLive", 0f, GameConfig.KeepLiveTime);
     }
 
     /// <summary>
@@ -417,29 +417,28 @@ public class MessageLogic : MonoBehaviour
         return Login_server_sp(id, pw, string.Empty, GameConfig.GameCurrSP);
     }
 
-    static IEnumerator ie = null;
+    static IEnumerator actionLaterCoroutine = null;
     /// <summary>
-    /// Only the latest delayed action is tracked. A second call replaces ie, so CancelActionLater
+    /// Only the latest delayed action is tracked. A second call replaces actionLaterCoroutine, so CancelActionLater
     /// stops only the newest one.
     /// </summary>
     public static void ActionLater(float delay, System.Action action)
     {
-        ie = Action(delay, action);
-        Self.StartCoroutine(ie);
+        actionLaterCoroutine = DelayedAction(delay, action);
+        Self.StartCoroutine(actionLaterCoroutine);
     }
 
-    static IEnumerator Action(float delay, System.Action action)
+    static IEnumerator DelayedAction(float delay, System.Action action)
     {
-        WaitForSeconds w = new WaitForSeconds(delay);
-        yield return w;
+        yield return new WaitForSeconds(delay);
         action();
     }
 
     public static void CancelActionLater()
     {
-        if (ie != null)
+        if (actionLaterCoroutine != null)
         {
-            Self.StopCoroutine(ie);
+            Self.StopCoroutine(actionLaterCoroutine);
         }
     }
 
@@ -528,7 +527,7 @@ public class MessageLogic : MonoBehaviour
         }
 
         loginCoroutine = ConnectLogin(GameConfig.LoginIP, GameConfig.LoginIPBak,
-                                                4000, callback);
+                                                GameConfig.LoginPort, callback);
 
         return StartCoroutine(loginCoroutine);
     }
@@ -711,7 +710,7 @@ public class MessageLogic : MonoBehaviour
                 Debug.Log("ReconnectGame  " + i + ",Token=" + MessageManage.MessageToken + ",uid=" + MessageManage.MessageUid);
 
                 float time = Time.realtimeSinceStartup;
-                yield return StartCoroutine(ConnectLogin(GameConfig.LoginIP, GameConfig.LoginIPBak, 4000));
+                yield return StartCoroutine(ConnectLogin(GameConfig.LoginIP, GameConfig.LoginIPBak, GameConfig.LoginPort));
 
                 while (!MessageManage.IsConnected && (Time.realtimeSinceStartup - time) < 2f)
                 {
@@ -852,8 +851,7 @@ public class MessageLogic : MonoBehaviour
         count += 1;
 
         Msg.MessageSize = (UInt16)count;
-        int isSend = SendMessage(Msg);
-        return isSend;
+        return SendMessage(Msg);
     }
 
     public static int SendMsg_2_1(Int32 token, Int32 uid, int sp, Int32 gameid, string uname, string pwd)
@@ -916,9 +914,7 @@ public class MessageLogic : MonoBehaviour
 
         // The body layout is 4 + 4 + 32 + 32 + 4 + 1 = 77 bytes.
         Msg.MessageSize = (UInt16)count;
-        int isSend = SendMessage(Msg);
-
-        return isSend;
+        return SendMessage(Msg);
     }
 
     public static int SendMsg_2_3(byte opt, int val)
@@ -929,8 +925,7 @@ public class MessageLogic : MonoBehaviour
         Msg.WriteDate(opt);
         Msg.WriteDate(val);
 
-        int isSend = SendMessage(Msg);
-        return isSend;
+        return SendMessage(Msg);
     }
 
     public static int SendMsg_2_10()
@@ -941,8 +936,7 @@ public class MessageLogic : MonoBehaviour
         byte platform = 1;
         Msg.WriteDate(platform);
 
-        int isSend = SendMessage(Msg);
-        return isSend;
+        return SendMessage(Msg);
     }
 
     public static int SendMsg_2_11(byte opt, int roomIndex, int roomId, byte isMatch, byte matchtype, int bsIndex)
@@ -964,8 +958,7 @@ public class MessageLogic : MonoBehaviour
         Msg.WriteDate(createflag);      //好友房创建标记
         Msg.WriteDate(pwd);      //好友房密码
 
-        int isSend = SendMessage(Msg);
-        return isSend;
+        return SendMessage(Msg);
     }
 
     public static void SendMsg_2_80(byte type, byte headId, byte sex, string nick)
@@ -1178,8 +1171,7 @@ public class MessageLogic : MonoBehaviour
         // As in the other overload, only type1 3 carries the sender's seat byte.
         if (type1 == 3)
         {
-            byte mysiteid = Desk.Me.Siteid;
-            Msg.WriteDate(mysiteid);
+            Msg.WriteDate(Desk.Me.Siteid);
         }
 
         Msg.WriteDate(mybyte);      //聊天信息
@@ -1226,8 +1218,7 @@ public class MessageLogic : MonoBehaviour
         // the text.
         if (type1 == 3)
         {
-            byte siteId = Desk.Players[0].Siteid;
-            Msg.WriteDate(siteId);
+            Msg.WriteDate(Desk.Players[0].Siteid);
             count += 1;
         }
 
@@ -1644,9 +1635,7 @@ public class MessageLogic : MonoBehaviour
     {
         // The wait time is taken from a fixed offset of 2 in the raw body, not through the read
         // cursor. It is one byte, so the delay is 0 to 255 seconds.
-        int count = 2;
-
-        int waitTime = Msg.MessageValue[count];
+        int waitTime = Msg.MessageValue[2];
         // This answers the 1-1 and ends ConnectLogin's wait without going on to the game server.
         // The socket is closed before the delayed relogin is scheduled, and state 100 lets the
         // delayed Login_server_sp go ahead.
@@ -1788,11 +1777,11 @@ public class MessageLogic : MonoBehaviour
                 Room.currRoomInfo.diJin = Msg.ReadInt32();
 
                 byte isMatch = Msg.ReadByte();  // 是否是赛事
-                byte flag = Msg.ReadByte();  // 是否创建好友房
+                byte createflag = Msg.ReadByte();  // 是否创建好友房
                 int pwd = Msg.ReadInt32();
                 print("DecodeMsg_2_11 roomIndex:" + Room.currRoomInfo.roomIndex + " matchType:" + Room.currRoomInfo.matchType + " bsIndex:" + Room.currRoomInfo.bsIndex
                     + " matchId:" + Room.currRoomInfo.matchId + " coinType:" + Room.currRoomInfo.coinType + " roomPlayType:" + Room.currRoomInfo.roomPlayType
-                    + " diJin:" + Room.currRoomInfo.diJin + " isMatch:" + isMatch + " flag:" + flag + " pwd:" + pwd);
+                    + " diJin:" + Room.currRoomInfo.diJin + " isMatch:" + isMatch + " flag:" + createflag + " pwd:" + pwd);
                 if (optType == 3)
                 {
                     GameRun.Self.isLook = true;
@@ -2040,11 +2029,11 @@ public class MessageLogic : MonoBehaviour
         if (ret == 0)
         {
             // All six flags are false, so the refresh touches no slot.
-            bool[] updateInfo = new bool[6];
+            bool[] updateInfo = new bool[Desk.maxPlayerCount];
             Desk.Update_deskPlayer(updateInfo);
             // After leaving the desk, option 2 of 2-11 is sent to leave the room for the current
             // room index.
-            SendMsg_2_11(2, Room.currRoomInfo.roomIndex, 0, 0, 0, 0);
+            SendMsg_2_11((byte)CMD_ROOM_LEAVE_METHOD.APPLY_CLOSE_ROOM, Room.currRoomInfo.roomIndex, 0, 0, 0, 0);
         }
     }
     /// <summary>
@@ -2234,12 +2223,12 @@ public class MessageLogic : MonoBehaviour
         {
             // These are the target player-slot index per entry, and per slot whether it changed.
             // There are six seats, and 255 marks an unused entry.
-            int[] arr = new int[6];
-            bool[] bn1 = new bool[6];
-            for (int i = 0; i < arr.Length; i++)
+            int[] slots = new int[Desk.maxPlayerCount];
+            bool[] updateInfo = new bool[Desk.maxPlayerCount];
+            for (int i = 0; i < slots.Length; i++)
             {
-                arr[i] = 255;
-                bn1[i] = false;
+                slots[i] = 255;
+                updateInfo[i] = false;
             }
             for (int i = 0; i < curNum; i++)
             {
@@ -2257,7 +2246,7 @@ public class MessageLogic : MonoBehaviour
                 byte sex = Msg.ReadByte();
                 // Every field of the entry is read before this check, so a skipped entry does not
                 // misalign the next one.
-                if (siteId >= 6 || i >= arr.Length)
+                if (siteId >= Desk.maxPlayerCount || i >= slots.Length)
                 {
                     continue;
                 }
@@ -2267,18 +2256,18 @@ public class MessageLogic : MonoBehaviour
                 byte seatIndex = Desk.IfPlayerSitted(uid);
                 if (uid == Desk.Me.Uid)
                 {
-                    arr[i] = 0;
+                    slots[i] = 0;
                 }
                 else if (seatIndex == byte.MaxValue)
                 {
-                    arr[i] = Desk.GetSiteIndexBySiteId(siteId);
+                    slots[i] = Desk.GetSiteIndexBySiteId(siteId);
                 }
                 else
                 {
-                    arr[i] = seatIndex;
+                    slots[i] = seatIndex;
                 }
-                print("tempIndex" + i + " :" + arr[i]);
-                if (arr[i] < 0 || arr[i] >= p.Length || arr[i] >= bn1.Length)
+                print("tempIndex" + i + " :" + slots[i]);
+                if (slots[i] < 0 || slots[i] >= p.Length || slots[i] >= updateInfo.Length)
                 {
                     continue;
                 }
@@ -2286,30 +2275,30 @@ public class MessageLogic : MonoBehaviour
                                                     " coin0:" + fangka + " playState:" + ustate + " RegisterTime:" + registerTime +
                                                     " GameWinNum:" + GameWinNum + " GameLoseNum:" + GameLoseNum + " chatLevel:" + chatLevel +
                                                     " LoginCity:" + MylocationInfo.TrimEnd((char)0) + " sex:" + sex + "</color>");
-                p[arr[i]].Siteid = siteId;
-                p[arr[i]].m_Uid = uid;
-                p[arr[i]].Nick = nick;
-                p[arr[i]].Ip = ip;
-                p[arr[i]].m_Coin0 = fangka;
-                p[arr[i]].playState.playState = ustate;
+                p[slots[i]].Siteid = siteId;
+                p[slots[i]].m_Uid = uid;
+                p[slots[i]].Nick = nick;
+                p[slots[i]].Ip = ip;
+                p[slots[i]].m_Coin0 = fangka;
+                p[slots[i]].playState.playState = ustate;
                 if (ustate == UserState.U_STATE_READY)
-                    UIGameTips.Self.ShowPlayerTips(Convert.ToByte(arr[i]), 5);
-                p[arr[i]].GameWinNum = GameWinNum;
-                p[arr[i]].GameLoseNum = GameLoseNum;
-                p[arr[i]].chatLevel = chatLevel;
-                p[arr[i]].LoginCity = MylocationInfo;
-                p[arr[i]].RegisterTime = registerTime;
-                p[arr[i]].Sex = sex;
-                if (p[arr[i]].m_Uid == Desk.Me.m_Uid)
+                    UIGameTips.Self.ShowPlayerTips(Convert.ToByte(slots[i]), 5);
+                p[slots[i]].GameWinNum = GameWinNum;
+                p[slots[i]].GameLoseNum = GameLoseNum;
+                p[slots[i]].chatLevel = chatLevel;
+                p[slots[i]].LoginCity = MylocationInfo;
+                p[slots[i]].RegisterTime = registerTime;
+                p[slots[i]].Sex = sex;
+                if (p[slots[i]].m_Uid == Desk.Me.m_Uid)
                 {
                     // This player's state object is shared with the desk slot, so later changes to
                     // either one are seen in both.
-                    Desk.Me.playState = p[arr[i]].playState;
+                    Desk.Me.playState = p[slots[i]].playState;
                 }
-                bn1[arr[i]] = true;
+                updateInfo[slots[i]] = true;
             }
             // Only slots flagged true are refreshed.
-            Desk.Update_deskPlayer(bn1);
+            Desk.Update_deskPlayer(updateInfo);
         }
     }
     /// <summary>
@@ -2365,7 +2354,7 @@ public class MessageLogic : MonoBehaviour
             byte siteId = Msg.ReadByte();
             byte playerindex = Desk.GetPlayerIndexBySiteId(siteId);
             if (!GameRun.Self.isLook)
-                UIDismiss.Self.SetLight(playerindex, ret == 1 ? true : false);
+                UIDismiss.Self.SetLight(playerindex, ret == 1);
 
             Debug.Log("<color=#00FFFF>响应申请解散 DecodeMsg_3_73 ret:" + ret + " serverSiteId:" + siteId + "</color>");
         }
