@@ -22,7 +22,7 @@ public class UIVoice : MonoBehaviour
     public const uint YUNVA_APPID = 1000805;
     string Path;
 
-    GameObject[] playerVoices = new GameObject[6];
+    GameObject[] playerVoices = new GameObject[Desk.maxPlayerCount];
     /// <summary>
     /// MaxMicAnimate is a const, so using it here before its declaration is fine; the array is
     /// sized 9 regardless of field order.
@@ -63,7 +63,7 @@ public class UIVoice : MonoBehaviour
     public static string ZeroChannel = Math.Abs(0.ToString().GetHashCode()).ToString();
     public static Dictionary<string, string> YunvaUserIds = new Dictionary<string, string>();
     private float lastSendTime = -1;
-    const string numid = "NiuNiu";
+    const string voiceUidPrefix = "NiuNiu";
 
     public static UIVoice Instance
     {
@@ -146,7 +146,7 @@ public class UIVoice : MonoBehaviour
             // Remove before add so calling Enter repeatedly leaves exactly one message handler.
             EventListenerManager.RemoveListener(ProtocolEnum.IM_CHANNEL_MESSAGE_NOTIFY, OnChannelMessageNotify);
             EventListenerManager.AddListener(ProtocolEnum.IM_CHANNEL_MESSAGE_NOTIFY, OnChannelMessageNotify);
-            LoginYunva(numid + Desk.Me.Uid.ToString(), Desk.Me.Nick);
+            LoginYunva(voiceUidPrefix + Desk.Me.Uid.ToString(), Desk.Me.Nick);
         }
         catch (Exception e)
         {
@@ -157,7 +157,7 @@ public class UIVoice : MonoBehaviour
 
     void OnReconnectNotify(object arg)
     {
-        ImReconnectionNotify e = arg as ImReconnectionNotify;
+        ImReconnectionNotify notify = arg as ImReconnectionNotify;
         ShowBtn();
         // Spectators never rejoin; isConnect stops a second channel login until a disconnect
         // notify clears it.
@@ -209,8 +209,7 @@ public class UIVoice : MonoBehaviour
         }
         if (lastPlayerIdx > -1)
         {
-            int lastid = lastPlayerIdx;
-            playerVoices[lastid].SetActive(false);
+            playerVoices[lastPlayerIdx].SetActive(false);
             lastPlayerIdx = -1;
         }
     }
@@ -221,7 +220,7 @@ public class UIVoice : MonoBehaviour
     /// Seat 255 is the "speaker not seated" sentinel from HandleMessage; the coroutine ends without
     /// touching any indicator.
     /// </summary>
-    IEnumerator CreatePlayerVoice(byte speakPlayer, float durtion)
+    IEnumerator CreatePlayerVoice(byte speakPlayer, float duration)
     {
         if (speakPlayer == 255)
         {
@@ -230,8 +229,7 @@ public class UIVoice : MonoBehaviour
 
         lastPlayerIdx = speakPlayer;
 
-        int tempid = speakPlayer;
-        GameObject playerVoice = playerVoices[tempid];
+        GameObject playerVoice = playerVoices[speakPlayer];
         playerVoice.SetActive(true);
         GameObject[] mics = new GameObject[3];
         for (int i = 0; i < 3; i++)
@@ -244,7 +242,7 @@ public class UIVoice : MonoBehaviour
         int index = 0;
         // Elapsed time is subtracted after each 0.3 s step, so a 1 s clip shows about four steps
         // and may overrun by up to one step.
-        while (durtion > 0)
+        while (duration > 0)
         {
             mics[index].SetActive(true);
             yield return new WaitForSeconds(0.3f);
@@ -254,7 +252,7 @@ public class UIVoice : MonoBehaviour
             {
                 index = 0;
             }
-            durtion -= Time.time - lastTime;
+            duration -= Time.time - lastTime;
             lastTime = Time.time;
         }
         Debug.Log("CreatePlayerVoice:over===" + lastPlayerIdx);
@@ -445,16 +443,16 @@ public class UIVoice : MonoBehaviour
 
         if (messageQueue.Count > 0)
         {
-            ImChannelMessageNotify e = messageQueue.Dequeue();
+            ImChannelMessageNotify notify = messageQueue.Dequeue();
 
             try
             {
-                HandleMessage(e);
+                HandleMessage(notify);
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
                 HandleCompleted();
-                Debug.Log("处理消息失败:" + e1);
+                Debug.Log("处理消息失败:" + ex);
             }
         }
     }
@@ -489,7 +487,7 @@ public class UIVoice : MonoBehaviour
 
     public void Relogin()
     {
-        LoginYunva(numid + Desk.Me.Uid.ToString(), Desk.Me.Nick);
+        LoginYunva(voiceUidPrefix + Desk.Me.Uid.ToString(), Desk.Me.Nick);
     }
 
     public void ReloginChannel()
@@ -570,9 +568,9 @@ public class UIVoice : MonoBehaviour
     /// <summary>
     /// 断线通知
     /// </summary>
-    void OnNetWorkStateNotify(object Parser)
+    void OnNetWorkStateNotify(object arg)
     {
-        ImNetStateNotify notify = Parser as ImNetStateNotify;
+        ImNetStateNotify notify = arg as ImNetStateNotify;
 
         if (notify != null)
         {
@@ -612,7 +610,7 @@ public class UIVoice : MonoBehaviour
 
 
                     byte speakPlayer = 255;
-                    for (byte i = 0; i < 6; i++)
+                    for (byte i = 0; i < Desk.maxPlayerCount; i++)
                     {
                         if (Desk.Players[i] != null && Desk.Players[i].m_Uid == uid && Desk.Players[i].Enable)
                         {
@@ -943,11 +941,11 @@ public class UIVoice : MonoBehaviour
         {
             // Mics light up one per 0.3 s; after the last one, all but index 0 go off, so index 0
             // stays lit across cycles.
-            int nindex = index % voiceAnimateObjects.Length;
-            voiceAnimateObjects[nindex].SetActive(true);
+            int micIndex = index % voiceAnimateObjects.Length;
+            voiceAnimateObjects[micIndex].SetActive(true);
             yield return new WaitForSeconds(.3F);
 
-            if (nindex == voiceAnimateObjects.Length - 1)
+            if (micIndex == voiceAnimateObjects.Length - 1)
             {
                 for (int i = 1; i < voiceAnimateObjects.Length; i++)
                 {
@@ -1045,7 +1043,7 @@ public class UIVoice : MonoBehaviour
         Player local = Desk.Players[0];
         local.Siteid = 0;
         local.m_Uid = 0;
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Desk.maxPlayerCount; i++)
         {
             Desk.Players[i].Siteid = (byte)i;
             Desk.Players[i].m_Uid = i;
