@@ -22,7 +22,7 @@ public class Voice : MonoBehaviour
     /// 应用ID
     /// </summary>
     public const uint YUNVA_APPID = 0; // YOUR_YUNVA_APPID
-    const string numid = "NiuNiu";
+    const string voiceUidPrefix = "NiuNiu";
     #endregion
     #region/*变量*/
 
@@ -117,9 +117,9 @@ public class Voice : MonoBehaviour
         // calls.
         YunvaIM.EventListenerManager.RemoveListener(YunvaIM.ProtocolEnum.IM_CHANNEL_MESSAGE_NOTIFY, OnChannelMessageNotify);
         YunvaIM.EventListenerManager.AddListener(YunvaIM.ProtocolEnum.IM_CHANNEL_MESSAGE_NOTIFY, OnChannelMessageNotify);
-        // The voice service user id is numid followed by the game uid, so it does not collide with
+        // The voice service user id is voiceUidPrefix followed by the game uid, so it does not collide with
         // ids from other apps.
-        LoginYunva(numid + Desk.Me.Uid.ToString(), Desk.Me.Nick);
+        LoginYunva(voiceUidPrefix + Desk.Me.Uid.ToString(), Desk.Me.Nick);
 
     }
     /// <summary>
@@ -224,10 +224,10 @@ public class Voice : MonoBehaviour
         }
         if (messageQueue.Count > 0)
         {
-            YunvaIM.ImChannelMessageNotify message = messageQueue.Dequeue();
+            YunvaIM.ImChannelMessageNotify notify = messageQueue.Dequeue();
             try
             {
-                HandleMessage(message);
+                HandleMessage(notify);
             }
             catch (Exception ex)
             {
@@ -255,12 +255,12 @@ public class Voice : MonoBehaviour
         }
         else
         {
-            string r = null;
+            string wrongLog = null;
             if (resp != null)
             {
-                r = "result=" + resp.result + ",msg=" + resp.msg + "," + resp.thirdUserId;
+                wrongLog = "result=" + resp.result + ",msg=" + resp.msg + "," + resp.thirdUserId;
             }
-            Debug.Log("yunva登录失败:" + IsLogin + "," + r);
+            Debug.Log("yunva登录失败:" + IsLogin + "," + wrongLog);
             HideBtn();
             IsLogin = false;
             // Failed logins retry every second with no limit until one succeeds.
@@ -270,7 +270,7 @@ public class Voice : MonoBehaviour
 
     public void Relogin()
     {
-        LoginYunva(numid + Desk.Me.Uid.ToString(), Desk.Me.Nick);
+        LoginYunva(voiceUidPrefix + Desk.Me.Uid.ToString(), Desk.Me.Nick);
     }
 
     public void OnChannelResult(YunvaIM.ImChannelLoginResp resp)
@@ -317,8 +317,8 @@ public class Voice : MonoBehaviour
             YYUser user = new YYUser();
             user.nickname = nick;
             user.uid = uid;
-            string p = LitJson.JsonMapper.ToJson(user);
-            YunvaIM.MonoSingleton<YunvaIM.YunVaImSDK>.instance.YunVaOnLogin(p, "1", new string[] { "0x002" }, 0, OnLoginResult, OnChannelResult);
+            string jsonUser = LitJson.JsonMapper.ToJson(user);
+            YunvaIM.MonoSingleton<YunvaIM.YunVaImSDK>.instance.YunVaOnLogin(jsonUser, "1", new string[] { "0x002" }, 0, OnLoginResult, OnChannelResult);
         }
     }
     public bool InitYunva()
@@ -359,9 +359,9 @@ public class Voice : MonoBehaviour
     #region 监听连接监听回调
 
     //网络连接回调
-    void OnNetWorkStateNotify(object Parser)
+    void OnNetWorkStateNotify(object arg)
     {
-        YunvaIM.ImNetStateNotify notify = Parser as YunvaIM.ImNetStateNotify;
+        YunvaIM.ImNetStateNotify notify = arg as YunvaIM.ImNetStateNotify;
         if (notify != null)
         {
             if (notify.netState == YunvaIM.YvNetState.YV_NET_ANORMAL)
@@ -402,11 +402,11 @@ public class Voice : MonoBehaviour
                 index = 255;
                 // Searches the 6 seats for an enabled player with that uid. Voice from anyone not
                 // seated is dropped.
-                for (byte i = 0; i < 6; ++i)
+                for (byte i = 0; i < Desk.maxPlayerCount; ++i)
                 {
                     if (Desk.Players[i] != null)
                     {
-                        if (Desk.Players[i].m_Uid == (int)uid &&
+                        if (Desk.Players[i].m_Uid == uid &&
                         Desk.Players[i].Enable == true)
                         {
                             index = i;
@@ -666,7 +666,7 @@ public class Voice : MonoBehaviour
         {
             // Assumes at least 4 seats are filled.
             Desk.Players[i].Siteid = (byte)(i);
-            Desk.Players[i].m_Uid = (int)(i);
+            Desk.Players[i].m_Uid = i;
         }
     }
 
