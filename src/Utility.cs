@@ -78,12 +78,12 @@ public static class Utility
     public static string GetSeed()
     {
         string seed = string.Empty;
-        string s1 = "1234567890ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+        string alphabet = "1234567890ABCDEFGHIJKLMNOPQRSTUVWXYZ";
         // Always 12 characters, each drawn from the alphabet through the cryptographic generator.
         for (int i = 0; i < 12; ++i)
         {
             // SecureRandomIndex excludes max, so the bound Length lets every index 0 to 35 come out.
-            seed += s1[SecureRandomIndex(s1.Length)];
+            seed += alphabet[SecureRandomIndex(alphabet.Length)];
         }
         return seed;
     }
@@ -108,12 +108,12 @@ public static class Utility
     public static string GetRandom(int length)
     {
         string random = string.Empty;
-        string s1 = "1234567890ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+        string alphabet = "1234567890ABCDEFGHIJKLMNOPQRSTUVWXYZ";
         for (int i = 0; i < length; ++i)
         {
             // UnityEngine.Random.Range(int, int) excludes the upper bound, so the bound Length lets
             // the last alphabet character be picked too.
-            random += s1[UnityEngine.Random.Range(0, s1.Length)];
+            random += alphabet[UnityEngine.Random.Range(0, alphabet.Length)];
         }
         return random;
     }
@@ -368,12 +368,10 @@ public static class Utility
     /// </summary>
     public static DateTime ConvertIntDateTime(double d)
     {
-        DateTime time = DateTime.MinValue;
         // The epoch is shifted into local time, so these timestamps are relative to local
         // midnight, not UTC.
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        time = startTime.AddSeconds(d);
-        return time;
+        return startTime.AddSeconds(d);
     }
 
     /// <summary>
@@ -381,10 +379,8 @@ public static class Utility
     /// </summary>
     public static double ConvertDateTimeInt(System.DateTime time)
     {
-        double intResult = 0;
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        intResult = (time - startTime).TotalSeconds;
-        return intResult;
+        return (time - startTime).TotalSeconds;
     }
 
 
@@ -395,8 +391,7 @@ public static class Utility
     {
         DateTime dtStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         // 10,000,000 ticks per second; the division truncates toward zero.
-        long nTime = (datetime.Ticks - dtStart.Ticks) / 10000000;
-        return nTime;
+        return (datetime.Ticks - dtStart.Ticks) / 10000000;
     }
     #endregion
 
@@ -575,15 +570,15 @@ public static class Utility
         }
         // Number of commas needed. Example: "1234567" has length 7, so (7 - 1) / 3 = 2 commas,
         // giving "1,234,567".
-        int num = (chip.Length - 1) / 3;
-        if (num < 1)
+        int commaCount = (chip.Length - 1) / 3;
+        if (commaCount < 1)
         {
             return chip + pointchip;
 
         }
         string allchip = chip;
         byte count = 0;
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < commaCount; i++)
         {
             if (chip.Length % 3 == 0)
             {
