@@ -6,7 +6,7 @@ public class UIDisconnection : MonoBehaviour
 	/// <summary>
 	/// One slot per seat, 0 to 5, matched to children Disconnect/Player0 to Player5.
 	/// </summary>
-	GameObject[] objDisconnect = new GameObject[6];
+	GameObject[] objDisconnect = new GameObject[Desk.maxPlayerCount];
 
 	/// <summary>
 	/// Self is set in the constructor, so it exists before Start has found the seat objects.
