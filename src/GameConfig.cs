@@ -94,9 +94,7 @@ public class GameConfig
 
         TextAsset ta = HallResHelper.LoadTexgAsset("Chinese/gameconfig");//资源整合更改为读取本地资源
         //读取游戏配置
-        GameConfigXML body = XMlDesSer.XmlDeserialize<GameConfigXML>(ta.text);
-
-        configxml = body;
+        configxml = XMlDesSer.XmlDeserialize<GameConfigXML>(ta.text);
 
         //解析播放声音
         string[] player_sound1 = configxml.Player_Sound1.Split(',');
