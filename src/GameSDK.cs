@@ -110,7 +110,7 @@ public static class GameSDK
     /// <summary>
     /// Local time of a Unix-seconds string; text that is not a number gives 1970-01-01.
     /// </summary>
-    public static DateTime GetNoralTime(string unixSeconds)
+    public static DateTime GetNormalTime(string unixSeconds)
     {
         long seconds;
         if (!long.TryParse(unixSeconds, out seconds))

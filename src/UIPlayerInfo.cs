@@ -125,7 +125,7 @@ public class UIPlayerInfo : MonoBehaviour
         int uid = Desk.Me.Uid;
         string name = Desk.Me.Nick;
         byte sex = Desk.Me.Sex;
-        string regTime = GameSDK.GetNoralTime(Desk.Me.RegisterTime.ToString()).ToString("yyyy/MM/dd");
+        string regTime = GameSDK.GetNormalTime(Desk.Me.RegisterTime.ToString()).ToString("yyyy/MM/dd");
         // A zero register time is overwritten after formatting, so the epoch date never reaches
         // the label.
         if (Desk.Me.RegisterTime == 0)
@@ -192,7 +192,7 @@ public class UIPlayerInfo : MonoBehaviour
         string name = Desk.Players[index].Nick;
         byte sex = Desk.Players[index].Sex;
         // Unlike Show, a zero register time is not replaced here and is shown as a formatted date.
-        string regTime = GameSDK.GetNoralTime(Desk.Players[index].RegisterTime.ToString()).ToString("yyyy/MM/dd");
+        string regTime = GameSDK.GetNormalTime(Desk.Players[index].RegisterTime.ToString()).ToString("yyyy/MM/dd");
         long num = Desk.Players[index].GameLoseNum + Desk.Players[index].GameWinNum;
         string city = Desk.Players[index].LoginCity;
         bool isbad = Desk.Players[index].chatLevel < 0;
