@@ -43,7 +43,7 @@ public class UILoginView : MonoBehaviour
 
             UIEventListener.Get(wechatBtn).onClick = ClickWechatLogin;
             UIEventListener.Get(visitorBtn).onClick = ClickVisitorLogin;
-            UIEventListener.Get(label).onClick = ClickStatemtnLabel;
+            UIEventListener.Get(label).onClick = ClickStatementLabel;
             UIEventListener.Get(stateCloseBtn).onClick = ClickCloseStatement;
 
             // Subscribed once per instance and removed in OnDestroy, so handlers don't outlive the
@@ -145,7 +145,7 @@ public class UILoginView : MonoBehaviour
     /// 点击声明
     /// </summary>
     /// <param name="obj"></param>
-    private void ClickStatemtnLabel(GameObject obj)
+    private void ClickStatementLabel(GameObject obj)
     {
         SoundHelper.Self.PlayOneShot("btnclick", SoundType.uiSound);
         statementPanel.SetActive(true);
@@ -237,7 +237,7 @@ public class UILoginView : MonoBehaviour
 
 
     #region 测试
-    string kk = string.Empty;
+    string guestNoText = string.Empty;
 
     private void OnGUI()
     {
@@ -248,12 +248,12 @@ public class UILoginView : MonoBehaviour
         if (GUI.Button(new Rect(0, 0, 100, 50), "Login"))
         {
             int number;
-            int.TryParse(kk, out number);
+            int.TryParse(guestNoText, out number);
             if (number > 999 && number < 10000)
             {
-                print(kk);
+                print(guestNoText);
             }
-            else if (kk == string.Empty)
+            else if (guestNoText == string.Empty)
             {
                 string username = "guest-3000000" + UnityEngine.Random.Range(1000, 9999);
                 string password = "YOUR_TEST_PASSWORD";
@@ -261,11 +261,10 @@ public class UILoginView : MonoBehaviour
                 return;
             }
 
-            string yy = "guest-3000000" + kk;
-            login(yy);
-            kk = string.Empty;
+            login("guest-3000000" + guestNoText);
+            guestNoText = string.Empty;
         }
-        kk = GUI.TextArea(new Rect(100, 0, 90, 50), kk);
+        guestNoText = GUI.TextArea(new Rect(100, 0, 90, 50), guestNoText);
 
         for (int i = 0; i < 6; i++)
             if (GUI.Button(new Rect(200 + i * 60, 0, 50, 30), "487" + i))
