@@ -226,8 +226,7 @@ public class GameBridge : MonoBehaviour
 		// match its property names.
 		string json = LitJson.JsonMapper.ToJson(values);
 		Debug.LogError("微信授权Login:json"+json);
-		WechatAuthInfo info = new WechatAuthInfo();
-		info = LitJson.JsonMapper.ToObject<WechatAuthInfo>(json);
+		WechatAuthInfo info = LitJson.JsonMapper.ToObject<WechatAuthInfo>(json);
 		// Shows the overlay again only if it was cleared by focus return or timeout during
 		// authorization.
 		if(!IsLoadThirdCode){
@@ -448,7 +447,7 @@ public class GameBridge : MonoBehaviour
 
 	public void SetWiFiSignal (string signal)
 	{
-		int WifiStrength = int.Parse (signal);
+		int wifiStrength = int.Parse (signal);
 	
 	}
     /// <summary>
