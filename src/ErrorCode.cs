@@ -18,41 +18,38 @@ public class ErrorCode : MonoBehaviour
         string text = Resources.Load("Chinese/cfg_errorCode").ToString();
         xml.LoadXml(text);//xml文档加载本地xml文件
     }
-    public static string GetErrorCode(int i)
+    public static string GetErrorCode(int id)
     {
         XmlNodeList nodeList = xml.SelectSingleNode("RECORDS").ChildNodes;
         foreach (XmlElement xe in nodeList)
         {
-            if (xe.GetAttribute("Id").Equals(i.ToString()))
+            if (xe.GetAttribute("Id").Equals(id.ToString()))
             {
-                string str = xe.GetAttribute("text");
-                return str;
+                return xe.GetAttribute("text");
             }
         }
         return "-2";
     }
-    public static string GetErrorCode(byte i)
+    public static string GetErrorCode(byte id)
     {
         XmlNodeList nodeList = xml.SelectSingleNode("RECORDS").ChildNodes;
         foreach (XmlElement xe in nodeList)
         {
-            if (xe.GetAttribute("Id").Equals(i.ToString()))
+            if (xe.GetAttribute("Id").Equals(id.ToString()))
             {
-                string str = xe.GetAttribute("text");
-                return str;
+                return xe.GetAttribute("text");
             }
         }
         return string.Empty;
     }
-    public static string GetErrorCode(string i)
+    public static string GetErrorCode(string id)
     {
         XmlNodeList nodeList = xml.SelectSingleNode("RECORDS").ChildNodes;
         foreach (XmlElement xe in nodeList)
         {
-            if (xe.GetAttribute("Id").Equals(i))
+            if (xe.GetAttribute("Id").Equals(id))
             {
-                string str = xe.GetAttribute("text");
-                return str;
+                return xe.GetAttribute("text");
             }
         }
         return string.Empty;
