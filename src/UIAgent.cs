@@ -55,7 +55,6 @@ public class MsgItem : MonoBehaviour
 			newContent=newContent.Replace("[TAB]","　　");
 			contentLabel.text = newContent;
 			
-			int h = contentLabel.height;
 			// Labels below the content are shifted down by the content label's height, measured
 			// from the time label's position captured in Init; the author label sits a further 50
 			// units lower. Example: defaultPos.y = -40 and height 120 puts time at y -160 and
@@ -144,7 +143,7 @@ public class UIAgent : MonoBehaviour
 		GameObject btnBack = this.transform.FindChild("backBtn").gameObject;
 		UIEventListener.Get(btnBack).onClick = CloseAgentPanel;
 		
-		UIEventListener.Get(this.spBind.gameObject).onClick = this.ShowBlindPanel;
+		UIEventListener.Get(this.spBind.gameObject).onClick = this.ShowBindPanel;
 		UIEventListener.Get(this.spApply.gameObject).onClick = this.ShowApplyPanel;
 	}
 	
@@ -219,7 +218,7 @@ public class UIAgent : MonoBehaviour
 		this.gameObject.SetActive(true);
 		// Opening always lands on the bind tab, which also refreshes the bound state from the
 		// player data.
-		this.ShowBlindPanel(this.spBind.gameObject);
+		this.ShowBindPanel(this.spBind.gameObject);
 		
 		// Exactly one of the two descriptions is shown, chosen by GameConfig.ActiveApplePay.
 		this.objDesc1.SetActive(!GameConfig.ActiveApplePay);
@@ -244,7 +243,7 @@ public class UIAgent : MonoBehaviour
 		Hide();
 	}
 	
-	private void ShowBlindPanel(GameObject obj)
+	private void ShowBindPanel(GameObject obj)
 	{
 		// The bind state is refreshed even when the bind panel is already active, so a tab click
 		// always reflects the current agentId.
@@ -274,7 +273,7 @@ public class UIAgent : MonoBehaviour
 		long value = MessageLogic.MyGameInfo.agentId;
 		
 		this.ipAgent.GetComponent<BoxCollider>().enabled= value==0;
-		this.ipAgent.value = value!=0 ? value.ToString() : string.Empty;;
+		this.ipAgent.value = value!=0 ? value.ToString() : string.Empty;
 		
 		this.btnBinded.SetActive(value!=0);
 		this.btnBind.SetActive(value==0);
