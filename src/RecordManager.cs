@@ -92,7 +92,7 @@ public class RecordManager : MonoBehaviour {
 		string nNowTime = System.DateTime.Now.ToString("HH:mm");
 		// Indices 0..5 fill the player's nickname into a {0} placeholder, trailing NULs trimmed;
 		// any other index is prefixed with the current time. The >=0 test always holds for a byte.
-		if(playerindex>=0 && playerindex<6){
+		if(playerindex>=0 && playerindex<Desk.maxPlayerCount){
 			string nplayerName = Desk.Players[playerindex].Nick.TrimEnd('\0');
 			message = string.Format(message, nplayerName);
 		}else{
@@ -169,7 +169,7 @@ public class RecordManager : MonoBehaviour {
 		string message = chatInput.value;
 		// Sends only non-empty text, then clears the input.
 		if(string.Empty != message){
-			MessageLogic.SendMsg_3_10((byte)3, (byte)1, message);
+			MessageLogic.SendMsg_3_10(3, 1, message);
 			chatInput.value = string.Empty;
 		}
 	}
