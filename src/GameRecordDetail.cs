@@ -125,9 +125,9 @@ public class GameRecordDetail : MonoBehaviour
                         int siteId = int.Parse(item["site"].ToString());
                         // Out-of-range seats are set to 6, which the remapping below skips, so
                         // they stay unshown.
-                        if(siteId < 0 || siteId > 6)  //服务器数据问题
+                        if(siteId < 0 || siteId > Desk.maxPlayerCount)  //服务器数据问题
                         {
-                            siteId = 6;
+                            siteId = Desk.maxPlayerCount;
                         }
                         string tmppokerValue = item["cards"].ToString();
                         long winLose = long.Parse(item["defen"].ToString());  //defen服务器那边命名错误
@@ -164,7 +164,7 @@ public class GameRecordDetail : MonoBehaviour
                     //-------------------------处理索引-------------------
                     foreach (PlaybackPlayerInfo info in playerInfoList)
                     {
-                        if (info.playerIndex >= 6)
+                        if (info.playerIndex >= Desk.maxPlayerCount)
                         {
                             continue;
                         }
@@ -172,47 +172,44 @@ public class GameRecordDetail : MonoBehaviour
                         // Rotates seats so the viewer sits at 0: (seat + 6 - self) % 6, e.g. seat
                         // 1, self 4 gives 3. Adding 6 first keeps the byte from wrapping below
                         // zero.
-                        info.playerIndex += 6;
+                        info.playerIndex += Desk.maxPlayerCount;
                         info.playerIndex -= selfSiteId;
-                        byte playerNum = 6;
-                        info.playerIndex = (byte)(info.playerIndex % playerNum);
+                        info.playerIndex = (byte)(info.playerIndex % Desk.maxPlayerCount);
                     }
 
                     foreach (PlaybackChipInfo info in chipInfoList)
                     {
-                        if (info.playerIndex >= 6)
+                        if (info.playerIndex >= Desk.maxPlayerCount)
                         {
                             continue;
                         }
 
-                        info.playerIndex += 6;
+                        info.playerIndex += Desk.maxPlayerCount;
                         info.playerIndex -= selfSiteId;
-                        byte playerNum = 6;
-                        info.playerIndex = (byte)(info.playerIndex % playerNum);
+                        info.playerIndex = (byte)(info.playerIndex % Desk.maxPlayerCount);
                     }
 
                     foreach (PlaybackPokerInfo info in pokerInfoList)
                     {
-                        if (info.playerIndex >= 6)
+                        if (info.playerIndex >= Desk.maxPlayerCount)
                         {
                             continue;
                         }
 
-                        info.playerIndex += 6;
+                        info.playerIndex += Desk.maxPlayerCount;
                         info.playerIndex -= selfSiteId;
-                        byte playerNum = 6;
-                        info.playerIndex = (byte)(info.playerIndex % playerNum);
+                        info.playerIndex = (byte)(info.playerIndex % Desk.maxPlayerCount);
                     }
                     // A byte is never below 0, so only the upper bound matters; an invalid banker
                     // becomes 6, meaning none.
-                    if (bankerIndex >= 0 && bankerIndex < 6)
+                    if (bankerIndex >= 0 && bankerIndex < Desk.maxPlayerCount)
                     {
-                        bankerIndex += 6;
+                        bankerIndex += Desk.maxPlayerCount;
                         bankerIndex -= selfSiteId;
-                        bankerIndex %= 6;
+                        bankerIndex %= Desk.maxPlayerCount;
                     }
                     else
-                        bankerIndex = 6;
+                        bankerIndex = Desk.maxPlayerCount;
 
                     UIUserInfo.Self.PlaybackShowPlayer(playerInfoList, bankerIndex);
                     UIChip.Self.PlaybackShowWinLose(chipInfoList);
