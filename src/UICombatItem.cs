@@ -15,13 +15,13 @@ public class UICombatItem : MonoBehaviour {
 	private UILabel lbPlayType;
 	private UILabel ownerLabel;
 	private UISprite spBigBg;
-	private GameObject[] objItems =new GameObject[6];
-	private UILabel[] nickLabels = new UILabel[6];
-	private UILabel[] scoreLabels = new UILabel[6];
-	private UILabel[] uidLabels = new UILabel[6];
-	private UISprite[] spAchievement = new UISprite[6]; //成就
-	private UISprite[] spBg = new UISprite[6];
-	private UITexture[] texHead = new UITexture[6];
+	private GameObject[] objItems =new GameObject[Desk.maxPlayerCount];
+	private UILabel[] nickLabels = new UILabel[Desk.maxPlayerCount];
+	private UILabel[] scoreLabels = new UILabel[Desk.maxPlayerCount];
+	private UILabel[] uidLabels = new UILabel[Desk.maxPlayerCount];
+	private UISprite[] spAchievement = new UISprite[Desk.maxPlayerCount]; //成就
+	private UISprite[] spBg = new UISprite[Desk.maxPlayerCount];
+	private UITexture[] texHead = new UITexture[Desk.maxPlayerCount];
 
 	private Color cWin =new Color32(166,10,07,255);
 	private Color cLose = new Color32(010,114,10,230);
@@ -208,22 +208,22 @@ public class UICombatItem : MonoBehaviour {
 		}
 		// This builds a detail copy from the labels, not from _itemData, so scores carry the "+"
 		// prefix. The local player is matched by nick, not by uid.
-		CombateItemData mine  =new CombateItemData();
+		CombateItemData detailData  =new CombateItemData();
 		// Without a row of the local player no column is kept for them, so rows are copied in place.
-		bool isMine = System.Array.FindIndex(nickLabels, l => l.text.Equals(Desk.Me.Nick)) < 0;
+		bool isSelfShow = System.Array.FindIndex(nickLabels, l => l.text.Equals(Desk.Me.Nick)) < 0;
 		for(int i=0;i<scoreLabels.Length;i++)
 		{
-			int index = isMine?i:i+1;
+			int index = isSelfShow?i:i+1;
 			if (nickLabels[i].text.Equals(Desk.Me.Nick)){
-				isMine=true;
-				mine.names[0]=nickLabels[i].text;
-				mine.scores[0]= scoreLabels[i].text;
+				isSelfShow=true;
+				detailData.names[0]=nickLabels[i].text;
+				detailData.scores[0]= scoreLabels[i].text;
 			}
-			mine.names[index]=nickLabels[i].text;
-			mine.scores[index]= scoreLabels[i].text;
+			detailData.names[index]=nickLabels[i].text;
+			detailData.scores[index]= scoreLabels[i].text;
 		}
 		if (onClickItem != null) {
-			onClickItem(offlineKey,mine);
+			onClickItem(offlineKey,detailData);
 		}
 	}
 
@@ -251,7 +251,7 @@ public class UICombatItem : MonoBehaviour {
 		long max = 0;
 		long min = 0;
 		List<UIEndCount.EndCountDataInHall> lsEndCountData = new List<UIEndCount.EndCountDataInHall>();
-		for(int i=0;i<6;i++)
+		for(int i=0;i<Desk.maxPlayerCount;i++)
 		{
 			if(Utility.IsNullOrEmpty(_itemData.names[i])){
 				continue;
@@ -302,8 +302,8 @@ public class CombateItemData
 	public string rounds;
 	public int playerNum;
 	//[0]:自己,【1】 自动下家 【2】下家的下家 【3】 自动上家 【4】 上家的上家
-	public string[] names = new string[6];
-	public string[] uids = new string[6];
-	public string[] scores = new string[6];
-	public byte[] siteIds= new byte[6];
+	public string[] names = new string[Desk.maxPlayerCount];
+	public string[] uids = new string[Desk.maxPlayerCount];
+	public string[] scores = new string[Desk.maxPlayerCount];
+	public byte[] siteIds= new byte[Desk.maxPlayerCount];
 }
