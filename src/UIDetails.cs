@@ -19,10 +19,10 @@ public class UIDetails : MonoBehaviour {
 
     bool isInit = false;
 
-    UILabel[] nameLabel = new UILabel[6];
+    UILabel[] nameLabel = new UILabel[Desk.maxPlayerCount];
     List<UIDetailsItem> DetailsItems = new List<UIDetailsItem>();
 
-    UILabel[] lbTotalScore = new UILabel[6];
+    UILabel[] lbTotalScore = new UILabel[Desk.maxPlayerCount];
 
     Color cWin = new Color32(218, 28, 28, 255);
     Color cLose = new Color32(15, 112, 13, 255);
@@ -68,7 +68,7 @@ public class UIDetails : MonoBehaviour {
         int oldCount = DetailsItems.Count;
         for (int i = 0; i < num; i++)
         {
-            GameObject obj = GameObject.Instantiate(itemPrefab) as GameObject;
+            GameObject obj = GameObject.Instantiate(itemPrefab);
             obj.transform.parent = gridTran;
             // Rows are 70 units apart and numbered after the ones that already exist. With 3 rows
             // and 2 new ones, the new rows go to y = -210 and -280.
@@ -341,7 +341,7 @@ public class UIDetails : MonoBehaviour {
         yield return www;
         _UILoadWait.HideUI();
         Debug.Log("ReplayIE url=" + url);
-        Debug.Log("DetReplayIEailsIE result=" + www.text);
+        Debug.Log("ReplayIE result=" + www.text);
 
         if(!string.IsNullOrEmpty(www.text))
         {
@@ -371,7 +371,7 @@ public class UIDetailsItem : MonoBehaviour {
     bool visible;
 
     UILabel numLabel;
-    UILabel[] scoresLabel = new UILabel[6];
+    UILabel[] scoresLabel = new UILabel[Desk.maxPlayerCount];
 
     GameObject objBg;
 
@@ -488,8 +488,8 @@ public class DetailsItemData
 {
     public string juhao;
     public string jushu;
-    public string[] names = new string[6];
-    public string[] scores = new string[6];
+    public string[] names = new string[Desk.maxPlayerCount];
+    public string[] scores = new string[Desk.maxPlayerCount];
 
     public DetailsItemData()
     {
