@@ -49,23 +49,23 @@ public class UIReport : MonoBehaviour
         }
     }
 
-    List<UICombatItem> ConbatItems = new List<UICombatItem>();
+    List<UICombatItem> CombatItems = new List<UICombatItem>();
 
-    void InitConbatItems()
+    void InitCombatItems()
     {
         // New items continue below existing ones at 450 units each: with 5 items present the next
         // one sits at -2250.
-        int currItmes = ConbatItems.Count;
+        int currItems = CombatItems.Count;
         for (int i = 0; i < pageSize;i++ )
         {
-            GameObject item = (GameObject)GameObject.Instantiate(tempItemGo);
+            GameObject item = GameObject.Instantiate(tempItemGo);
             item.transform.parent = gridTran;
-            item.transform.localPosition = new Vector3(0, -450 * (currItmes + i), 0);
+            item.transform.localPosition = new Vector3(0, -450 * (currItems + i), 0);
             item.transform.localScale = Vector3.one;
-            UICombatItem cpd = item.GetComponent<UICombatItem>();
-            cpd.Init();
-            cpd.onClickItem = OnClickItem;
-            ConbatItems.Add(cpd);
+            UICombatItem combatItem = item.GetComponent<UICombatItem>();
+            combatItem.Init();
+            combatItem.onClickItem = OnClickItem;
+            CombatItems.Add(combatItem);
         }
     }
 
@@ -94,7 +94,7 @@ public class UIReport : MonoBehaviour
         IsLoading = false;
         currPageNo = 1;
         Tips.SetActive(false);
-        // Every row is destroyed on hide and rebuilt on the next load, so ConbatItems is not kept
+        // Every row is destroyed on hide and rebuilt on the next load, so CombatItems is not kept
         // in step with the grid.
         for (int i = 0; i < gridTran.childCount; i++)
         {
@@ -241,24 +241,24 @@ public class UIReport : MonoBehaviour
         }
         int beginIndex = GetFirstHideItemIndex();
         Debug.Log("SetRecords:beginIndex=" + beginIndex);
-        Debug.Log("SetRecords:ConbatItems.count=" + ConbatItems.Count);
+        Debug.Log("SetRecords:CombatItems.count=" + CombatItems.Count);
         for (int i = 0; i < data.Count; i++)
         {
-            GameObject item = (GameObject)GameObject.Instantiate(tempItemGo);
+            GameObject item = GameObject.Instantiate(tempItemGo);
             item.transform.parent = this.gridTran;
             // Y is computed from rows already in the grid, so each new row is placed below them in
             // order.
             item.transform.localPosition = new Vector3(0, GetItemCurPositionY(), 0);
             item.transform.localScale = Vector3.one;
-            UICombatItem cpd = item.GetComponent<UICombatItem>();
-            cpd.Init();
-            cpd.onClickItem = OnClickItem;
+            UICombatItem combatItem = item.GetComponent<UICombatItem>();
+            combatItem.Init();
+            combatItem.onClickItem = OnClickItem;
             CombateItemData d = data[i];
             print("d.playerNum:" + d.playerNum);
             // The name is how GetItemCurPositionY tells row height: up to 4 players is a
             // 260-unit "Half" row, else a 450-unit "Full" row.
             item.name = d.playerNum <= 4 ? "Half" : "Full";
-            cpd.SetCombatItemData(d);
+            combatItem.SetCombatItemData(d);
         }
         if (resetScroll)
         {
@@ -293,10 +293,10 @@ public class UIReport : MonoBehaviour
     int GetFirstHideItemIndex()
     {
         // Returns Count when every item is visible or the list is empty.
-        int index = ConbatItems.Count;
-        for (int i = 0; i < ConbatItems.Count; i++)
+        int index = CombatItems.Count;
+        for (int i = 0; i < CombatItems.Count; i++)
         {
-            if (!ConbatItems[i].Visible)
+            if (!CombatItems[i].Visible)
             {
                 index = i;
                 break;
