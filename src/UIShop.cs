@@ -353,14 +353,14 @@ public class UIShop : MonoBehaviour
                 var data = jsonData["data"];
                 for (int i = 0; i < data.Count; i++)
                 {
-                    var good = data[i];
+                    var record = data[i];
                     var item = new RechageRecordItem();
-                    item.tradeno = good["tradeno"].ToString();
-                    item.amount = good["amount"].ToString();
-                    item.coin = int.Parse(good["coin"].ToString());
-                    item.pagentid = int.Parse(good["pagentid"].ToString());
-                    item.order_status = int.Parse(good["order_status"].ToString());
-                    item.dtime = good["dtime"].ToString();
+                    item.tradeno = record["tradeno"].ToString();
+                    item.amount = record["amount"].ToString();
+                    item.coin = int.Parse(record["coin"].ToString());
+                    item.pagentid = int.Parse(record["pagentid"].ToString());
+                    item.order_status = int.Parse(record["order_status"].ToString());
+                    item.dtime = record["dtime"].ToString();
 
                     recordItems.Add(item);
                 }
@@ -389,7 +389,7 @@ public class UIShop : MonoBehaviour
             }
             else
             {
-                go = Instantiate(tempItem1Go) as GameObject;
+                go = Instantiate(tempItem1Go);
                 g = go.GetComponent<UIRechageGoodItem>();
                 // Index is the row's slot in items1 and never changes after creation.
                 g.Index = items1.Count;
@@ -459,7 +459,7 @@ public class UIShop : MonoBehaviour
         int currIndex = items2.Count;
         for (int i = 0; i < pageSize; i++)
         {
-            GameObject go = Instantiate(tempItem2Go) as GameObject;
+            GameObject go = Instantiate(tempItem2Go);
             go.transform.parent = grid2Tran;
             // Rows are laid out by hand 60 units apart, e.g. row 10 sits at y = -600.
             go.transform.localPosition = new Vector3(0, -60 * (currIndex + i), 0);
