@@ -219,13 +219,12 @@ public class UICreateDesk : MonoBehaviour
 		string[] lsDefaultV = GameSDK.lsDefault.Split('#');
 		if (lsDefaultV.Length > 5)
 		{				
-			string stembefore = lsDefaultV[1];
-			difenIndex = GetIndexByList(stembefore,lsDifen);
+			string defaultDifen = lsDefaultV[1];
+			difenIndex = GetIndexByList(defaultDifen,lsDifen);
 			ToggleOnClick(togDifen[difenIndex].gameObject);			
 			
-			string temStr1 = lsDefaultV[2];
-			string temstr2 = lsDefaultV[3];
-			jushuIndex = GetIndexByList(temStr1,lsJushu);
+			string defaultJushu = lsDefaultV[2];
+			jushuIndex = GetIndexByList(defaultJushu,lsJushu);
 			for(int i=0;i<togDifen.Length;i++){
 				// This assumes at least 3 stake values, all numeric. Each label shows the stake
 				// and double the stake, e.g. "2/4".
@@ -244,14 +243,14 @@ public class UICreateDesk : MonoBehaviour
 				}
 			}					
 			
-			string temString3 = lsDefaultV[4];
+			string defaultBanker = lsDefaultV[4];
 			// Banker and rate defaults are toggle indices, not values, so they must be below 4 and
 			// 2.
-			bankerIndex = int.Parse(temString3);
+			bankerIndex = int.Parse(defaultBanker);
 			ToggleOnClick(togBankerRule[bankerIndex].gameObject);		
 			
-			string temString4 = lsDefaultV[5];
-			rateIndex = int.Parse(temString4);
+			string defaultRate = lsDefaultV[5];
+			rateIndex = int.Parse(defaultRate);
 			ToggleOnClick(togRateType[rateIndex].gameObject);
 		}
 	}
