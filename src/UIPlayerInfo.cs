@@ -196,10 +196,10 @@ public class UIPlayerInfo : MonoBehaviour
         long num = Desk.Players[index].GameLoseNum + Desk.Players[index].GameWinNum;
         string city = Desk.Players[index].LoginCity;
         bool isbad = Desk.Players[index].chatLevel < 0;
-        char[] cl = (city ?? string.Empty).ToCharArray();
-        foreach (char cc in cl)
+        char[] cityChars = (city ?? string.Empty).ToCharArray();
+        foreach (char c in cityChars)
         {
-            print(cc);
+            print(c);
         }
         if (Utility.IsNullOrEmpty(city) || city.Equals(string.Empty) || city.Contains("null"))
         {
