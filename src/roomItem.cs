@@ -72,9 +72,9 @@ public class roomItem : MonoBehaviour
 		{
 			num = value;
 			// Rooms are shown against a fixed capacity of 6; a full room switches Invite to Watch.
-			numLabel.text = num + "/" + 6;
+			numLabel.text = num + "/" + Desk.maxPlayerCount;
 			// num must be numeric; an empty or non-numeric value throws here.
-			if (int.Parse(num) < 6)
+			if (int.Parse(num) < Desk.maxPlayerCount)
 			{
 				btnInvite.SetActive(true);
 				btnObserve.SetActive(false);
