@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Share panel; note that the WeChatFriends button shares to friends and the WeChatMoments button,
-/// held in btnWeChatFriends, shares to Moments.
+/// held in btnWeChatMoments, shares to Moments.
 /// </summary>
 public class UIShare : MonoBehaviour
 {	
@@ -19,13 +19,13 @@ public class UIShare : MonoBehaviour
         if (!isInit)
         {
             isInit = true;
-            GameObject btnWeChat = base.transform.Find("WeChatFriends").gameObject;
-            GameObject btnWeChatFriends = base.transform.Find("WeChatMoments").gameObject;
+            GameObject btnWeChatFriends = base.transform.Find("WeChatFriends").gameObject;
+            GameObject btnWeChatMoments = base.transform.Find("WeChatMoments").gameObject;
             GameObject mask = base.transform.Find("Mask").gameObject;
 
             // Share buttons leave the panel open; only a tap on the mask hides it.
-            UIEventListener.Get(btnWeChat).onClick = ShareWechatOnClick;
-            UIEventListener.Get(btnWeChatFriends).onClick = ShareMomentOnClick;
+            UIEventListener.Get(btnWeChatFriends).onClick = ShareWechatOnClick;
+            UIEventListener.Get(btnWeChatMoments).onClick = ShareMomentOnClick;
             UIEventListener.Get(mask).onClick = HideOnClick;
 
             Hide();
