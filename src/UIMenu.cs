@@ -22,7 +22,7 @@ public class UIMenu : MonoBehaviour {
     /// Cooldown length, 180 seconds (three minutes), copied into applyCoolDownTime on each dissolve
     /// request.
     /// </summary>
-    float _applyCoolDownTime = 180f;
+    float applyCoolDownDuration = 180f;
 
     void Start()
     {
@@ -117,7 +117,7 @@ public class UIMenu : MonoBehaviour {
             
             // Cooldown starts before the request is sent, so a second tap within 180 seconds is
             // refused whatever the reply.
-            applyCoolDownTime = _applyCoolDownTime;
+            applyCoolDownTime = applyCoolDownDuration;
             MessageLogic.SendMsg_3_72();
 
             Hide();
