@@ -60,7 +60,7 @@ public class UIStart : MonoBehaviour
         }
         else if (go == btnBackToHall)
         {
-            MessageLogic.SendMsg_2_11((byte)2, Room.currRoomInfo.roomIndex, 0, 0, 0, 0);
+            MessageLogic.SendMsg_2_11((byte)CMD_ROOM_LEAVE_METHOD.APPLY_CLOSE_ROOM, Room.currRoomInfo.roomIndex, 0, 0, 0, 0);
         }
         else if (go == btnShare)
         {
