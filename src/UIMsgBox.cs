@@ -45,16 +45,16 @@ public class UIMsgBox : MonoBehaviour
         ShowMsgBox(showTip, CancelFun, QueryFun, "取消", "确定");
     }
     /// <summary>
-    /// str1 labels the cancel button and str2 the confirm button; either callback may be null, and
+    /// cancelText labels the cancel button and confirmText the confirm button; either callback may be null, and
     /// that click then only closes the box.
     /// </summary>
-    public static void ShowMsgBox(string showTip, System.Action CancelFun, System.Action QueryFun, string str1, string str2)
+    public static void ShowMsgBox(string showTip, System.Action CancelFun, System.Action QueryFun, string cancelText, string confirmText)
     {
         print("MsgBox :" + showTip);
         SetActive(true);
         lbMessage.text = showTip;
-        lbConfirm.text = str2;
-        lbCancel.text = str1;
+        lbConfirm.text = confirmText;
+        lbCancel.text = cancelText;
 
         btnConfirm.gameObject.SetActive(true);
         btnCenterConfirm.gameObject.SetActive(false);
