@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class Effecthelp : MonoBehaviour {
-    Transform[] Qzhuang = new Transform[6];
+    Transform[] Qzhuang = new Transform[Desk.maxPlayerCount];
 
     private static Effecthelp self = null;
     public static Effecthelp Self
@@ -20,7 +20,7 @@ public class Effecthelp : MonoBehaviour {
         {
             self = this;
         }
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Desk.maxPlayerCount; i++)
         {
             // Expects six children named "play0" to "play5", each with a "qiangz" child.
             Transform play = GetComponent<Transform>().FindChild("play" + i.ToString()).GetComponent<Transform>();
