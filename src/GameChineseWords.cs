@@ -11,8 +11,7 @@ public class GameChineseWords
     {
         // Must be called before cnString is read; until then it stays null.
         TextAsset xmlText = HallResHelper.LoadTexgAsset("Chinese/gamewords");
-        GameCHNString str = XMlDesSer.XmlDeserialize<GameCHNString>(xmlText.text);
-        cnString = str;
+        cnString = XMlDesSer.XmlDeserialize<GameCHNString>(xmlText.text);
     }
 }
 

@@ -14,10 +14,10 @@ public class GameString
     /// </summary>
     public static void Init()
     {
-        // The resource path is fixed to the Chinese text set; tmp is used without a null check, so
+        // The resource path is fixed to the Chinese text set; xmlText is used without a null check, so
         // a missing asset throws here.
-        TextAsset tmp = HallResHelper.LoadTexgAsset("Chinese/gameString");
-        CNString tmpString = (CNString)XMlDesSer.XmlDeserialize<CNString>(tmp.text);
+        TextAsset xmlText = HallResHelper.LoadTexgAsset("Chinese/gameString");
+        CNString tmpString = XMlDesSer.XmlDeserialize<CNString>(xmlText.text);
 
         // Assigned only after deserialization finishes, so a throw leaves any earlier cnString in
         // place.
