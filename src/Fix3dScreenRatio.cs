@@ -9,7 +9,7 @@ public class Fix3dScreenRatio : MonoBehaviour
     {
         int SC_X = 1280;
         int SC_Y = 720; //720p
-        int referenceRate; //参考高度
+        int referenceHeight; //参考高度
 
         // On screens taller than 16:9, the reference height scales with the aspect. Example:
         // 1280x960 gives 960, rate 1.333, FOV 40.
@@ -17,17 +17,17 @@ public class Fix3dScreenRatio : MonoBehaviour
         {
             //高*高度 = f(宽)
             //高 = f(宽) / 高度
-            referenceRate = Mathf.RoundToInt(Convert.ToSingle(SC_X) / Screen.width * Screen.height);
+            referenceHeight = Mathf.RoundToInt(Convert.ToSingle(SC_X) / Screen.width * Screen.height);
         }
         else
         {
-            referenceRate = SC_Y;
+            referenceHeight = SC_Y;
         }
 
         _camera = GetComponent<Camera>();
 
         UIRoot root = FindObjectOfType<UIRoot>();
-        float rate = Convert.ToSingle(referenceRate / 720f);
+        float rate = referenceHeight / 720f;
 		_camera.fieldOfView = 30f * rate;
     }
 }

@@ -9,7 +9,7 @@ public class FixHandScreenRatio : MonoBehaviour
     {
         int SC_X = 1280;
         int SC_Y = 720; //720p
-        int referenceRate; //参考高度
+        int referenceHeight; //参考高度
 
         // Same aspect rule as Fix3dScreenRatio; the rate scales size, height and tilt. Example: at
         // rate 1.333 the tilt is about 10.7 degrees.
@@ -17,17 +17,17 @@ public class FixHandScreenRatio : MonoBehaviour
         {
             //高*高度 = f(宽)
             //高 = f(宽) / 高度
-            referenceRate = Mathf.RoundToInt(Convert.ToSingle(SC_X) / Screen.width * Screen.height);
+            referenceHeight = Mathf.RoundToInt(Convert.ToSingle(SC_X) / Screen.width * Screen.height);
         }
         else
         {
-            referenceRate = SC_Y;
+            referenceHeight = SC_Y;
         }
 
         _camera = GetComponent<Camera>();
 
         UIRoot root = FindObjectOfType<UIRoot>();
-        float rate = Convert.ToSingle(referenceRate / 720f);
+        float rate = referenceHeight / 720f;
         _camera.orthographicSize = 0.131f * rate;
         _camera.transform.localPosition = new Vector3(_camera.transform.localPosition.x, _camera.transform.localPosition.y * rate, _camera.transform.localPosition.z);
         _camera.transform.localRotation = Quaternion.Euler(8f * rate, 0f, 0f);
