@@ -16,12 +16,12 @@ public class BackScale : MonoBehaviour
     {
         if (lastwidth != Screen.width || lastheight != Screen.height)
         {
-            float _ratio = (float)Screen.width / (float)Screen.height;
+            float ratio = (float)Screen.width / Screen.height;
             lastwidth = Screen.width;
             lastheight = Screen.height;
             // An aspect ratio from 1 to 4 maps to an X scale from 1 to 4, clamped at both ends.
             // For example, 16:9 (1.78) gives t ≈ 0.26 and a scale of ≈ 1.78.
-            float t= Mathf.InverseLerp(1 , 4 , _ratio);
+            float t= Mathf.InverseLerp(1 , 4 , ratio);
             float scale = Mathf.Lerp(minscale, maxscale, t);
             gameObject.transform.localScale = new Vector3(scale, gameObject.transform.localScale.y, gameObject.transform.localScale.z);
         }

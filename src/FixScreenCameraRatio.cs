@@ -23,9 +23,9 @@ public class FixScreenCameraRatio : MonoBehaviour
 
     private void Scale()
     {
-        float modelScale = FixScreenRatioW / FixScreenRatioH;
-        float scaleSize = Screen.width / (float)Screen.height;
-        float result = scaleSize / modelScale;
+        float designRatio = FixScreenRatioW / FixScreenRatioH;
+        float screenRatio = Screen.width / (float)Screen.height;
+        float result = screenRatio / designRatio;
         var cm = GetComponent<Camera>();
 
         if (result < 1f)
