@@ -420,14 +420,14 @@ public class UIHall : MonoBehaviour {
 		int curItemNum = lsItems.Count;
 		for(int i=0;i<itemNum;i++)
         {
-			GameObject roomItem = GameObject.Instantiate(pfRoomItem) as GameObject;
-			roomItem.transform.parent = tfRoom;
+			GameObject objRoomItem = GameObject.Instantiate(pfRoomItem) as GameObject;
+			objRoomItem.transform.parent = tfRoom;
 			// Rows are placed by hand 80 units apart, continuing after the last existing row. For
 			// example, the fourth row goes at y = -240.
-			roomItem.transform.localPosition = new Vector3(0,-80*(curItemNum + i),0);
-			roomItem.transform.localScale = Vector3.one;
+			objRoomItem.transform.localPosition = new Vector3(0,-80*(curItemNum + i),0);
+			objRoomItem.transform.localScale = Vector3.one;
 
-			roomItem script = roomItem.GetComponent<roomItem>();
+			roomItem script = objRoomItem.GetComponent<roomItem>();
 			script.Init();
 			lsItems.Add(script);
 		}
