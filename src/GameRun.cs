@@ -153,7 +153,7 @@ public class GameRun : MonoBehaviour
 
         // bankerIndex is a byte, so the lower bound always holds and only values 0 to 5 show a
         // banker. The unset value 255 is skipped.
-        if (bankerIndex >= 0 && bankerIndex < 6)
+        if (bankerIndex >= 0 && bankerIndex < Desk.maxPlayerCount)
         {
             UIUserInfo.Self.ReconnectShowBanker(bankerIndex);
         }
@@ -166,11 +166,11 @@ public class GameRun : MonoBehaviour
             {
                 hadShow = data[i].hadShowPoker;
             }
-            Player var = Desk.GetPlayerBySiteId(data[i].siteId);
-            if (var != null)
+            Player player = Desk.GetPlayerBySiteId(data[i].siteId);
+            if (player != null)
             {
-                var.playState.playState = data[i].playState;
-                var.m_Coin0 = data[i].curScore;
+                player.playState.playState = data[i].playState;
+                player.m_Coin0 = data[i].curScore;
             }
             UIUserInfo.Self.updatePlayerCurrentCoin(data[i].playerIndex, data[i].curScore);
             UIChip.Self.SetFinalChip(data[i].playerIndex, data[i].curScore);
@@ -189,7 +189,7 @@ public class GameRun : MonoBehaviour
                     // While bets are still open the server's score does not yet include this
                     // stake, so the stake is taken from the local coin total to match the chips
                     // already shown on the table.
-                    Desk.GetPlayerByPlayerIndex(data[i].playerIndex).m_Coin[Room.currRoomInfo.coinType] -= (long)data[i].bet;
+                    Desk.GetPlayerByPlayerIndex(data[i].playerIndex).m_Coin[Room.currRoomInfo.coinType] -= data[i].bet;
                     // Answers the server once for each seat that has a stake, so the count of
                     // replies follows the number of betting seats in the packet.
                     GameMsg.Self.SendMsg_4_18(data[i].siteId);
@@ -289,7 +289,7 @@ public class GameRun : MonoBehaviour
                     {
                         isMeGetBanker = true;
                     }
-                    print((var != null ? var.Nick : "") + "玩家抢了 " + data[i].getBanker + "倍");
+                    print((player != null ? player.Nick : "") + "玩家抢了 " + data[i].getBanker + "倍");
                     UIGameTips.Self.ShowPlayerTips(data[i].playerIndex, data[i].getBanker);
                 }
             }
@@ -437,14 +437,14 @@ public class GameRun : MonoBehaviour
         {
             UITimeCount.Self.RunClock(timeCount, 0);
         }
-        var temp = Desk.GetAllActivePlayer();
-        for (int i = 0; i < temp.Count; i++)
+        var activePlayers = Desk.GetAllActivePlayer();
+        for (int i = 0; i < activePlayers.Count; i++)
         {
-            print("players[" + i + "].PlayerIndex:" + temp[i].PlayerIndex + " playState:" + temp[i].playState.playState);
+            print("players[" + i + "].PlayerIndex:" + activePlayers[i].PlayerIndex + " playState:" + activePlayers[i].playState.playState);
             // Replays the ready tip for players already marked ready, using opt 20.
-            if (temp[i].playState.playState == UserState.U_STATE_READY)
+            if (activePlayers[i].playState.playState == UserState.U_STATE_READY)
             {
-                G_Ready(temp[i].PlayerIndex, 20);
+                G_Ready(activePlayers[i].PlayerIndex, 20);
             }
         }
     }
