@@ -8,13 +8,13 @@ using UnityEngine;
 public class DeskDefen : MonoBehaviour
 {
     public GameObject cmPrefabs;
-    long[] Allcoin = new long[6];
+    long[] Allcoin = new long[Desk.maxPlayerCount];
     int[] CoinValues = new int[] { 10, 20, 50 };
     string[] CoinNames = new string[] { "cm10", "cm20", "cm50" };
-    Transform[] allXiazPos = new Transform[6];
-    Transform[] allSelfCmPos = new Transform[6];
-    UILabel[] coinLabels = new UILabel[6];
-    Transform[] Alldefen = new Transform[6];
+    Transform[] allXiazPos = new Transform[Desk.maxPlayerCount];
+    Transform[] allSelfCmPos = new Transform[Desk.maxPlayerCount];
+    UILabel[] coinLabels = new UILabel[Desk.maxPlayerCount];
+    Transform[] Alldefen = new Transform[Desk.maxPlayerCount];
 
     static DeskDefen self = null;
     /// <summary>
@@ -35,7 +35,7 @@ public class DeskDefen : MonoBehaviour
         {
             self = this;
         }
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Desk.maxPlayerCount; i++)
         {
             Transform xzpos = transform.FindChild("xzpos");
             allXiazPos[i] = xzpos.FindChild("play" + i);
@@ -51,7 +51,7 @@ public class DeskDefen : MonoBehaviour
             // pool size must stay 5.
             for (int j = 0; j < 5; j++)
             {
-                GameObject curcm = GameObject.Instantiate(cmPrefabs) as GameObject;
+                GameObject curcm = GameObject.Instantiate(cmPrefabs);
                 curcm.transform.parent = allSelfCmPos[i];
                 curcm.transform.localPosition = new Vector3(0f, 0f, 0f);
                 curcm.transform.localScale = new Vector3(2f, 2f, 1f);
@@ -63,7 +63,7 @@ public class DeskDefen : MonoBehaviour
 
     public void Init()
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Desk.maxPlayerCount; i++)
         {
             Alldefen[i].gameObject.SetActive(false);
             Allcoin[i] = 0;

@@ -40,7 +40,7 @@ public class DeskPai : MonoBehaviour {
         }
         for (byte i = 0; i < deskpainum; i++)
         {
-            GameObject mypai = GameObject.Instantiate(prepai) as GameObject;
+            GameObject mypai = GameObject.Instantiate(prepai);
             mypai.transform.parent = center;
             mypai.transform.localRotation = Quaternion.identity;
             // Cards are stacked Y_pyi apart so they sit as a pile and do not overlap at the same
