@@ -7,7 +7,7 @@ public class Handpai : PaiArr
     /// One list per seat, index 0 being the local player; every loop here assumes all six lists
     /// exist and are filled.
     /// </summary>
-    public List<Pk>[] Allplaypai = new List<Pk>[6];
+    public List<Pk>[] Allplaypai = new List<Pk>[Deskplaynum];
     public Transform[] sspos;//摊牌位置
     public GameObject myhandpaipre;
     public GameObject deskpai;
@@ -15,8 +15,8 @@ public class Handpai : PaiArr
     
 
 	 
-    private Vector3[] PaiPos = new Vector3[5];//保存牌的位置
-    private byte[] playpaiindex = new byte[6];
+    private Vector3[] PaiPos = new Vector3[Handpainum];//保存牌的位置
+    private byte[] playpaiindex = new byte[Deskplaynum];
 
     /// <summary>
     /// Set by the first Start only; later instances leave Self pointing at the first.
@@ -68,7 +68,7 @@ public class Handpai : PaiArr
 
     public void Hide()
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Deskplaynum; i++)
         {
             HidePlayPai((byte)i);
         }
@@ -85,8 +85,6 @@ public class Handpai : PaiArr
         PaiArr.Y_pyi = 0.01f;
         PaiArr.Z_pyi = 0.3f;
         int count = MyHandPai.Count;
-        float upy = 0;
-        float leftx = 0;
         int center = count / 2;//获取中间值，可能不是整数
         if (count % 2 == 0)
         {
@@ -110,7 +108,7 @@ public class Handpai : PaiArr
         {
             // Uses the local hand's count for all six seats, so every seat needs at least as many
             // cards as MyHandPai.
-            for (int j = 0; j < 6; j++)
+            for (int j = 0; j < Deskplaynum; j++)
             {
                 Allplaypai[j][i].transform.localPosition = PaiPos[i];
             }
@@ -118,11 +116,11 @@ public class Handpai : PaiArr
         }
     }
 
-    public void Endplayevent(bool torf)
+    public void Endplayevent(bool eventable)
     {
         foreach (Pk pk in MyHandPai)
         {
-            pk.eventable = torf;
+            pk.eventable = eventable;
         }
     }
 
@@ -143,11 +141,10 @@ public class Handpai : PaiArr
     {
         Endplayevent(false);
         // Input is disabled before values change so clicks cannot land on half-updated cards.
-        playpaiindex = new byte[6];
-        int myhandpaicount = myhandpai.Count;
+        playpaiindex = new byte[Deskplaynum];
         // Driven by the input count; more values than cards in MyHandPai throws, fewer leaves the
         // rest unchanged.
-        for (int i = 0; i < myhandpaicount ; i++)
+        for (int i = 0; i < myhandpai.Count; i++)
         {
            
             MyHandPai[i].RealVal = myhandpai[i];
@@ -216,8 +213,6 @@ public class Handpai : PaiArr
         PaiArr.Y_pyi = 0.01f;
         PaiArr.Z_pyi = 0.3f;
         int count = MyHandPai.Count;
-        float upy = 0;
-        float leftx = 0;
         int center = count / 2;//获取中间值，可能不是整数
         OrderPai();
         if (count % 2 == 0)
