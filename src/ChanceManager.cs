@@ -163,16 +163,16 @@ public class ChanceManager : MonoBehaviour
     /// </summary>
     int getPaiChanceNum(ChancePk[] allPai)
     {
-        int chanceNum = 4;
+        int unseenNum = 4;
         ChancePk finalPk = allPai[4];
         for (int i = 0; i < 4; i++)
         {
             if (allPai[i].OutPaival == finalPk.OutPaival)
             {
-                chanceNum--;
+                unseenNum--;
             }
         }
-        return chanceNum;
+        return unseenNum;
     }
     /// <summary>
     /// Special hands are checked before the ordinary bull search and take priority over it.
@@ -212,8 +212,7 @@ public class ChanceManager : MonoBehaviour
                             }
                             //如果剩下的两张加起来是10的倍数那就是牛牛
                             byte lastVal = (byte)(lastLeftSum % 10);
-                            resultpt = baseType(lastVal);
-                            return resultpt;
+                            return baseType(lastVal);
                         }
                     }
                 }
@@ -231,10 +230,10 @@ public class ChanceManager : MonoBehaviour
         byte lowpaisum = 0;
         byte lowpainum = 0;
         // Indexed by OutPaival, which can reach 17, so the array needs 18 slots.
-        byte[] PointLigne = new byte[18];
+        byte[] valueCount = new byte[18];
         foreach (ChancePk pk in tmppai)
         {
-            PointLigne[pk.OutPaival]++;
+            valueCount[pk.OutPaival]++;
             if (pk.OutPaival <= 5)
             {
                 lowpainum++;
@@ -244,36 +243,32 @@ public class ChanceManager : MonoBehaviour
         // All five cards are 5 or below and their total is at most 10.
         if (lowpainum == 5 && lowpaisum <= 10)
         {
-            pt = Paitype.FIVENIU;
-            return pt;
+            return Paitype.FIVENIU;
         }
         for (byte paival = 0; paival <= 13; paival++)
         {
-            if (PointLigne[paival] == 4)
+            if (valueCount[paival] == 4)
             {
-                pt = Paitype.BOOMNIU;
-                return pt;
+                return Paitype.BOOMNIU;
             }
         }
         int count = 0;
         for (byte i = 10; i <= 13; i++)
         {
-            if (PointLigne[i] > 0)
+            if (valueCount[i] > 0)
             {
-                count = count + PointLigne[i];
+                count = count + valueCount[i];
             }
         }
         // All five cards are between 10 and 13. If any is a 10 the hand ranks YINNIU, otherwise
         // JINNIU.
         if (count == 5)
         {
-            if (PointLigne[10] > 0)
+            if (valueCount[10] > 0)
             {
-                pt = Paitype.YINNIU;
-                return pt;
+                return Paitype.YINNIU;
             }
-            pt = Paitype.JINNIU;
-            return pt;
+            return Paitype.JINNIU;
         }
         return pt;
     }
@@ -345,7 +340,7 @@ public class ChancePk
             {
                 if ((byte)(this.realVal & 31) == 1)
                 {
-                    return (byte)14;
+                    return 14;
                 }
                 else
                 {
@@ -364,12 +359,12 @@ public class ChancePk
         {
             if ((byte)(this.realVal & 31) == 14)
             {
-                return (byte)1;
+                return 1;
             }
             else
                 if ((byte)(this.realVal & 31) == 15)
                 {
-                    return (byte)2;
+                    return 2;
                 }
                 else
                     if ((byte)(this.realVal & 31) == 16)
@@ -397,19 +392,19 @@ public class ChancePk
         {
             if ((byte)(this.realVal & 31) == 14)
             {
-                return (byte)1;
+                return 1;
             }
             else
             {
                 if ((byte)(this.realVal & 31) == 15)
                 {
-                    return (byte)2;
+                    return 2;
                 }
                 else
                 {
                     if ((byte)(this.realVal & 31) == 16 || (this.realVal & 31) == 17 || (this.realVal & 31) == 11 || (this.realVal & 31) == 12 || (this.realVal & 31) == 13)
                     {
-                        return (byte)10;
+                        return 10;
                     }
                     else
                     {
