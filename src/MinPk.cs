@@ -51,9 +51,7 @@ public class MinPk : MonoBehaviour
 
     private void GetpaiValRes(int val)
     {
-        byte poke =0;
         byte huase = Huase;
-        byte dianshu = Paival;
         tmp_xhua.enabled = true;
         string spname=string.Empty;
         bool red = true;

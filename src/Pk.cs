@@ -271,8 +271,8 @@ public class Pk : MonoBehaviour {
 	/// Selected cards are raised; only NONE lowers them again, since IsSelect(false) checks
 	/// paicheck.
 	/// </summary>
-	private void IsCheckPai(PaiChecktype timcheck) {
-		switch (timcheck) {
+	private void IsCheckPai(PaiChecktype checkType) {
+		switch (checkType) {
 		case PaiChecktype.NONE:
 			IsSelect = false;
 			Color = true;
@@ -346,9 +346,9 @@ public class Pk : MonoBehaviour {
 
 	public string GetReadableValue()
 	{
-		byte nuiV = Huase;
+		byte huase = Huase;
 		byte nNum = Paival;
-		string nHsName = nuiV == 1 ? "方片" : nuiV == 2 ? "梅花" : nuiV == 4 ? "红桃" : nuiV == 8 ? "黑桃" : "错误"+nuiV;
+		string nHsName = huase == 1 ? "方片" : huase == 2 ? "梅花" : huase == 4 ? "红桃" : huase == 8 ? "黑桃" : "错误"+huase;
 		// A value of 14 reads as "A" through the modulo.
 		nHsName += nNum == 11 ? "J" : nNum == 12 ? "Q" : nNum == 13 ? "K" : nNum%13 == 1 ? "A" : nNum.ToString();
 		return nHsName;
@@ -369,11 +369,10 @@ public class Pk : MonoBehaviour {
 		
 		float bTime = Time.time;
 		Vector3 fpos = transform.position;
-		Vector3 tpos = toPos;
 		while(val<time){
 			val = Time.time - bTime;
 			smoothval = val/time;
-			transform.position = Vector3.Lerp(fpos,tpos,smoothval);
+			transform.position = Vector3.Lerp(fpos,toPos,smoothval);
 			yield return 2;
 		}
 	}

@@ -43,37 +43,37 @@ public class PkBig : MonoBehaviour
 	
 	public void SetPoker(byte value,byte huase)
 	{
-        string fKuai;
-		string hUa;
+        string faceName;
+		string huaName;
         if (huase == 1)
         {
-			fKuai = "fangkuai" + value;
-			hUa = "icon_fang";
+			faceName = "fangkuai" + value;
+			huaName = "icon_fang";
 		}else if(huase == 2){
-			fKuai = "meihua" + value;
-			hUa = "icon_mei";
+			faceName = "meihua" + value;
+			huaName = "icon_mei";
 		}else if(huase == 4){
-			fKuai = "hongtao" + value;
-			hUa = "icon_hong";
+			faceName = "hongtao" + value;
+			huaName = "icon_hong";
 		}else if(huase == 8){
-			fKuai = "heitao" + value;
-			hUa = "icon_hei";
+			faceName = "heitao" + value;
+			huaName = "icon_hei";
 		}else{
             Debug.LogError("PokerBig SetPoker 错误的花色 huase:" + huase);
 			return;
 		}
 		// Loads from Resources; an unknown value gives a null texture and shows nothing.
-		texFore.mainTexture = Resources.Load<Texture2D>("RubPokerFace/" + fKuai);
+		texFore.mainTexture = Resources.Load<Texture2D>("RubPokerFace/" + faceName);
 		for (int i = 0; i<spValue.Length; i++)
 		{
 			spValue[i].spriteName = "num_" + value.ToString();
 			// Suits 1 and 4 are drawn red, 2 and 8 black.
-			if(hUa == "icon_hong"||hUa == "icon_fang"){
+			if(huaName == "icon_hong"||huaName == "icon_fang"){
 				spValue[i].color = red;
 			}else{
 				spValue[i].color = black;
 			}
-			spHua[i].spriteName = hUa;
+			spHua[i].spriteName = huaName;
 		}
 	}
 
