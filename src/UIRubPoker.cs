@@ -158,7 +158,7 @@ public class UIRubPoker : MonoBehaviour
         btnNextOne.SetActive(false);
         pkbig.SetCornerAlpha(false);
         StartCoroutine(BackFromRub());
-        MessageLogic.ActionLater(1f, hz);
+        MessageLogic.ActionLater(1f, RubNextOne);
     }
     IEnumerator Rub(byte index)
     {
@@ -213,7 +213,7 @@ public class UIRubPoker : MonoBehaviour
         iTween.rotateTo(pokers[curRubIndex].gameObject, 1, 0, tfPokerTopPosition[curRubIndex].localEulerAngles);
         iTween.scaleTo(pokers[curRubIndex].gameObject, 1, 0, tfPokerTopPosition[curRubIndex].localScale);
         yield return new WaitForSeconds(1);
-        // curRubIndex only ranges 0 to 4 here; hz raises it to 5 only after this check has run.
+        // curRubIndex only ranges 0 to 4 here; RubNextOne raises it to 5 only after this check has run.
         if (curRubIndex == 5)
         {
             StartCoroutine(RubEnd());
@@ -260,7 +260,7 @@ public class UIRubPoker : MonoBehaviour
     /// <summary>
     /// Advances to the next card; at 5 Rub exits at once.
     /// </summary>
-    void hz()
+    void RubNextOne()
     {
         StartCoroutine(Rub(++curRubIndex));
     }

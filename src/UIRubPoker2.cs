@@ -12,9 +12,9 @@ public class UIRubPoker2 : MonoBehaviour
     /// Every per-card array below relies on exactly five cards.
     /// </summary>
     const byte pokerNum = 5;
-    Transform[] tfPoker = new Transform[5];
-    Transform[] tfWaitPos = new Transform[5];
-    Transform[] tfEndPos = new Transform[5];
+    Transform[] tfPoker = new Transform[pokerNum];
+    Transform[] tfWaitPos = new Transform[pokerNum];
+    Transform[] tfEndPos = new Transform[pokerNum];
     PkBig[] pkPoker = new PkBig[pokerNum];
     Collider2D[] colliderCorner = new Collider2D[pokerNum];
     Collider2D[] colliderFace = new Collider2D[pokerNum];
@@ -69,7 +69,7 @@ public class UIRubPoker2 : MonoBehaviour
         gameObject.SetActive(true);
         // With Playtype 3 the opening cards are already shown, so the stack starts at the end
         // layout instead of the waiting one.
-        byte pokerIndex = (byte)(Desk.Playtype == 3 ? 5 : 0);
+        byte pokerIndex = (byte)(Desk.Playtype == (int)DeskType.SHAI_ZI_NIU_NIU ? 5 : 0);
         StartCoroutine(StartRub(pokerIndex));
     }
     public void Hide()
@@ -129,7 +129,6 @@ public class UIRubPoker2 : MonoBehaviour
     }
     void OnDragStart(GameObject go)
     {
-        Vector2 vStartPos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
         isDragStart = true;
         vDragStartPos = Input.mousePosition.ToV2();
     }
@@ -228,8 +227,7 @@ public class UIRubPoker2 : MonoBehaviour
         for (; i < pokerNum; i++)
         {
             iTween.moveTo(tfPoker[i].gameObject, time, 0, tfWaitPos[i].localPosition);
-            Vector3 v = tfWaitPos[i].localEulerAngles;
-            iTween.rotateTo(tfPoker[i].gameObject, time, 0, v);
+            iTween.rotateTo(tfPoker[i].gameObject, time, 0, tfWaitPos[i].localEulerAngles);
         }
     }
     /// <summary>
