@@ -116,20 +116,20 @@ public class DeskDefen : MonoBehaviour
     /// </summary>
     public void showCheckOutCoinAni(byte playindex, long wincoin)
     {   
-        string str = "-";
+        string sign = "-";
         coinLabels[playindex].color = Color.red;
         if (wincoin > 0)
         {
-            str = "+";
+            sign = "+";
             coinLabels[playindex].color = Color.green;
         }
-        // Only the magnitude is counted up; the sign comes from str and the colour. A value of 0
+        // Only the magnitude is counted up; the sign comes from the sign text and the colour. A value of 0
         // shows as "-" in red.
         if (wincoin < 0)
         {
             wincoin = -wincoin;
         }
-        Playcoin(coinLabels[playindex], 0, wincoin, str, 1, 1);
+        Playcoin(coinLabels[playindex], 0, wincoin, sign, 1, 1);
     }
     /// <summary>
     /// 控制金币的移动飞行
@@ -196,10 +196,10 @@ public class DeskDefen : MonoBehaviour
     /// <summary>
     /// 播放倒计时的动画，筹码输赢范围
     /// </summary>
-    public void Playcoin(UILabel label, long num1, long num2, string Bstr, float time, byte iswin)
+    public void Playcoin(UILabel label, long beginNum, long endNum, string Bstr, float time, byte iswin)
     {
         label.gameObject.SetActive(true);
-        StartCoroutine(numberAni(label, num1, num2, Bstr, time, iswin));
+        StartCoroutine(numberAni(label, beginNum, endNum, Bstr, time, iswin));
     }
 
     /// <summary>
