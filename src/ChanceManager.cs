@@ -224,14 +224,14 @@ public class ChanceManager : MonoBehaviour
     /// <summary>
     /// Checked in order: five small cards, then four of a kind, then all face cards.
     /// </summary>
-    Paitype CheckSpecialType(ChancePk[] tmppai)
+    Paitype CheckSpecialType(ChancePk[] handpai)
     {
         Paitype pt = Paitype.NONE;
         byte lowpaisum = 0;
         byte lowpainum = 0;
         // Indexed by OutPaival, which can reach 17, so the array needs 18 slots.
         byte[] valueCount = new byte[18];
-        foreach (ChancePk pk in tmppai)
+        foreach (ChancePk pk in handpai)
         {
             valueCount[pk.OutPaival]++;
             if (pk.OutPaival <= 5)
