@@ -785,8 +785,7 @@ public class GameRun : MonoBehaviour
                 UIGameTips.Self.HideCenterTip();
             }
             Desk.DeskState = DeskState.D_STATE_GAMEOVER;
-            List<Player> lsPlayer = Desk.GetAllInGamePlayer();
-            foreach (Player player in lsPlayer)
+            foreach (Player player in Desk.GetAllInGamePlayer())
             {
                 player.playState.playState = UserState.U_STATE_OVER;
             }
