@@ -51,8 +51,8 @@ public class UIDismiss : MonoBehaviour
 	private float endTime;
 	private float _leftTime;
 	
-	DismissPlayer[] players = new DismissPlayer[6];
-	private GameObject[] objPlayers = new GameObject[6];
+	DismissPlayer[] players = new DismissPlayer[Desk.maxPlayerCount];
+	private GameObject[] objPlayers = new GameObject[Desk.maxPlayerCount];
 	/// <summary>
 	/// True means no countdown is running; InitLight clears it to start one, a disagree vote sets
 	/// it, and Update does nothing while it is set.

@@ -20,23 +20,23 @@ public class UIPoker : MonoBehaviour
 		}
 
 		//存放桌面所有玩家的牌值,0-玩家名称，1-0-4表示的具体的牌值
-		private List<Pk>[] allPokerValue = new List<Pk>[6];
+		private List<Pk>[] allPokerValue = new List<Pk>[Desk.maxPlayerCount];
 
 		//存放桌面玩家的牌型
-		private byte[] allPokerPattern = new byte[6];
+		private byte[] allPokerPattern = new byte[Desk.maxPlayerCount];
 
 		//存储每个玩家位置的位置
-		private List<Vector3>[] allPokerPos = new List<Vector3>[6];
+		private List<Vector3>[] allPokerPos = new List<Vector3>[Desk.maxPlayerCount];
 
-		private List<Vector3>[] sendPokerPos = new List<Vector3>[6];
+		private List<Vector3>[] sendPokerPos = new List<Vector3>[Desk.maxPlayerCount];
 
 		public GameObject objPokerForClone;
 	
-		private UIPatternType[] spPattern = new UIPatternType[6];
+		private UIPatternType[] spPattern = new UIPatternType[Desk.maxPlayerCount];
 
 		private byte sendPokerIndex;
 
-		private Transform[] tfPlayer = new Transform[6];
+		private Transform[] tfPlayer = new Transform[Desk.maxPlayerCount];
 	
 		private BetterList<GameObject> objPokerForFly = new BetterList<GameObject> ();
 
@@ -59,11 +59,11 @@ public class UIPoker : MonoBehaviour
 				if (Self == null) {
 						Self = this;
 						//取得每个玩家面板位置
-						for (int i = 0; i < 6; i++) {
+						for (int i = 0; i < Desk.maxPlayerCount; i++) {
 								tfPlayer [i] = transform.Find ("Player" + i);
 						}
 			
-						for (int i = 0; i < 6; i++) {
+						for (int i = 0; i < Desk.maxPlayerCount; i++) {
 								allPokerValue [i] = new List<Pk> ();
 								allPokerPos [i] = new List<Vector3> ();
 								sendPokerPos [i] = new List<Vector3> ();
@@ -95,7 +95,7 @@ public class UIPoker : MonoBehaviour
 		{
 				myPokerValue.Clear ();
 				sendPokerIndex = 0;
-				for (int i = 0; i < 6; i++) {
+				for (int i = 0; i < Desk.maxPlayerCount; i++) {
 						//存储每个玩家的牌型
 						spPattern [i].gameObject.SetActive (false);
 						//存储每个玩家的牌的脚本
@@ -120,7 +120,7 @@ public class UIPoker : MonoBehaviour
 				// Waits one frame before collecting the card components; seat 0 shows faces, all
 				// other seats show backs.
 				yield return null;
-				for (int i = 0; i < 6; i++) {
+				for (int i = 0; i < Desk.maxPlayerCount; i++) {
 						for (byte j = 0; j < 5; j++) {
 								GameObject deskPai = tfPlayer [i].Find ("Poker/Poker" + j).gameObject;
 								bool showBack = true;
@@ -323,7 +323,7 @@ public class UIPoker : MonoBehaviour
 			
 				}
 		else {
-						for (int i = 0; i < 6; i++) {
+						for (int i = 0; i < Desk.maxPlayerCount; i++) {
 								List<Pk> lsPk = allPokerValue [i];	
 								List<Vector3> lsPokPos = allPokerPos [i];
 				 
