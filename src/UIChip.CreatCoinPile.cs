@@ -34,7 +34,7 @@ public partial class UIChip
                 }
                 else
                 {
-                    obj = Instantiate(chipForClone) as GameObject;
+                    obj = Instantiate(chipForClone);
                 }
 
                 obj.transform.parent = tfCloneParent;

@@ -112,7 +112,7 @@ public partial class UIChip : MonoBehaviour {
             // sprites. CheckCloneNum trims the pools back to these same counts.
             for (int i = 0; i < 10; i++)
             {
-                GameObject obj = Instantiate(chipForClone) as GameObject;
+                GameObject obj = Instantiate(chipForClone);
                 obj.transform.parent = tfCloneParent;
                 obj.transform.localScale = Vector2.one;
 
@@ -121,7 +121,7 @@ public partial class UIChip : MonoBehaviour {
 
             for (int i = 0; i < 20; i++)
             {
-                GameObject obj = Instantiate(chipForClone) as GameObject;
+                GameObject obj = Instantiate(chipForClone);
                 obj.transform.parent = tfCloneParent;
                 obj.transform.localScale = Vector2.one;
 
@@ -130,7 +130,7 @@ public partial class UIChip : MonoBehaviour {
 
             for (int i = 0; i < 100; i++)
             {
-                GameObject obj = Instantiate(goldForClone) as GameObject;
+                GameObject obj = Instantiate(goldForClone);
                 obj.transform.parent = tfCloneParent;
                 obj.transform.localScale = Vector2.one;
 
@@ -453,7 +453,7 @@ public partial class UIChip : MonoBehaviour {
             }
             else
             {
-                obj = Instantiate(chipForClone) as GameObject;
+                obj = Instantiate(chipForClone);
             }
             chipsFlying.Add(obj);
             UISprite sp = obj.GetComponent<UISprite>();
@@ -719,7 +719,7 @@ public partial class UIChip : MonoBehaviour {
             }
             else
             {
-                sp = (Instantiate(goldForClone) as GameObject).GetComponent<UISprite>();
+                sp = Instantiate(goldForClone).GetComponent<UISprite>();
             }
             sp.gameObject.SetActive(true);
             goldsFlying.Add(sp);
@@ -762,7 +762,7 @@ public partial class UIChip : MonoBehaviour {
             }
             else
             {
-                sp = (Instantiate(goldForClone) as GameObject).GetComponent<UISprite>();
+                sp = Instantiate(goldForClone).GetComponent<UISprite>();
             }
             sp.gameObject.SetActive(true);
             goldsFlying.Add(sp);

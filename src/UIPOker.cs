@@ -215,7 +215,7 @@ public class UIPoker : MonoBehaviour
 						if (objPokerForFly.size > 0) {
 								flyGo = objPokerForFly.Pop ();
 						} else {
-								flyGo = Instantiate (objPokerForClone) as GameObject;
+								flyGo = Instantiate (objPokerForClone);
 						}
 						flyGo.transform.parent = transform;
 						flyGo.transform.localScale = Vector3.one * 0.72f * 0.75f;
