@@ -197,7 +197,7 @@ public class UIPoker : MonoBehaviour
 				GameMsg.Self.SendMsg_4_22 ();
 		}
 
-		private IEnumerator listFaPaiAni (List<byte> siteIds, float moveTime, int pokerNum, int j)
+		private IEnumerator listFaPaiAni (List<byte> siteIds, float moveTime, int pokerNum, int siteOrder)
 		{
 				//从当前的pokerIndex开始，到发牌结束，都依次执行下面的过程
 				for (int k = sendPokerIndex; k < sendPokerIndex+pokerNum; k++) {
@@ -206,9 +206,9 @@ public class UIPoker : MonoBehaviour
 						if (k > 5) {
 								k = 5;
 						}
-						// Every flight in this coroutine goes to the seat at position j of the
+						// Every flight in this coroutine goes to the seat at position siteOrder of the
 						// reordered list, so each call deals all pokerNum cards to one seat.
-						byte playerIndex = siteIds [j];
+						byte playerIndex = siteIds [siteOrder];
 
 						GameObject flyGo;
 						//重用超出屏幕的飞行纸牌
@@ -234,7 +234,7 @@ public class UIPoker : MonoBehaviour
 
 
 						//每一个paipos 都添加一个动画
-						StartCoroutine (OnSendPokerFinish (siteIds, moveTime, flyGo, j, k));
+						StartCoroutine (OnSendPokerFinish (siteIds, moveTime, flyGo, siteOrder, k));
 						SoundHelper.Self.PlayOneShot("fapai",SoundType.uiSound);
 						yield return new WaitForSeconds(0);
 				}
@@ -268,18 +268,18 @@ public class UIPoker : MonoBehaviour
 		/// Waits the flight time before revealing the target seat card, so the table card appears
 		/// when the flying copy lands.
 		/// </summary>
-		IEnumerator OnSendPokerFinish (List<byte> siteIds, float time, GameObject poker, int i, int j)
+		IEnumerator OnSendPokerFinish (List<byte> siteIds, float time, GameObject poker, int siteOrder, int pokerIndex)
 		{
 				yield return new WaitForSeconds(time);
 				Debug.Log("显示牌");
             
-				allPokerValue [siteIds [i]] [j].Visible = true;
+				allPokerValue [siteIds [siteOrder]] [pokerIndex].Visible = true;
             
 				// Own cards below openNumWhileSendPoker flip face up on landing unless
 				// GameRun.Self.isLook is set.
-				if (siteIds [i] == 0 && !GameRun.Self.isLook && j < UIGlobal.openNumWhileSendPoker)//看牌逻辑
+				if (siteIds [siteOrder] == 0 && !GameRun.Self.isLook && pokerIndex < UIGlobal.openNumWhileSendPoker)//看牌逻辑
 				{
-						allPokerValue [0] [j].fanPaiAni();
+						allPokerValue [0] [pokerIndex].fanPaiAni();
 
 				}
 				
@@ -749,14 +749,14 @@ public class UIPoker : MonoBehaviour
 						OrderSpecialType (autoPai.chupailist, _spetype);
 						return autoPai;
 				}
-				int _sum = (int)handpai.Count;
+				int _count = handpai.Count;
 				// Tries every three-card combination of the hand in index order (ten for five
 				// cards) and stops at the first whose SpePaival sum is a nonzero multiple of ten;
 				// later combinations are never tried, so the split kept is the first found, not a
 				// ranked best.
-				for (int i = 0; i < _sum - 2; i++) {
-						for (int j = i + 1; j < _sum - 1; j++) {
-								for (int k = j + 1; k < _sum; k++) {
+				for (int i = 0; i < _count - 2; i++) {
+						for (int j = i + 1; j < _count - 1; j++) {
+								for (int k = j + 1; k < _count; k++) {
 										int _3sum = handpai [i].SpePaival + handpai [j].SpePaival + handpai [k].SpePaival;
 										List<Pk> _newlist = new List<Pk> ();
 										List<Pk> _chulist = new List<Pk> ();
@@ -942,16 +942,16 @@ public class UIPoker : MonoBehaviour
 
 
 		
-				ShowPokerData data1 = new ShowPokerData ();
+				ShowPokerData bankerData = new ShowPokerData ();
 
-				data1.pattern = allPokerPattern [GameRun.Self.bankerIndex];
+				bankerData.pattern = allPokerPattern [GameRun.Self.bankerIndex];
 		
-				data1.pk = allPokerValue [GameRun.Self.bankerIndex];
+				bankerData.pk = allPokerValue [GameRun.Self.bankerIndex];
 		
 		
-				data1.playerIndex = GameRun.Self.bankerIndex;
+				bankerData.playerIndex = GameRun.Self.bankerIndex;
 
-				GameRun.Self.lsShowPokerSort.Insert (0, data1);
+				GameRun.Self.lsShowPokerSort.Insert (0, bankerData);
 				// The result goes into GameRun.Self.lsShowPokerSort; that list is only appended to
 				// here, so repeated calls add duplicate entries unless it is emptied elsewhere
 				// first.
