@@ -100,7 +100,6 @@ public class UIPoker : MonoBehaviour
 						spPattern [i].gameObject.SetActive (false);
 						//存储每个玩家的牌的脚本
 						List<Pk> lsUiPk = allPokerValue [i];
-						List<Vector3> lsPokerPosEach = allPokerPos [i];
 						for (int j = 0; j < lsUiPk.Count; j++) {
 								Pk item = lsUiPk [j];
 								item.Init ();
@@ -308,7 +307,6 @@ public class UIPoker : MonoBehaviour
 		{
 				if (playerIndex != 255) {		
 						List<Pk> lsPk = allPokerValue [playerIndex];	
-						List<Vector3> lsPokPos = allPokerPos [playerIndex];
 			
 				 
 						for (int i = 0; i < lsPk.Count; i++) {
@@ -325,7 +323,6 @@ public class UIPoker : MonoBehaviour
 		else {
 						for (int i = 0; i < Desk.maxPlayerCount; i++) {
 								List<Pk> lsPk = allPokerValue [i];	
-								List<Vector3> lsPokPos = allPokerPos [i];
 				 
 								for (int j = 0; j < lsPk.Count; j++) {
 										int pokerDistance = i == 0 ? selfPokerDistance : othersPokerDistance;	
@@ -806,7 +803,6 @@ public class UIPoker : MonoBehaviour
 		//判断是否是 意牛，金牛，五小
 		private Paitype CheckSpecialType (List<Pk> tmppai)
 		{
-				Paitype _tmptype = Paitype.NONE;
 		
 				byte _pmaxsum = 0;
 				byte _psmallnum = 0;
@@ -823,15 +819,13 @@ public class UIPoker : MonoBehaviour
 		
 				//判断五小牛
 				if (_psmallnum == 5 && _pmaxsum <= 10) {
-						_tmptype = Paitype.FIVENIU;
-						return _tmptype;
+						return Paitype.FIVENIU;
 				}
 		
 				//判断炸弹
 				for (byte i = 0; i <= 13; i++) {
 						if (_listanum [i] == 4) {
-								_tmptype = Paitype.BOOMNIU;
-								return _tmptype;
+								return Paitype.BOOMNIU;
 						}
 				}	
 		
@@ -846,15 +840,13 @@ public class UIPoker : MonoBehaviour
 				// JINNIU.
 				if (_jqkcount == 5) {
 						if (_listanum [10] > 0) {
-								_tmptype = Paitype.YINNIU;
-								return _tmptype;
+								return Paitype.YINNIU;
 						} else {
-								_tmptype = Paitype.JINNIU;
-								return _tmptype;
+								return Paitype.JINNIU;
 						}
 				}
 
-				return _tmptype;
+				return Paitype.NONE;
 		}
     
 		private void OrderSpecialType (List<Pk> specpai, Paitype tmptype)
