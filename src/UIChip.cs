@@ -225,7 +225,7 @@ public partial class UIChip : MonoBehaviour {
         {
             lbWinLose[chipIndex].gameObject.SetActive(true);
         }
-        Action a = () =>
+        Action onFlyEnd = () =>
         {
             if (callback != null)
             {
@@ -236,7 +236,7 @@ public partial class UIChip : MonoBehaviour {
         lbBet[chipIndex].text = string.Empty;
         tfBetPosition[chipIndex].gameObject.SetActive(false);
         RecycleCoins(chipIndex);
-        StartFlyAnimation(tfBetPosition[chipIndex].localPosition - new Vector3(38.6f, 0), tfPlayerPosition[playerIndex].localPosition, chipsToFly, a, GetBlackCoinNum(chipsToFly), GetCoinNum(chipsToFly, ref allBetCoin[chipIndex]), allBetCoin[chipIndex]);
+        StartFlyAnimation(tfBetPosition[chipIndex].localPosition - new Vector3(38.6f, 0), tfPlayerPosition[playerIndex].localPosition, chipsToFly, onFlyEnd, GetBlackCoinNum(chipsToFly), GetCoinNum(chipsToFly, ref allBetCoin[chipIndex]), allBetCoin[chipIndex]);
         if (chipIndex == playerIndex)
         {
             print(allBet[chipIndex]);
@@ -292,7 +292,7 @@ public partial class UIChip : MonoBehaviour {
                 bgWin.spriteName = "bg_num_-";
             }
         }
-        Action a = () =>
+        Action onFlyEnd = () =>
         {
             if (callback != null)
             {
@@ -375,8 +375,7 @@ public partial class UIChip : MonoBehaviour {
             {
                 _rollTime *= 2;
             }
-            byte tempIndex = winnersIndex[i];
-            StartCoroutine(flyWinChips(lbMoney, tempIndex, bankerIndex, isBankerFly, delayTime, _rollTime));
+            StartCoroutine(flyWinChips(lbMoney, winnersIndex[i], bankerIndex, isBankerFly, delayTime, _rollTime));
         }
         if (bankerIndex < Desk.maxPlayerCount)
         {
@@ -389,11 +388,11 @@ public partial class UIChip : MonoBehaviour {
         // Otherwise the callback waits for both rounds.
         if (losersIndex.Count == 1 && losersIndex[0] == bankerIndex || winnersIndex.Count == 1 && winnersIndex[0] == bankerIndex)
         {
-            MessageLogic.ActionLater(totalTime, a);
+            MessageLogic.ActionLater(totalTime, onFlyEnd);
         }
         else
         {
-            MessageLogic.ActionLater(totalTime * 2, a);
+            MessageLogic.ActionLater(totalTime * 2, onFlyEnd);
         }
     }
 
@@ -401,7 +400,7 @@ public partial class UIChip : MonoBehaviour {
     /// This waits out the losers' round, totalTime, unless the banker alone lost. Then it flies
     /// gold from banker to winner and rolls the winner's balance after delayTime.
     /// </summary>
-    IEnumerator flyWinChips(UILabel lb,byte tempIndex,byte bankerIndex,bool isOnlyBankerLose,float delayTime,float rollTime)
+    IEnumerator flyWinChips(UILabel lb,byte winnerIndex,byte bankerIndex,bool isOnlyBankerLose,float delayTime,float rollTime)
     {
         if (!isOnlyBankerLose)
         {
@@ -411,9 +410,9 @@ public partial class UIChip : MonoBehaviour {
         // The starting value is read only after the wait, so any roll that ran during it is
         // already included.
         long originMoney = (long)(float.Parse(lb.text));
-        StartCoroutine(FlyGoldByLine(bankerIndex, tempIndex, null));
-        StartCoroutine(UIUserInfo.Self.ShowUserAni(tempIndex));
-        StartCoroutine(NumberRolling(lb, originMoney, finalChip[tempIndex], null, rollTime, delayTime));
+        StartCoroutine(FlyGoldByLine(bankerIndex, winnerIndex, null));
+        StartCoroutine(UIUserInfo.Self.ShowUserAni(winnerIndex));
+        StartCoroutine(NumberRolling(lb, originMoney, finalChip[winnerIndex], null, rollTime, delayTime));
     }
 
     //筹码飞行
@@ -590,16 +589,16 @@ public partial class UIChip : MonoBehaviour {
             yield break;
         }
         long delta = to - from;
-        float rollTime = 0.05f;
+        float tickTime = 0.05f;
         // This is the step per 0.05 s tick. For 100 to 200 over 0.5 s there are 10 ticks of 10.
         // Integer division can leave a remainder, which the final assignment below covers.
-        long _delta = (long)(delta / (time / rollTime));
+        long _delta = (long)(delta / (time / tickTime));
         float _time = 0;
         while (_time < time)
         {
-            yield return new WaitForSeconds(rollTime);
+            yield return new WaitForSeconds(tickTime);
             label.text = Utility.ToDecimal(from += _delta);
-            _time += rollTime;
+            _time += tickTime;
         }
         // This always ends on the exact target, whatever rounding happened in the steps.
         label.text = Utility.ToDecimal(to);
@@ -805,13 +804,12 @@ public partial class UIChip : MonoBehaviour {
     IEnumerator SlerpMove(GameObject sp, Vector2 from, Vector2 to, Vector2 center, float _flyTime)
     {
         float tm = 0;
-        float totalTime = _flyTime;
-        while (tm < totalTime)
+        while (tm < _flyTime)
         {
             tm += Time.deltaTime;
             // The motion is a spherical interpolation around the pivot, which curves the path into
             // an arc.
-            sp.transform.localPosition = Vector3.Slerp(from - center, to - center, tm / totalTime) + (Vector3)center;
+            sp.transform.localPosition = Vector3.Slerp(from - center, to - center, tm / _flyTime) + (Vector3)center;
             yield return null;
         }
     }
