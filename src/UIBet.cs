@@ -22,7 +22,7 @@ public class UIBet : MonoBehaviour
 	private long maxBet;
 	private int totalSteps;
 	private long[] keepcoin = new long[4];
-	private UILabel[] coinValue = new UILabel[4];
+	private UILabel[] lbCoinValue = new UILabel[4];
 
 	private Vector3 vBet0Left = new Vector3(-150f,0,0);
 	private Vector3 vBet0Center = new Vector3(-75f,0,0);
@@ -38,7 +38,7 @@ public class UIBet : MonoBehaviour
 			for(int i = 0; i < btnBet.Length; i ++)
 			{
 				btnBet[i] = transform.Find("BtnBet"+i).gameObject;
-				coinValue[i] = btnBet[i].transform.Find("Label").GetComponent<UILabel>();
+				lbCoinValue[i] = btnBet[i].transform.Find("Label").GetComponent<UILabel>();
 				UIEventListener.Get(btnBet[i]).onClick = OnClick;
 			}
 			
@@ -132,9 +132,9 @@ public class UIBet : MonoBehaviour
 		// Maps slider value 0..1 to step index 0..totalSteps-1. The chip is then (index+1)*minBet,
 		// capped at maxBet. Example: totalSteps 5, value 0.5 and minBet 100 give index 2 and chip
 		// 300.
-		int num = Mathf.RoundToInt((totalSteps-1)*slider.value);
+		int stepIndex = Mathf.RoundToInt((totalSteps-1)*slider.value);
 		
-		long chip = (num+1)*minBet;
+		long chip = (stepIndex+1)*minBet;
 		
 		chip = chip > maxBet ? maxBet : chip;
 		
@@ -194,7 +194,7 @@ public class UIBet : MonoBehaviour
 
 		for(int i = 0; i < coins.Count; i ++)
 		{
-			coinValue[i].text = Utility.ToDecimal(coins[i]);
+			lbCoinValue[i].text = Utility.ToDecimal(coins[i]);
 
 			keepcoin[i] = coins[i];
 
@@ -203,7 +203,7 @@ public class UIBet : MonoBehaviour
 
 		// With exactly three amounts the first two buttons use the left layout. Any other count
 		// uses the centred layout.
-		SetBtnPosition(coins.Count == 3 ? true : false);
+		SetBtnPosition(coins.Count == 3);
 	}
 
 	void SetBtnPosition(bool isLeft)

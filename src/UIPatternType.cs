@@ -14,7 +14,7 @@ public class UIPatternType : MonoBehaviour
     public byte patternIndex { get { return _patternIndex; } }
 
     Color cRed = new Color32(229, 92, 61, 255);
-    Color cYellow = new Color32(255, 255, 255, 255);
+    Color cWhite = new Color32(255, 255, 255, 255);
 
     void Awake()
     {
@@ -50,7 +50,7 @@ public class UIPatternType : MonoBehaviour
         }
         else
         {
-            ani1.color = cYellow;
+            ani1.color = cWhite;
         }
         StartCoroutine(playAni());
     }
