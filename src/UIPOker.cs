@@ -20,23 +20,23 @@ public class UIPoker : MonoBehaviour
 		}
 
 		//存放桌面所有玩家的牌值,0-玩家名称，1-0-4表示的具体的牌值
-		private List<Pk>[] allPokerValue = new List<Pk>[6];
+		private List<Pk>[] allPokerValue = new List<Pk>[Desk.maxPlayerCount];
 
 		//存放桌面玩家的牌型
-		private byte[] allPokerPattern = new byte[6];
+		private byte[] allPokerPattern = new byte[Desk.maxPlayerCount];
 
 		//存储每个玩家位置的位置
-		private List<Vector3>[] allPokerPos = new List<Vector3>[6];
+		private List<Vector3>[] allPokerPos = new List<Vector3>[Desk.maxPlayerCount];
 
-		private List<Vector3>[] sendPokerPos = new List<Vector3>[6];
+		private List<Vector3>[] sendPokerPos = new List<Vector3>[Desk.maxPlayerCount];
 
 		public GameObject objPokerForClone;
 	
-		private UIPatternType[] spPattern = new UIPatternType[6];
+		private UIPatternType[] spPattern = new UIPatternType[Desk.maxPlayerCount];
 
 		private byte sendPokerIndex;
 
-		private Transform[] tfPlayer = new Transform[6];
+		private Transform[] tfPlayer = new Transform[Desk.maxPlayerCount];
 	
 		private BetterList<GameObject> objPokerForFly = new BetterList<GameObject> ();
 
@@ -59,11 +59,11 @@ public class UIPoker : MonoBehaviour
 				if (Self == null) {
 						Self = this;
 						//取得每个玩家面板位置
-						for (int i = 0; i < 6; i++) {
+						for (int i = 0; i < Desk.maxPlayerCount; i++) {
 								tfPlayer [i] = transform.Find ("Player" + i);
 						}
 			
-						for (int i = 0; i < 6; i++) {
+						for (int i = 0; i < Desk.maxPlayerCount; i++) {
 								allPokerValue [i] = new List<Pk> ();
 								allPokerPos [i] = new List<Vector3> ();
 								sendPokerPos [i] = new List<Vector3> ();
@@ -95,12 +95,11 @@ public class UIPoker : MonoBehaviour
 		{
 				myPokerValue.Clear ();
 				sendPokerIndex = 0;
-				for (int i = 0; i < 6; i++) {
+				for (int i = 0; i < Desk.maxPlayerCount; i++) {
 						//存储每个玩家的牌型
 						spPattern [i].gameObject.SetActive (false);
 						//存储每个玩家的牌的脚本
 						List<Pk> lsUiPk = allPokerValue [i];
-						List<Vector3> lsPokerPosEach = allPokerPos [i];
 						for (int j = 0; j < lsUiPk.Count; j++) {
 								Pk item = lsUiPk [j];
 								item.Init ();
@@ -120,7 +119,7 @@ public class UIPoker : MonoBehaviour
 				// Waits one frame before collecting the card components; seat 0 shows faces, all
 				// other seats show backs.
 				yield return null;
-				for (int i = 0; i < 6; i++) {
+				for (int i = 0; i < Desk.maxPlayerCount; i++) {
 						for (byte j = 0; j < 5; j++) {
 								GameObject deskPai = tfPlayer [i].Find ("Poker/Poker" + j).gameObject;
 								bool showBack = true;
@@ -197,7 +196,7 @@ public class UIPoker : MonoBehaviour
 				GameMsg.Self.SendMsg_4_22 ();
 		}
 
-		private IEnumerator listFaPaiAni (List<byte> siteIds, float moveTime, int pokerNum, int j)
+		private IEnumerator listFaPaiAni (List<byte> siteIds, float moveTime, int pokerNum, int siteOrder)
 		{
 				//从当前的pokerIndex开始，到发牌结束，都依次执行下面的过程
 				for (int k = sendPokerIndex; k < sendPokerIndex+pokerNum; k++) {
@@ -206,16 +205,16 @@ public class UIPoker : MonoBehaviour
 						if (k > 5) {
 								k = 5;
 						}
-						// Every flight in this coroutine goes to the seat at position j of the
+						// Every flight in this coroutine goes to the seat at position siteOrder of the
 						// reordered list, so each call deals all pokerNum cards to one seat.
-						byte playerIndex = siteIds [j];
+						byte playerIndex = siteIds [siteOrder];
 
 						GameObject flyGo;
 						//重用超出屏幕的飞行纸牌
 						if (objPokerForFly.size > 0) {
 								flyGo = objPokerForFly.Pop ();
 						} else {
-								flyGo = Instantiate (objPokerForClone) as GameObject;
+								flyGo = Instantiate (objPokerForClone);
 						}
 						flyGo.transform.parent = transform;
 						flyGo.transform.localScale = Vector3.one * 0.72f * 0.75f;
@@ -234,7 +233,7 @@ public class UIPoker : MonoBehaviour
 
 
 						//每一个paipos 都添加一个动画
-						StartCoroutine (OnSendPokerFinish (siteIds, moveTime, flyGo, j, k));
+						StartCoroutine (OnSendPokerFinish (siteIds, moveTime, flyGo, siteOrder, k));
 						SoundHelper.Self.PlayOneShot("fapai",SoundType.uiSound);
 						yield return new WaitForSeconds(0);
 				}
@@ -268,18 +267,18 @@ public class UIPoker : MonoBehaviour
 		/// Waits the flight time before revealing the target seat card, so the table card appears
 		/// when the flying copy lands.
 		/// </summary>
-		IEnumerator OnSendPokerFinish (List<byte> siteIds, float time, GameObject poker, int i, int j)
+		IEnumerator OnSendPokerFinish (List<byte> siteIds, float time, GameObject poker, int siteOrder, int pokerIndex)
 		{
 				yield return new WaitForSeconds(time);
 				Debug.Log("显示牌");
             
-				allPokerValue [siteIds [i]] [j].Visible = true;
+				allPokerValue [siteIds [siteOrder]] [pokerIndex].Visible = true;
             
 				// Own cards below openNumWhileSendPoker flip face up on landing unless
 				// GameRun.Self.isLook is set.
-				if (siteIds [i] == 0 && !GameRun.Self.isLook && j < UIGlobal.openNumWhileSendPoker)//看牌逻辑
+				if (siteIds [siteOrder] == 0 && !GameRun.Self.isLook && pokerIndex < UIGlobal.openNumWhileSendPoker)//看牌逻辑
 				{
-						allPokerValue [0] [j].fanPaiAni();
+						allPokerValue [0] [pokerIndex].fanPaiAni();
 
 				}
 				
@@ -308,7 +307,6 @@ public class UIPoker : MonoBehaviour
 		{
 				if (playerIndex != 255) {		
 						List<Pk> lsPk = allPokerValue [playerIndex];	
-						List<Vector3> lsPokPos = allPokerPos [playerIndex];
 			
 				 
 						for (int i = 0; i < lsPk.Count; i++) {
@@ -323,9 +321,8 @@ public class UIPoker : MonoBehaviour
 			
 				}
 		else {
-						for (int i = 0; i < 6; i++) {
+						for (int i = 0; i < Desk.maxPlayerCount; i++) {
 								List<Pk> lsPk = allPokerValue [i];	
-								List<Vector3> lsPokPos = allPokerPos [i];
 				 
 								for (int j = 0; j < lsPk.Count; j++) {
 										int pokerDistance = i == 0 ? selfPokerDistance : othersPokerDistance;	
@@ -749,14 +746,14 @@ public class UIPoker : MonoBehaviour
 						OrderSpecialType (autoPai.chupailist, _spetype);
 						return autoPai;
 				}
-				int _sum = (int)handpai.Count;
+				int _count = handpai.Count;
 				// Tries every three-card combination of the hand in index order (ten for five
 				// cards) and stops at the first whose SpePaival sum is a nonzero multiple of ten;
 				// later combinations are never tried, so the split kept is the first found, not a
 				// ranked best.
-				for (int i = 0; i < _sum - 2; i++) {
-						for (int j = i + 1; j < _sum - 1; j++) {
-								for (int k = j + 1; k < _sum; k++) {
+				for (int i = 0; i < _count - 2; i++) {
+						for (int j = i + 1; j < _count - 1; j++) {
+								for (int k = j + 1; k < _count; k++) {
 										int _3sum = handpai [i].SpePaival + handpai [j].SpePaival + handpai [k].SpePaival;
 										List<Pk> _newlist = new List<Pk> ();
 										List<Pk> _chulist = new List<Pk> ();
@@ -806,7 +803,6 @@ public class UIPoker : MonoBehaviour
 		//判断是否是 意牛，金牛，五小
 		private Paitype CheckSpecialType (List<Pk> tmppai)
 		{
-				Paitype _tmptype = Paitype.NONE;
 		
 				byte _pmaxsum = 0;
 				byte _psmallnum = 0;
@@ -823,15 +819,13 @@ public class UIPoker : MonoBehaviour
 		
 				//判断五小牛
 				if (_psmallnum == 5 && _pmaxsum <= 10) {
-						_tmptype = Paitype.FIVENIU;
-						return _tmptype;
+						return Paitype.FIVENIU;
 				}
 		
 				//判断炸弹
 				for (byte i = 0; i <= 13; i++) {
 						if (_listanum [i] == 4) {
-								_tmptype = Paitype.BOOMNIU;
-								return _tmptype;
+								return Paitype.BOOMNIU;
 						}
 				}	
 		
@@ -846,15 +840,13 @@ public class UIPoker : MonoBehaviour
 				// JINNIU.
 				if (_jqkcount == 5) {
 						if (_listanum [10] > 0) {
-								_tmptype = Paitype.YINNIU;
-								return _tmptype;
+								return Paitype.YINNIU;
 						} else {
-								_tmptype = Paitype.JINNIU;
-								return _tmptype;
+								return Paitype.JINNIU;
 						}
 				}
 
-				return _tmptype;
+				return Paitype.NONE;
 		}
     
 		private void OrderSpecialType (List<Pk> specpai, Paitype tmptype)
@@ -942,16 +934,16 @@ public class UIPoker : MonoBehaviour
 
 
 		
-				ShowPokerData data1 = new ShowPokerData ();
+				ShowPokerData bankerData = new ShowPokerData ();
 
-				data1.pattern = allPokerPattern [GameRun.Self.bankerIndex];
+				bankerData.pattern = allPokerPattern [GameRun.Self.bankerIndex];
 		
-				data1.pk = allPokerValue [GameRun.Self.bankerIndex];
+				bankerData.pk = allPokerValue [GameRun.Self.bankerIndex];
 		
 		
-				data1.playerIndex = GameRun.Self.bankerIndex;
+				bankerData.playerIndex = GameRun.Self.bankerIndex;
 
-				GameRun.Self.lsShowPokerSort.Insert (0, data1);
+				GameRun.Self.lsShowPokerSort.Insert (0, bankerData);
 				// The result goes into GameRun.Self.lsShowPokerSort; that list is only appended to
 				// here, so repeated calls add duplicate entries unless it is emptied elsewhere
 				// first.
