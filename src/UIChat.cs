@@ -13,15 +13,15 @@ public class UIChat : MonoBehaviour
 	private TweenPosition tpChatPanel;
 
 	private Transform tfBubble;
-	private GameObject[] objChatBubble = new GameObject[6];
-	private UILabel[] lbChat = new UILabel[6];
+	private GameObject[] objChatBubble = new GameObject[Desk.maxPlayerCount];
+	private UILabel[] lbChat = new UILabel[Desk.maxPlayerCount];
 
 	/// <summary>
 	/// Seconds a chat bubble stays visible.
 	/// </summary>
 	private int autoHideTime = 3;//聊天气泡自动隐藏时间
 
-	private IEnumerator[] hideBubble = new IEnumerator[6];
+	private IEnumerator[] hideBubble = new IEnumerator[Desk.maxPlayerCount];
 
 	BetterList<string> lsChat = new BetterList<string>();
 	BetterList<GameObject> lsBtn = new BetterList<GameObject>();
@@ -43,7 +43,7 @@ public class UIChat : MonoBehaviour
 			// Seat bubbles live under the sibling UI_UserInfo, at Player0 through Player5.
 			tfBubble = transform.parent.Find("UI_UserInfo");
 			
-			for(int i = 0; i < 6; i ++)
+			for(int i = 0; i < Desk.maxPlayerCount; i ++)
 			{
 				objChatBubble[i] = tfBubble.Find("Player"+i+"/Bubble").gameObject;
 				lbChat[i] = Utility.FindChild(objChatBubble[i],"Label").GetComponent<UILabel>();

@@ -11,7 +11,7 @@ public class UIChat2 : MonoBehaviour
 	/// </summary>
 	private GameObject[]				textsGo					= new GameObject[10];//按钮
 	private GameObject[]				expresstionsGo			= new GameObject[12];
-	private GameObject[]				playersQuickTextGo		= new GameObject[6];
+	private GameObject[]				playersQuickTextGo		= new GameObject[Desk.maxPlayerCount];
 	public List<GameObject>             ExpressObjects          = new List<GameObject>();
 	private GameObject					maskGo;                                     //蒙板
 	private GameObject					chatWindowGo;								//聊天界面
@@ -29,7 +29,7 @@ public class UIChat2 : MonoBehaviour
     private UILabel                     expressLabel;
     private UILabel                     quickLabel;
 	
-	private IEnumerator[]				hideQuickTextEnumerator	= new IEnumerator[6];
+	private IEnumerator[]				hideQuickTextEnumerator	= new IEnumerator[Desk.maxPlayerCount];
 
     private IEnumerator					toolEnumerator;
 	private byte						lastReceiveIndex;
@@ -61,7 +61,7 @@ public class UIChat2 : MonoBehaviour
             UIEventListener.Get(expresstionsGo[i]).onClick = OnClickExpression;
         }
 
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Desk.maxPlayerCount; i++)
         {
             playersQuickTextGo[i] = transform.Find("QuickText" + i).gameObject;
             playersQuickTextGo[i].SetActive(false);
@@ -144,7 +144,7 @@ public class UIChat2 : MonoBehaviour
     /// </summary>
     public void HideDuanyu()
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Desk.maxPlayerCount; i++)
         {
             if (hideQuickTextEnumerator[i] != null)
             {
@@ -297,7 +297,7 @@ public class UIChat2 : MonoBehaviour
 		byte playerIndex = Desk.GetPlayerIndexBySiteId(siteId);
 		byte b = playerIndex;
 		// Only seats 0..5 get an expression.
-		if(b >= 0 && b < 6) 
+		if(b >= 0 && b < Desk.maxPlayerCount) 
 		{
             StartCoroutine(UIUserInfo.Self.ShowExpression(b, i));
 		}
@@ -316,14 +316,14 @@ public class UIChat2 : MonoBehaviour
 		byte b = index;
 		// A new phrase on a seat cancels that seat's pending hide and clears its bubble first.
 		// Every other seat's timer keeps running and still hides its own bubble.
-		if(b < 6 && hideQuickTextEnumerator[b] != null)
+		if(b < Desk.maxPlayerCount && hideQuickTextEnumerator[b] != null)
 		{
 			StopCoroutine(hideQuickTextEnumerator[b]);
 			playersQuickTextGo[b].SetActive(false);
 			hideQuickTextEnumerator[b] = null;
 		}
 
-		if(b < 6)
+		if(b < Desk.maxPlayerCount)
 		{
             print(i);
             // Phrase ids start at 1: id 1 reads the text of textsGo[0].

@@ -29,7 +29,7 @@ public class UIEndCount : MonoBehaviour
 	/// <summary>
 	/// Slot 0 is always this client; the other players fill slots 1 to 5.
 	/// </summary>
-	private EndCountItem[] prefabEndCountItem = new EndCountItem[6];
+	private EndCountItem[] prefabEndCountItem = new EndCountItem[Desk.maxPlayerCount];
 
 	/// <summary>
 	/// These two positions are not used anywhere in this class.

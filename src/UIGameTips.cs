@@ -83,7 +83,7 @@ public class UIGameTips : MonoBehaviour {
 	public void HidePlayerTip(byte playerIndex)
 	{
 		// Clears the bank bid, ready and finish markers for one seat only.
-		if(playerIndex<6 && playerIndex>=0)
+		if(playerIndex<Desk.maxPlayerCount && playerIndex>=0)
 		{
 			UIUserInfo.Self.objGetBankerTip[playerIndex].SetActive(false);
 
@@ -111,7 +111,7 @@ public class UIGameTips : MonoBehaviour {
 			index = 1; //不影响到自己的
 		}
 		
-		for(byte i=index;i<6;i++)
+		for(byte i=index;i<Desk.maxPlayerCount;i++)
 		{
 			HidePlayerTip(i);
 		}

@@ -8,42 +8,42 @@ public class UIUserInfo : MonoBehaviour
 {
     public static UIUserInfo Self;
 
-    public WinEffect[] winEffect = new WinEffect[6];
+    public WinEffect[] winEffect = new WinEffect[Desk.maxPlayerCount];
 
-    Transform[] tfPlayer = new Transform[6];
+    Transform[] tfPlayer = new Transform[Desk.maxPlayerCount];
     public GameObject[] objRoomItems = new GameObject[6];
     public GameObject[] objExpressionItems = new GameObject[6];
 
 
-    GameObject[] btnEmptySeat = new GameObject[6];
-    UILabel[] lbName = new UILabel[6];
+    GameObject[] btnEmptySeat = new GameObject[Desk.maxPlayerCount];
+    UILabel[] lbName = new UILabel[Desk.maxPlayerCount];
     [HideInInspector]
-    public UILabel[] lbChips = new UILabel[6];
-    UITexture[] txtHeadImage = new UITexture[6];
-    GameObject[] objBanker = new GameObject[6];
-    GameObject[] objPlayerInfo = new GameObject[6];
+    public UILabel[] lbChips = new UILabel[Desk.maxPlayerCount];
+    UITexture[] txtHeadImage = new UITexture[Desk.maxPlayerCount];
+    GameObject[] objBanker = new GameObject[Desk.maxPlayerCount];
+    GameObject[] objPlayerInfo = new GameObject[Desk.maxPlayerCount];
 
     [HideInInspector]
-    public GameObject[] objPrepareTip = new GameObject[6];
+    public GameObject[] objPrepareTip = new GameObject[Desk.maxPlayerCount];
     [HideInInspector]
-    public UISprite[] spPrepareTip = new UISprite[6];
+    public UISprite[] spPrepareTip = new UISprite[Desk.maxPlayerCount];
     [HideInInspector]
-    public UISprite[] spFinish = new UISprite[6];
+    public UISprite[] spFinish = new UISprite[Desk.maxPlayerCount];
     [HideInInspector]
-    public GameObject[] objGetBankerTip = new GameObject[6];
+    public GameObject[] objGetBankerTip = new GameObject[Desk.maxPlayerCount];
     [HideInInspector]
-    public UISprite[] spGetBankerTip = new UISprite[6];
+    public UISprite[] spGetBankerTip = new UISprite[Desk.maxPlayerCount];
     [HideInInspector]
-    public UISprite[] spBankerRate = new UISprite[6];
+    public UISprite[] spBankerRate = new UISprite[Desk.maxPlayerCount];
     [HideInInspector]
-    public UISprite[] spRedNamePlayer = new UISprite[6];
-    UISprite[] spHighLight = new UISprite[6];       //高亮显示
-    UISprite[] spBeingBanker = new UISprite[6];   //正在坐庄 背光显示
-    UIToggle[] togRandomBankerLight = new UIToggle[6];  //true false转换显示灯
-    UISprite[] randomBankMaDeng = new UISprite[6];   //坐马灯
-    UISprite[] randomBankKuoSan1 = new UISprite[6];   //扩散
-    UISprite[] randomBankKuoSan2 = new UISprite[6];   //扩散
-    GameObject[] objWinEffect = new GameObject[6];
+    public UISprite[] spRedNamePlayer = new UISprite[Desk.maxPlayerCount];
+    UISprite[] spHighLight = new UISprite[Desk.maxPlayerCount];       //高亮显示
+    UISprite[] spBeingBanker = new UISprite[Desk.maxPlayerCount];   //正在坐庄 背光显示
+    UIToggle[] togRandomBankerLight = new UIToggle[Desk.maxPlayerCount];  //true false转换显示灯
+    UISprite[] randomBankMaDeng = new UISprite[Desk.maxPlayerCount];   //坐马灯
+    UISprite[] randomBankKuoSan1 = new UISprite[Desk.maxPlayerCount];   //扩散
+    UISprite[] randomBankKuoSan2 = new UISprite[Desk.maxPlayerCount];   //扩散
+    GameObject[] objWinEffect = new GameObject[Desk.maxPlayerCount];
 
     GameObject BankerEffect;
     GameObject BankerEffectIcon;
@@ -51,7 +51,7 @@ public class UIUserInfo : MonoBehaviour
     UILabel BankerEffectLabel;
     Vector3 BankerEffectIconInitPos;
 
-    int[] isGetBanker = new int[6];
+    int[] isGetBanker = new int[Desk.maxPlayerCount];
 
     List<GameObject> lsShowingExpression = new List<GameObject>();
 
@@ -69,7 +69,7 @@ public class UIUserInfo : MonoBehaviour
         if (Self == null)
         {
             Self = this;
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Desk.maxPlayerCount; i++)
             {
                 tfPlayer[i] = transform.FindChild("Player" + i);
                 btnEmptySeat[i] = transform.FindChild("Seat" + i).gameObject;
@@ -176,7 +176,7 @@ public class UIUserInfo : MonoBehaviour
 
     public void Clear()
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Desk.maxPlayerCount; i++)
         {
             HidePlayer(i);
         }
@@ -386,7 +386,7 @@ public class UIUserInfo : MonoBehaviour
 
         }
 
-        else if (playerIndex < 6 && type == 1)
+        else if (playerIndex < Desk.maxPlayerCount && type == 1)
         {
             objBanker[playerIndex].SetActive(true);
             Self.SetBankerRateVisiable(true, playerIndex);
@@ -771,7 +771,7 @@ public class UIUserInfo : MonoBehaviour
     public void SetIsGetBanker(byte playerIndex, int _isGetBanker)
     {
         // Indices of 6 or more are ignored.
-        if (playerIndex < 6)
+        if (playerIndex < Desk.maxPlayerCount)
         {
             isGetBanker[playerIndex] = _isGetBanker;
             if (playerIndex == Desk.Me.PlayerIndex)
@@ -807,7 +807,7 @@ public class UIUserInfo : MonoBehaviour
         if (isShow && Desk.Playtype != 3) return;
         if (playerIndex == byte.MaxValue)
         {
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Desk.maxPlayerCount; i++)
             {
                 spBankerRate[i].gameObject.SetActive(isShow);
             }
@@ -828,7 +828,7 @@ public class UIUserInfo : MonoBehaviour
     }
     public IEnumerator IeUseRoomItem(byte from, byte to, byte itemIndex, float timeDelay = 0)
     {
-        if (from >= 6 || to >= 6 || itemIndex >= objRoomItems.Length)
+        if (from >= Desk.maxPlayerCount || to >= Desk.maxPlayerCount || itemIndex >= objRoomItems.Length)
         {
             print("UseRoomItem 参数有误 from:" + from + " to:" + to + " itemIndex:" + itemIndex);
             yield break;
@@ -994,7 +994,7 @@ public class UIUserInfo : MonoBehaviour
 
     public void ReconnectShowBanker(byte playerIndex)
     {
-        if (playerIndex < 6)
+        if (playerIndex < Desk.maxPlayerCount)
         {
             objBanker[playerIndex].SetActive(true);
         }
@@ -1008,7 +1008,7 @@ public class UIUserInfo : MonoBehaviour
             print("ReconnectShowPlayer i:" + i + " playerIndex:" + info[i].playerIndex);
             byte playerIndex = info[i].playerIndex;
             // Info entries with a seat index of 6 or more are skipped.
-            if (playerIndex >= 6)
+            if (playerIndex >= Desk.maxPlayerCount)
             {
                 continue;
             }
