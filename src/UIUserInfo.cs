@@ -307,7 +307,7 @@ public class UIUserInfo : MonoBehaviour
         // should start.
         GameModel.Self.lastBankerIndex = playerIndex;
 
-        if (Desk.Playtype == 3)
+        if (Desk.Playtype == (int)DeskType.SHAI_ZI_NIU_NIU)
         {
             SetBankerRateVisiable(true, playerIndex);
         }
@@ -343,7 +343,7 @@ public class UIUserInfo : MonoBehaviour
             // Play type 1, after the first round, with a new banker: the icon flies over from the
             // previous banker's seat. byte.MaxValue means there was no previous banker, so the
             // icon starts at its initial position instead.
-            if (Desk.Playtype == 1 && GameRun.Self.curJushu > 0 && GameModel.Self.lastBankerIndex != playerIndex)
+            if (Desk.Playtype == (int)DeskType.BASE_ON_ZHUANGJIA_NIU_NIU && GameRun.Self.curJushu > 0 && GameModel.Self.lastBankerIndex != playerIndex)
             {
 
                 //下一个显示庄
@@ -618,8 +618,8 @@ public class UIUserInfo : MonoBehaviour
         // callback runs 1s after they start; 1.5s later the effects are replaced by the steady
         // banker glow.
         madengCor = StartCoroutine(zuomadeng(bankerIndex));
-        kansanCor1 = StartCoroutine(kuosan1(bankerIndex));
-        kansanCor2 = StartCoroutine(kuosan2(bankerIndex));
+        kuosanCor1 = StartCoroutine(kuosan1(bankerIndex));
+        kuosanCor2 = StartCoroutine(kuosan2(bankerIndex));
 
         yield return new WaitForSeconds(1);
 
@@ -647,8 +647,8 @@ public class UIUserInfo : MonoBehaviour
 
     //移动抢庄动画相关   开启三个协程  坐马灯 扩散效果 两个光晕 
     Coroutine madengCor;
-    Coroutine kansanCor1;
-    Coroutine kansanCor2;
+    Coroutine kuosanCor1;
+    Coroutine kuosanCor2;
 
     /// <summary>
     /// Stops all selection effects and leaves only the BeingBanker glow lit on the given seat.
@@ -659,13 +659,13 @@ public class UIUserInfo : MonoBehaviour
         {
             StopCoroutine(madengCor);
         }
-        if (kansanCor1 != null)
+        if (kuosanCor1 != null)
         {
-            StopCoroutine(kansanCor1);
+            StopCoroutine(kuosanCor1);
         }
-        if (kansanCor2 != null)
+        if (kuosanCor2 != null)
         {
-            StopCoroutine(kansanCor2);
+            StopCoroutine(kuosanCor2);
         }
         spHighLight[banker].gameObject.SetActive(false);
         randomBankMaDeng[banker].gameObject.SetActive(false);
@@ -804,7 +804,7 @@ public class UIUserInfo : MonoBehaviour
     {
         // Multipliers are only ever shown in play type 3; hiding is always allowed. byte.MaxValue
         // applies the change to all six seats.
-        if (isShow && Desk.Playtype != 3) return;
+        if (isShow && Desk.Playtype != (int)DeskType.SHAI_ZI_NIU_NIU) return;
         if (playerIndex == byte.MaxValue)
         {
             for (int i = 0; i < Desk.maxPlayerCount; i++)
@@ -860,7 +860,7 @@ public class UIUserInfo : MonoBehaviour
                 timeDelay = 1f;
                 break;
         }
-        GameObject item = Instantiate(objRoomItems[itemIndex]) as GameObject;
+        GameObject item = Instantiate(objRoomItems[itemIndex]);
         item.transform.parent = transform;
         item.GetComponent<UISprite>().depth = 30;
         item.GetComponent<UISprite>().alpha = 0;
@@ -978,7 +978,7 @@ public class UIUserInfo : MonoBehaviour
             Debug.LogError("表情编号异常:" + itemIndex);
             yield break;
         }
-        GameObject go = Instantiate(objExpressionItems[itemIndex - 1]) as GameObject;
+        GameObject go = Instantiate(objExpressionItems[itemIndex - 1]);
         go.transform.parent = txtHeadImage[playerIndex].transform;
         go.transform.localPosition = Vector2.zero;
         go.transform.localScale = Vector3.one;
