@@ -292,53 +292,51 @@ public class UIChat2 : MonoBehaviour
 	/// <summary>
 	/// 表情
 	/// </summary>
-	public void ShowExpression (byte siteId, byte i)
+	public void ShowExpression (byte siteId, byte expressionId)
 	{
 		byte playerIndex = Desk.GetPlayerIndexBySiteId(siteId);
-		byte b = playerIndex;
 		// Only seats 0..5 get an expression.
-		if(b >= 0 && b < Desk.maxPlayerCount) 
+		if(playerIndex >= 0 && playerIndex < Desk.maxPlayerCount) 
 		{
-            StartCoroutine(UIUserInfo.Self.ShowExpression(b, i));
+            StartCoroutine(UIUserInfo.Self.ShowExpression(playerIndex, expressionId));
 		}
 	}
     /// <summary>
     /// 短语
     /// </summary>
-	public void ShowQuickText(byte siteId, byte i)
+	public void ShowQuickText(byte siteId, byte phraseId)
 	{
-		CreateShowQuickText(siteId, i);
+		CreateShowQuickText(siteId, phraseId);
 	}
 
-	void CreateShowQuickText(byte siteId,int i)
+	void CreateShowQuickText(byte siteId,int phraseId)
 	{
-		byte index = Desk.GetPlayerIndexBySiteId(siteId);
-		byte b = index;
+		byte playerIndex = Desk.GetPlayerIndexBySiteId(siteId);
 		// A new phrase on a seat cancels that seat's pending hide and clears its bubble first.
 		// Every other seat's timer keeps running and still hides its own bubble.
-		if(b < Desk.maxPlayerCount && hideQuickTextEnumerator[b] != null)
+		if(playerIndex < Desk.maxPlayerCount && hideQuickTextEnumerator[playerIndex] != null)
 		{
-			StopCoroutine(hideQuickTextEnumerator[b]);
-			playersQuickTextGo[b].SetActive(false);
-			hideQuickTextEnumerator[b] = null;
+			StopCoroutine(hideQuickTextEnumerator[playerIndex]);
+			playersQuickTextGo[playerIndex].SetActive(false);
+			hideQuickTextEnumerator[playerIndex] = null;
 		}
 
-		if(b < Desk.maxPlayerCount)
+		if(playerIndex < Desk.maxPlayerCount)
 		{
-            print(i);
+            print(phraseId);
             // Phrase ids start at 1: id 1 reads the text of textsGo[0].
-            string str = (textsGo[i-1].transform.FindChild("Text").GetComponent("UILabel") as UILabel).text;
+            string str = (textsGo[phraseId-1].transform.FindChild("Text").GetComponent("UILabel") as UILabel).text;
 
-			playersQuickTextGo[b].SetActive(true);
+			playersQuickTextGo[playerIndex].SetActive(true);
 
-            (playersQuickTextGo[b].transform.FindChild("bg/Text").GetComponent("UILabel") as UILabel).text = str;
+            (playersQuickTextGo[playerIndex].transform.FindChild("bg/Text").GetComponent("UILabel") as UILabel).text = str;
 
 			// Sex below 2 selects the boy voice. For example, phrase 4 from a seat with Sex 2
 			// plays "system_word_4_girl".
-			SoundHelper.Self.PlayOneShot("system_word_" + (i) +"_"+(Desk.Players[b].Sex < 2 ? "boy" : "girl"), SoundType.chatSound);
+			SoundHelper.Self.PlayOneShot("system_word_" + (phraseId) +"_"+(Desk.Players[playerIndex].Sex < 2 ? "boy" : "girl"), SoundType.chatSound);
 
-			hideQuickTextEnumerator[b] = HideQuickText(b);
-			StartCoroutine(hideQuickTextEnumerator[b]);
+			hideQuickTextEnumerator[playerIndex] = HideQuickText(playerIndex);
+			StartCoroutine(hideQuickTextEnumerator[playerIndex]);
 		}
 	}
 
@@ -355,9 +353,8 @@ public class UIChat2 : MonoBehaviour
 
 	void OnClickExpression(GameObject go) 
 	{
-		string s = go.name;
         //发送聊天表情 type=2
-        MessageLogic.SendMsg_3_10((byte)Type_Chat.TYPE_EXPRESSION,Desk.Me.Uid,byte.Parse(s));
+        MessageLogic.SendMsg_3_10((byte)Type_Chat.TYPE_EXPRESSION,Desk.Me.Uid,byte.Parse(go.name));
 
 		Hide();
 	}
