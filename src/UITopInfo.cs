@@ -151,30 +151,30 @@ public class UITopInfo : MonoBehaviour
     /// <summary>
     /// 0~100
     /// </summary>
-    /// <param name="b"></param>
-    public void SetBattery(int b)
+    /// <param name="level"></param>
+    public void SetBattery(int level)
     {
-        Debug.Log("电量:" + b);
+        Debug.Log("电量:" + level);
         // This may run before Start, so Start is called directly to cache the references.
         if (!objBatteryBg)
         {
             Start();
         }
         // Values outside 0..100 hide the bar; -1 is the read-failure value from GetBatteryLevel.
-        if (b <= -1 || b > 100)
+        if (level <= -1 || level > 100)
         {
             objBatteryBg.SetActive(false);
             CancelInvoke("SetBattery");
             return;
         }
         objBatteryBg.SetActive(true);
-        float value = b / 100f;
+        float value = level / 100f;
         spBatteryFg.fillAmount = value;
         // The color fades from red at 0 to green at 100; at 50 it is about (145, 150, 46).
         float r = NGUIMath.Lerp(255f, 35f, value);
         float g = NGUIMath.Lerp(70f, 230f, value);
-        float bb = NGUIMath.Lerp(33f, 60f, value);
-        spBatteryFg.color = new Color32((byte)r, (byte)g, (byte)bb, 255);
+        float b = NGUIMath.Lerp(33f, 60f, value);
+        spBatteryFg.color = new Color32((byte)r, (byte)g, (byte)b, 255);
         if (!spBatteryFg.parent.gameObject.activeSelf)
         {
             spBatteryFg.parent.gameObject.SetActive(true);
@@ -196,8 +196,8 @@ public class UITopInfo : MonoBehaviour
         spBatteryFg.fillAmount = value;
         float r = NGUIMath.Lerp(255f, 35f, value);
         float g = NGUIMath.Lerp(70f, 230f, value);
-        float bb = NGUIMath.Lerp(33f, 60f, value);
-        spBatteryFg.color = new Color32((byte)r, (byte)g, (byte)bb, 255);
+        float b = NGUIMath.Lerp(33f, 60f, value);
+        spBatteryFg.color = new Color32((byte)r, (byte)g, (byte)b, 255);
         if (!spBatteryFg.parent.gameObject.activeSelf)
         {
             spBatteryFg.parent.gameObject.SetActive(true);
@@ -207,8 +207,7 @@ public class UITopInfo : MonoBehaviour
 
     private void SetTime()
     {
-        string time = DateTime.Now.ToShortTimeString();
-        lbTime.text = time;
+        lbTime.text = DateTime.Now.ToShortTimeString();
     }
 
     private int GetBatteryLevel()
