@@ -159,11 +159,11 @@ public class UIGameTips : MonoBehaviour {
 			lbTip.text = GameString.cnString.pleaseReady2;
 			break;
 		case 2:
-			string mser=GameString.cnString.waitStart;
+			string tip=GameString.cnString.waitStart;
 			// The owner's name arrives null-padded, so trailing '\0' are trimmed before it goes
 			// into the text.
-			mser=mser.Replace("#name",GameModel.Self.ownerName.TrimEnd('\0'));
-			lbTip.text = mser;
+			tip=tip.Replace("#name",GameModel.Self.ownerName.TrimEnd('\0'));
+			lbTip.text = tip;
 			lbNameTip.text = GameModel.Self.ownerName;
 			lbNameTip.gameObject.SetActive(true);
 			break;
@@ -237,7 +237,7 @@ public class UIGameTips : MonoBehaviour {
 		case 1:
 			UIUserInfo.Self.objGetBankerTip[playerIndex].SetActive(true);
 			// Playtype 3 shows a bid of 1 as the "x1" multiplier sprite.
-			if(Desk.Playtype != 3)
+			if(Desk.Playtype != (int)DeskType.SHAI_ZI_NIU_NIU)
 			{
 				UIUserInfo.Self.spGetBankerTip[playerIndex].spriteName = "qiangzhuang";
 			}
