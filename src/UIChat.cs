@@ -51,13 +51,12 @@ public class UIChat : MonoBehaviour
 			
 			// Each child of the QuickChat root becomes one phrase. List order sets button order,
 			// so button i sends lsChat[i].
-			string xmlStr = Resources.Load("Chinese/QuickChat").ToString();
-			xml.LoadXml(xmlStr);
+			xml.LoadXml(Resources.Load("Chinese/QuickChat").ToString());
 			ParseChatXml();
 			
 			for(int i = 0; i < lsChat.size; i ++)
 			{
-				GameObject obj = Object.Instantiate(prefabChatItem) as GameObject;
+				GameObject obj = Object.Instantiate(prefabChatItem);
 				Utility.FindChild(obj,"Label").GetComponent<UILabel>().text = lsChat[i];
 				obj.transform.parent = gdQuickChat.transform;
 				obj.transform.localPosition = Vector3.zero;
