@@ -71,13 +71,13 @@ public class WinEffect : MonoBehaviour
         float disappearTime = 0.3f;
         // The rotating star holds for 1 second, then fades over 0.3 seconds.
         yield return new WaitForSeconds(1.0f);
-        TweenMoveLight(disappearTime);
+        TweenStarRotate(disappearTime);
     }
     /// <summary>
     /// 旋转星星动画
     /// </summary>
     /// <param name="time"></param>
-    private void TweenMoveLight(float time)
+    private void TweenStarRotate(float time)
     {
         tcStarRotate.ResetToBeginning();
         tcStarRotate.duration = time;
