@@ -76,7 +76,7 @@ public class UIEndCount : MonoBehaviour
 		SoundHelper.Self.PlayOneShot ("btnclick", SoundType.uiSound, 0);
 		
 		// Sends return to the server with the current room index, then closes the panel.
-		MessageLogic.SendMsg_2_11 ((byte)2, Room.currRoomInfo.roomIndex, 0, 0, 0, 0);
+		MessageLogic.SendMsg_2_11 ((byte)CMD_ROOM_LEAVE_METHOD.APPLY_CLOSE_ROOM, Room.currRoomInfo.roomIndex, 0, 0, 0, 0);
 		Hide ();
 	}
 
