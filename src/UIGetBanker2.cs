@@ -63,12 +63,12 @@ public class UIGetBanker2 : MonoBehaviour
 	}
 	
 	/// 发送消息4-14 (抢庄操作)
-	public void Qiang(byte index)
+	public void Qiang(byte rate)
 	{		
 		// The panel hides first, so a second click cannot send another 4-14.
 		Hide();
 		
-		GameMsg.Self.SendMsg_4_14(index);
+		GameMsg.Self.SendMsg_4_14(rate);
 	}
 	/// 发送消息4-14 (不抢操作)
 	public void BuQiang()

@@ -420,7 +420,7 @@ public class UIHall : MonoBehaviour {
 		int curItemNum = lsItems.Count;
 		for(int i=0;i<itemNum;i++)
         {
-			GameObject objRoomItem = GameObject.Instantiate(pfRoomItem) as GameObject;
+			GameObject objRoomItem = GameObject.Instantiate(pfRoomItem);
 			objRoomItem.transform.parent = tfRoom;
 			// Rows are placed by hand 80 units apart, continuing after the last existing row. For
 			// example, the fourth row goes at y = -240.
